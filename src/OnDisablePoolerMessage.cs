@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class OnDisablePoolerMessage : MonoBehaviour
+{
+    private void OnEnable()
+    {
+        ObjectPooler.instance.EnableEffect();
+    }
+
+    void OnDisable()
+    {
+        ObjectPooler.instance.DisableEffect();
+    }
+}

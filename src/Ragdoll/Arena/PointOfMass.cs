@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Ragdoll.Arena
+{
+    public class PointOfMass : MonoBehaviour
+    {
+        public Transform massPoint;
+        public Rigidbody2D rb;
+
+        // Start is called before the first frame update
+        void Start()
+        {
+            rb.centerOfMass = massPoint.position;
+        }
+    }
+}

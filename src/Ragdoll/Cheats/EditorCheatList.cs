@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Ragdoll.Cheats
+{
+    class EditorCheatList
+    {
+
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace SOLID.Time
+{
+    class ReadinessChecker : TimeChecker
+    {
+        internal TimeConverter converter = new TimeConverter();
+        internal bool IsReady(ulong lastGiftTime, float minutes)
+        {
+            var currentTime = GetCurrentTime();
+
+            ulong deltaTime = (ulong)(currentTime - (long)lastGiftTime) / 10000;
+
+            var timeToNext = converter.ConvertMinutesToMilliseconds(minutes) - deltaTime;
+
+            if (timeToNext / 1000 < 0)
+                return true;
+
+            return false;
+        }
+    }
+}
