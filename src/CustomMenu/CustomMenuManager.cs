@@ -12,12 +12,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using GiftsTransitions;
-using PathologicalGames;
-using ParticleDistortion;
 using Ragdoll.Menu;
 using UI;
-using Mkey;
-using DG.Tweening;
 using Project.SceneManager;
 
 namespace CustomMenu

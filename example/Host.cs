@@ -1,0 +1,73 @@
+// The host's commands: screen, click, wait, key, aim, move, hit, touch, quit.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+	public class Host
+	{
+		readonly TextWriter output;
+		public Host(TextWriter output) { this.output = output; }
+
+		/// <summary>Runs one command line; false on quit.</summary>
+		public bool Execute(string line)
+		{
+			var parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+			try
+			{
+				switch (parts[0])
+				{
+					case "quit": return false;
+					case "screen": Screen(); break;
+					case "click": Click(Rest(parts, 1)); break;
+					case "wait": PlayerLoop.RunSeconds(F(parts[1])); break;
+					case "key": Input.HoldKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true), F(parts[2])); break;
+					case "aim": Game.SetJoystick(false, new Vector2(F(parts[1]), F(parts[2]))); break;
+					case "move": Game.SetJoystick(true, new Vector2(F(parts[1]), F(parts[2]))); break;
+					case "hit": Deliver(parts, false); break;
+					case "touch": Deliver(parts, true); break;
+					default: output.WriteLine("unknown command: " + parts[0]); break;
+				}
+			}
+			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is ArgumentException)
+			{
+				output.WriteLine("bad command: " + line.Trim());
+			}
+			return true;
+		}
+
+		static string Rest(string[] parts, int from) { return string.Join(" ", parts.Skip(from)); }
+		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		void Screen()
+		{
+			output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+			foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
+				if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine("text " + t.name + ": " + t.text.Replace("\n", " "));
+			foreach (var b in UnityEngine.Object.FindObjectsOfType<Button>())
+				output.WriteLine("button " + b.name + (b.interactable ? "" : " (not interactable)"));
+		}
+
+		void Click(string name)
+		{
+			var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.interactable && b.enabled);
+			if (button == null) { output.WriteLine("no active button: " + name); return; }
+			button.onClick.Invoke();
+		}
+
+		void Deliver(string[] parts, bool trigger)
+		{
+			var a = Game.FindCollider(parts[1]);
+			var b = Game.FindCollider(parts[2]);
+			if (a == null || b == null) { output.WriteLine("no object: " + (a == null ? parts[1] : parts[2])); return; }
+			if (trigger) Physics2D.SendTrigger(a, b);
+			else Physics2D.SendCollision(a, b, b.attachedRigidbody ? b.attachedRigidbody.velocity - (a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector2.zero) : Vector2.zero);
+		}
+	}
+}

@@ -1,0 +1,94 @@
+// Stand-ins for UnityEngine's WWW, ScreenCapture, the Android bridge classes and UnityEngine.Android.Permission
+// (Unity and Android are not available here).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	/// <summary>Reads file:// addresses and plain paths for real; other addresses fail, as there is no network here.</summary>
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		public WWW(string url)
+		{
+			this.url = url;
+			try
+			{
+				string path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
+				if (!url.Contains("://") || url.StartsWith("file://")) bytes = File.ReadAllBytes(path);
+				else error = "Cannot connect to destination host";
+			}
+			catch (Exception ex) { error = ex.Message; }
+		}
+		public string url { get; }
+		public byte[] bytes { get; } = new byte[0];
+		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+		public string error { get; }
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+		public override bool keepWaiting { get { return false; } }
+		public void Dispose() { }
+	}
+
+	public static class ScreenCapture
+	{
+		public static Texture2D CaptureScreenshotAsTexture() { return new Texture2D(Screen.width, Screen.height); }
+		public static void CaptureScreenshot(string filename) { File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), new byte[0]); }
+	}
+
+	/// <summary>A Java object on the other side of the Android bridge: a plain .NET object here.</summary>
+	public class AndroidJavaObject : IDisposable
+	{
+		internal object target;
+		public AndroidJavaObject(string className, params object[] args) { }
+		internal AndroidJavaObject(object target) { this.target = target; }
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public void Dispose() { }
+	}
+
+	/// <summary>The Android bridge: a Java class is looked up among the registered .NET bridge classes
+	/// (AndroidJavaClass.Register), whose static methods of the same name are called.</summary>
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		static readonly Dictionary<string, Type> bridges = new Dictionary<string, Type>();
+		readonly Type type;
+		public static void Register(string className, Type bridge) { bridges[className] = bridge; }
+		public AndroidJavaClass(string className) : base(null) { bridges.TryGetValue(className, out type); }
+
+		MethodInfo Method(string name, object[] args)
+		{
+			return type?.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
+				.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+		}
+		public void CallStatic(string methodName, params object[] args) { Method(methodName, args)?.Invoke(null, args); }
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			var m = Method(methodName, args);
+			return m == null ? default(T) : (T)m.Invoke(null, args);
+		}
+		public T GetStatic<T>(string fieldName)
+		{
+			var f = type?.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+			if (f != null) return (T)f.GetValue(null);
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(fieldName);
+			return default(T);
+		}
+	}
+}
+
+namespace UnityEngine.Android
+{
+	public static class Permission
+	{
+		public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
+		public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
+		static readonly HashSet<string> granted = new HashSet<string>();
+		public static bool HasUserAuthorizedPermission(string permission) { return granted.Contains(permission); }
+		/// <summary>The user grants every permission asked for.</summary>
+		public static void RequestUserPermission(string permission) { granted.Add(permission); }
+	}
+}

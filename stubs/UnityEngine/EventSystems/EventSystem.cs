@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine's EventSystem, UIBehaviour, event data and pointer handler interfaces
+// (Unity is not available here): there is no UI raycasting, so the pointer is over a UI object only when
+// the host says so.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour { }
+
+	public class EventSystem : UIBehaviour
+	{
+		/// <summary>The host sets this when a touch lands on a UI object.</summary>
+		internal bool pointerOverGameObject;
+		public static EventSystem current { get; set; }
+		public bool IsPointerOverGameObject() { return pointerOverGameObject; }
+		void OnEnable() { current = this; }
+		void OnDisable() { if (current == this) current = null; }
+	}
+
+	public class BaseEventData
+	{
+		public BaseEventData(EventSystem eventSystem) { }
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+	}
+
+	public interface IEventSystemHandler { }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+}
