@@ -5,11 +5,8 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using Ragdoll.Popup;
 using Ragdoll.Settings;
-using Ragdoll.Sounds;
 using Ragdoll.Upgrades;
-using Ragdoll.Offers.Segment;
 using System;
 using LitJson;
 using JsonObject = PlayFab.Json.JsonObject;
@@ -537,7 +534,7 @@ public class AchievementList : MonoBehaviour
 
 
     #region 读取远端文件
-    IEnumerator StartDownLoadResources(int i)
+    IEnumerator StartDownLoadResources(int i, string loadPath = null)
     {
         //开始读取文件
         string resourcesName = null;
@@ -571,6 +568,8 @@ public class AchievementList : MonoBehaviour
         {
             Debug.Log("lordetec--哎呀本地资源加载失败");
         }
+        if (loadPath != null)
+            GetAchievementListInfo(loadPath);
     }
 
 
@@ -625,9 +624,10 @@ public class AchievementList : MonoBehaviour
         //当加载ass包文件的时候，如果没有成就数据，就加载一次
         if (!PlayerPrefs.HasKey("IsFirstLoad"))
         {
-            StartCoroutine(this.StartDownLoadResources(0));
             StartCoroutine(this.StartDownLoadResources(1));
             PlayerPrefs.SetInt("IsFirstLoad", 1);
+            StartCoroutine(this.StartDownLoadResources(0, path));
+            return;
         }
         Debug.Log($"lordetec--AchievementList--GetAchievementListInfo:{path}数据是否为空{dataAsset == null}成就是否为空{dataAsset.achievements == null}");
         //加载成就字典前先clear一下,比如退出账号的时候，成就字典需要清理一次。

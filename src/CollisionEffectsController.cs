@@ -50,7 +50,7 @@ public class CollisionEffectsController : MonoBehaviour
     /// </summary>
     internal float extraDamage = 0f;             // additional damage added to the base damage
     internal Rigidbody2D rb;                      // link to rigidbody2D
-    internal LineDrawer ld;
+    internal Ragdoll.Arena.LineDrawer ld;
     internal Collider2D col;
     internal Transform targetTransform;
     /// <summary>
@@ -67,7 +67,7 @@ public class CollisionEffectsController : MonoBehaviour
     private void Awake()
     {
         rb = GetComponent<Rigidbody2D>();
-        ld = GetComponent<LineDrawer>();
+        ld = GetComponent<Ragdoll.Arena.LineDrawer>();
         // May find nothing; every later use of hdm checks for null first.
         hdm = FindObjectOfType<HealthDamageManager>();
         photonView = PhotonView.Get(this);
@@ -77,7 +77,7 @@ public class CollisionEffectsController : MonoBehaviour
         // and the play methods check for that before use.
         switch (effectsList.damagebleType)
         {
-            case DamagebleType.None:
+            case DamagebleType.Gun:
                 if (effectsList.playAudio)
                     audioData = AudioManager.instance.audioFiles.GetAudioByEnum(effectsList.type);
                 break;
@@ -138,7 +138,7 @@ public class CollisionEffectsController : MonoBehaviour
         if(!GGManager.isTest)
             GetEffect(effectsList.bodyImpact, other, effectsList.bodyImpactRotate, effectsList.flipBodyImpactEffect, effectsList.makeBodyChild, false);
         
-        if (effectsList.damagebleType == DamagebleType.None)
+        if (effectsList.damagebleType == DamagebleType.Gun)
         {
             if (audioData != null)
                 AudioManager.instance.PlayOneShotEffectsMixer(audioData.bodyImpactAudio);
@@ -200,7 +200,7 @@ public class CollisionEffectsController : MonoBehaviour
             GetEffect(effectsList.wallImpact, other, effectsList.wallImpactRotate, false, effectsList.makeWallChild, false);
 
         // Trap types play no sound on obstacles or walls.
-        if (effectsList.damagebleType == DamagebleType.None)
+        if (effectsList.damagebleType == DamagebleType.Gun)
         {
             if (audioData != null)
             {
@@ -229,7 +229,7 @@ public class CollisionEffectsController : MonoBehaviour
     {
         GetEffect(effectsList.wallImpact, other, effectsList.wallImpactRotate, false, effectsList.makeWallChild, false);
 
-        if (effectsList.damagebleType == DamagebleType.None)
+        if (effectsList.damagebleType == DamagebleType.Gun)
         {
             if (audioData != null)
                 AudioManager.instance.PlayOneShotEffectsMixer(audioData.wallImpactAudio);

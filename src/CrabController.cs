@@ -13,7 +13,7 @@ public class CrabController : MonoBehaviour
     public Animator endAnim;
     public Animator moveAnim;
     bool touchedGround;
-    ProjectileRotation projectileRotation;
+    Ragdoll.Arena.ProjectileRotation projectileRotation;
     bool stopped;
     public Collider2D trigger;
     TrailRenderer tr;
@@ -24,7 +24,7 @@ public class CrabController : MonoBehaviour
         colCon = GetComponent<ExplosionCon>();
         photonView = GetComponent<PhotonView>();
         tr = GetComponent<TrailRenderer>();
-        projectileRotation = GetComponent<ProjectileRotation>();
+        projectileRotation = GetComponent<Ragdoll.Arena.ProjectileRotation>();
     }
 
     private void OnEnable()

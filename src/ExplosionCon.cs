@@ -153,7 +153,7 @@ public class ExplosionCon : CollisionEffectsController
                     {
                         var shooterPhotonView = (shootedUnit == null) ? null : PhotonView.Get(shootedUnit.gameObject);
                         var updateId = (shooterPhotonView == null) ? -2 : shooterPhotonView.ViewID;
-                        hdm.photonView.RPC(nameof(hdm.UpdateDamageAmountNetwork), RpcTarget.All, updateId, targetPhotonView.ViewID, effectsList.damage + extraDamage);
+                        hdm.photonView.RPC("UpdateDamageAmountNetwork", RpcTarget.All, updateId, targetPhotonView.ViewID, effectsList.damage + extraDamage);
                     }
 
                     targetPhotonView.RPC("TakeDamageNetwork", RpcTarget.All, effectsList.damage + extraDamage,

@@ -185,7 +185,7 @@ public class GunController : MonoBehaviour
             StopDisableGun();
             canBeTaken = false;
             col.enabled = false;
-            if (gp.type != CharacterType.User)
+            if (gp.type != CharacterType.Player)
                 SetUpgrades(1);
             else
                 SetUpgrades(0);
@@ -228,7 +228,7 @@ public class GunController : MonoBehaviour
 
             if (gp.type != CharacterType.Bot && gp.player.alive && time >= asset.fireRate + upgrades.Rate)
             {
-                if (PlayerGlobalSettings.Instance.ControlsType != 3 && gp.joystick != Vector2.zero || PlayerGlobalSettings.Instance.ControlsType == 3 && gp.inputManager.FirePressed() && gp.player.current.type == CharacterType.User)
+                if (PlayerGlobalSettings.Instance.ControlsType != 3 && gp.joystick != Vector2.zero || PlayerGlobalSettings.Instance.ControlsType == 3 && gp.inputManager.FirePressed() && gp.player.current.type == Ragdoll.Targets.TargetType.Player)
                 {
                     if (canShoot)
                     {
@@ -327,7 +327,7 @@ public class GunController : MonoBehaviour
     [PunRPC]
     private void Fire(Vector2 joystick, int seed)
     {
-        if (asset.shootType == GunObject.type.burst)
+        if (asset.shootType == GunObject.type.noCooldown)
         {
             Shell();
             Flash();
@@ -445,7 +445,7 @@ public class GunController : MonoBehaviour
         SetIgnoreCollision(bullet.col);
         float randomAngle = UnityEngine.Random.Range(-asset.halfSpreadAngle - upgrades.Spread / 2, asset.halfSpreadAngle + upgrades.Spread / 2);
         bullet.transform.Rotate(0f, 0f, randomAngle);
-        if (GunObject.btype.dart == asset.bulletType)
+        if (GunObject.btype.bullet == asset.bulletType)
         {
             bullet.rb.velocity = bullet.transform.right * (asset.bulletSpeed + upgrades.Distance);
         }
@@ -475,7 +475,7 @@ public class GunController : MonoBehaviour
     private void SetIgnoreCollision(Collider2D bulletCol)
     {
         Collider2D shieldCol = null;
-        if (gp.type == CharacterType.User)
+        if (gp.type == CharacterType.Player)
         {
             if (gp.player.specials != null && gp.player.specials.wwShield != null)
                 shieldCol = gp.player.specials.wwShield.col;
@@ -485,7 +485,7 @@ public class GunController : MonoBehaviour
             if (gp.bot.specials != null && gp.bot.specials.wwShield != null)
                 shieldCol = gp.bot.specials.wwShield.col;
         }
-        if (gp.type == CharacterType.User)
+        if (gp.type == CharacterType.Player)
         {
             if (gp.player.specials != null && gp.player.specials.witcherShield != null)
                 shieldCol = gp.player.specials.witcherShield.col;

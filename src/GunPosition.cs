@@ -42,7 +42,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
     internal Target user;
     internal PhotonView photonView;
     internal bool melee;
-    MeleeCon meleeCon;
+    Ragdoll.Arena.MeleeCon meleeCon;
     internal Transform otherTarget;
     internal SpecialType specialType;
     private void Start()
@@ -54,7 +54,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
 
         if (enableMelee)
         {
-            meleeCon = GetComponent<MeleeCon>();
+            meleeCon = GetComponent<Ragdoll.Arena.MeleeCon>();
 
         }
         if (type == CharacterType.Bot)
@@ -98,7 +98,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
     private void TakeGunStatistic()
     {
         if ((PhotonNetwork.IsConnected && photonView.IsMine) ||
-            !(PhotonNetwork.IsConnected) && user.type == Type.player && !player.hm.tutorial)
+            !(PhotonNetwork.IsConnected) && user.type == TargetType.Player && !player.hm.tutorial)
         {
             PlayFabStats.instance.IncrementLocalStat(StatName.takeGun, 1, true);   
         }

@@ -34,7 +34,7 @@ public class HarleyHammer : MonoBehaviour {
         startPos = transform.localPosition;
         // The shooter comes from gp.player or gp.bot depending on gp.type, so hits are credited to
         // the unit that owns this gun position.
-        if (gp.type == HealthSystem.Health.Current.Type.Player)
+        if (gp.type == CharacterType.Player)
             GetComponent<CollisionEffectsController>().shootedUnit = gp.player.current;
         else
             GetComponent<CollisionEffectsController>().shootedUnit = gp.bot.current;

@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Person;
-using UI;
 
 public class InputSelector : MonoBehaviour
 {

@@ -71,7 +71,7 @@ public class ObjectPooler : MonoBehaviour
                 {
                     if (item.hasPhotonView && PhotonNetwork.IsConnected)
                     {
-                        return;
+                        continue;
                     }
                     else
                     {
@@ -183,7 +183,7 @@ public class ObjectPooler : MonoBehaviour
                 {
                     if (item.hasPhotonView && PhotonNetwork.IsConnected)
                     {
-                        return;
+                        continue;
                     }
                     else
                     {

@@ -113,9 +113,6 @@ using UnityEngine.UI;
                 bS.anim.enabled = false;
                 bS.particles.SetActive(false);
             }
-
-            PlayerGlobalSettings.Instance.OpenedPacks.Clear();
-            PlayerGlobalSettings.Instance.SaveToDefaultPath();
         }
 
         private void BuyCoins(ButtonSetup buttons)

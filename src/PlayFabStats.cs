@@ -118,7 +118,7 @@ public class PlayFabStats : MonoBehaviour
         }
     }
 
-    public void IncrementLocalStat(StatName statistic, int increment, bool updateNow)
+    public void IncrementLocalStat(StatName statistic, int increment = 1, bool updateNow = false)
     {
         if (PlayerGlobalSettings.Instance.CustomMenu < 5)
         {

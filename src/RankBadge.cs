@@ -117,14 +117,14 @@ public class RankBadge : MonoBehaviour {
 
 	IEnumerator AppearStar (Image star) {
 		star.enabled = false;
-		yield return new WaitUntil (() => playStarAnim = true);
+		yield return new WaitUntil (() => playStarAnim == true);
 		yield return new WaitForSeconds (3f);
 		var effect = Instantiate (appearEffect);
 		effect.transform.SetParent (star.transform, false);
 	}
 
 	IEnumerator DisAppearStar (Image star) {
-		yield return new WaitUntil (() => playStarAnim = true);
+		yield return new WaitUntil (() => playStarAnim == true);
 		yield return new WaitForSeconds (3f);
 		star.enabled = false;
 		var effect = Instantiate (disappearEffect);
@@ -132,7 +132,7 @@ public class RankBadge : MonoBehaviour {
 	}
 
 	IEnumerator ChangeRank (bool up, int newRank, int newStars) {
-		yield return new WaitUntil (() => playStarAnim = true);
+		yield return new WaitUntil (() => playStarAnim == true);
 		yield return new WaitForSeconds (3f);
 		newRankEffect.SetActive (true);
 		yield return new WaitForSeconds (0.5f);

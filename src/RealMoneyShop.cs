@@ -39,6 +39,7 @@ public class RealMoneyShop : MonoBehaviour {
         GGManager.Log("RealMoneyShop BuySoulsNoAdsPremiumWeek:" + product.definition.id);
         ShopAnalytics(product);
         soulsHandler.AddSoulsAnimation((int)product.definition.payout.quantity, false);
+        BuyPremium(false);
         PlayerGlobalSettings.Instance.NoAds = true;
         PlayerGlobalSettings.Instance.SaveToDefaultPath();
     }
@@ -47,6 +48,7 @@ public class RealMoneyShop : MonoBehaviour {
         GGManager.Log("RealMoneyShop BuySoulsNoAdsPremiumMonth:" + product.definition.id);
         ShopAnalytics(product);
         soulsHandler.AddSoulsAnimation((int)product.definition.payout.quantity, false);
+        BuyPremium(true);
         PlayerGlobalSettings.Instance.NoAds = true;
         PlayerGlobalSettings.Instance.SaveToDefaultPath();
     }

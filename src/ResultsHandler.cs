@@ -548,7 +548,7 @@ public class ResultsHandler : BaseViewPresenter, IOnEventCallback
 							{
 								ServerTimeCallback(time);
 							};
-						TimeManager timeM = new TimeManager();
+						Server.Time.TimeManager timeM = new Server.Time.TimeManager();
 						timeM.ServerTime(action);
 
 					}
@@ -871,7 +871,7 @@ public class ResultsHandler : BaseViewPresenter, IOnEventCallback
 	{
 		if (PlayerGlobalSettings.Instance.Energy <= 0)
 		{
-			FindObjectOfType<BuyCoinsEnergy>().OpenEnergy();
+			FindObjectOfType<Ragdoll.Menus.BuyCoinsEnergy>().OpenEnergy();
 		}
 		else
 		{

@@ -21,7 +21,6 @@ public class SceneSelector : MonoBehaviour
     {
         if (PlayerGlobalSettings.Instance.TutorialsFinished < 2 || PlayerGlobalSettings.Instance.CustomMenu < 5)
         {
-            Directory.Delete(Application.persistentDataPath, true);
             PlayerGlobalSettings.Instance.CustomMenu=0;
             PlayerGlobalSettings.Instance.SaveToDefaultPath();
             GlobalController.instance.ClearPersistentData();

@@ -7,6 +7,7 @@ public class SetGlowShaderTexture : MonoBehaviour {
     private Image im;
 
 	void Start () {
+        im = GetComponent<Image>();
         prevTex = im.material.GetTexture("Texture2D_6C807599");
     }
 

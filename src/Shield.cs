@@ -1,7 +1,6 @@
 using ArtificialIntelligence.Events;
 using Photon.Pun;
 using Ragdoll.Boosts;
-using Ragdoll.DamageSystem;
 using Ragdoll.HealthSystem;
 using Ragdoll.Upgrades;
 using UnityEngine;
@@ -71,7 +70,7 @@ public class Shield : MonoBehaviour
     {
         EventManager.OnRaisedShield(this, health.current);
         ShieldUpgradeData shieldUpgrade;
-        if (health.current.type == PlayerType.player)
+        if (health.current.type == Ragdoll.Targets.TargetType.Player)
         {
             shieldUpgrade = UpgradesData.Instance.GetUpgradeData(type, true);
         }
@@ -92,7 +91,7 @@ public class Shield : MonoBehaviour
     void SetShieldNetwork(int id)
     {
         Health h = PhotonView.Find(id).GetComponent<Health>();
-        ShieldUpgradeData shieldUpgrade = UpgradesData.Instance.GetUpgradeData(type, GlobalController.instance.IsLocal(id));
+        ShieldUpgradeData shieldUpgrade = UpgradesData.Instance.GetUpgradeData(type, GlobalController.instance.IsLocal(PhotonView.Find(id).Owner.ActorNumber));
         GameObject shield = ObjectPooler.instance.GetPooledObject(GlobalController.instance.gameSettings.shieldEffects.GetMainEffect(x => x.type == type));
         h.SetShield(boostData, shieldUpgrade, shield, type);
         shield.transform.SetParent(h.transform);

@@ -64,13 +64,13 @@ internal class SoulsCheatButton : MonoBehaviour
     /// </summary>
     public void AddRank()
     {
-        PlayFabStats.instance?.AddRank(total: 1);
+        PlayFabStats.instance?.AddRank(1);
 
         UpdateRankText();
     }
     public void DescreaseRank()
     {
-        PlayFabStats.instance?.AddRank(total: -1);
+        PlayFabStats.instance?.AddRank(-1);
 
         UpdateRankText();
     }

@@ -260,7 +260,7 @@ public class SpecialsCon : MonoBehaviour {
         // input is switched off until the end.
         health.ChestRb().angularVelocity = 0;
         health.ChestRb().isKinematic = true;
-        if (health.current.type == HealthSystem.Health.Current.Type.Player)
+        if (health.current.type == Ragdoll.Targets.TargetType.Player)
             health.pl.inputManager.disableControls = true;
 
         Vector3 thisPos = health.ChestRb().position;
@@ -283,7 +283,7 @@ public class SpecialsCon : MonoBehaviour {
         // moves too, so the gun stays with the character.
         transform.position = newPos;
         transform.rotation = Quaternion.identity;
-        if (health.current.type == HealthSystem.Health.Current.Type.Player) {
+        if (health.current.type == Ragdoll.Targets.TargetType.Player) {
             if (health.pl.gunPos.gunRB != null)
                 health.pl.gunPos.gunRB.position = newPos;
         }
@@ -294,7 +294,7 @@ public class SpecialsCon : MonoBehaviour {
         // Physics and player input are turned back on only after the move, so the character cannot
         // act mid-teleport.
         health.ChestRb().isKinematic = false;
-        if (health.current.type == HealthSystem.Health.Current.Type.Player)
+        if (health.current.type == Ragdoll.Targets.TargetType.Player)
             health.pl.inputManager.disableControls = false;
         isRickTeleporting = false;
     }

@@ -153,7 +153,7 @@ public class WayPointPhysicsMover : MonoBehaviour
                 {
                     if (_myWaypointIndex >= myWaypoints.Count)
                     {
-                        if (mode == MoveMode.infinityLoop)
+                        if (mode == MoveMode.loop)
                         {
                             _myWaypointIndex = 0;
                         }

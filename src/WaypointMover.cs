@@ -168,7 +168,7 @@ public class WaypointMover : MonoBehaviour
                 {
                     if (_myWaypointIndex >= myWaypoints.Count)
                     {
-                        if (mode == MoveMode.infinityLoop)
+                        if (mode == MoveMode.loop)
                         {
                             _myWaypointIndex = 0;
                         }

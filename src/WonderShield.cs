@@ -1,5 +1,4 @@
 using Photon.Pun;
-using Ragdoll.Specials;
 using Ragdoll.Upgrades;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using ArtificialIntelligence.Path;
 using ArtificialIntelligence.Raycasting;
 using ArtificialIntelligence.Sight;
 using ArtificialIntelligence.Targeting;
-using GameSettings;
 using Person.Helpers;
 using Ragdoll.Boosts;
 using Ragdoll.HealthSystem;
@@ -28,7 +27,7 @@ namespace ArtificialIntelligence
     [RequireComponent(typeof(ChildCollision))]
     [RequireComponent(typeof(TargetingSystem))]
     [RequireComponent(typeof(MainCommander))]
-    [RequireComponent(typeof(MeleeCon))]
+    [RequireComponent(typeof(Ragdoll.Arena.MeleeCon))]
     [RequireComponent(typeof(BoostCounter))]
     class Bot : Health, IAnimation, IBalance, IMove, Itrampoline
     {
@@ -934,7 +933,7 @@ namespace ArtificialIntelligence
             // If target is player
             if (target.type == TargetType.Player)
             {
-                if (target.player != null &&commander.commandType == Command.GunSearch && commander.hashedGun != null && commander.hashedGun == gun)
+                if (target.player != null &&commander.commandType == Command.WeaponSearch && commander.hashedGun != null && commander.hashedGun == gun)
                 {
                     if (!commander.useCustomSetup && !commander.useCustomSecondSetup)
                         if (!IsGameStarted) return;
@@ -1032,7 +1031,7 @@ namespace ArtificialIntelligence
             // If target is player
             if (target.type == TargetType.Player)
             {
-                if (target.player != null &&commander.commandType == Command.ShieldSearch && commander.hashedFirstAidKit != null && commander.hashedFirstAidKit == firstAid)
+                if (target.player != null &&commander.commandType == Command.FirstAidKitSearch && commander.hashedFirstAidKit != null && commander.hashedFirstAidKit == firstAid)
                 {
                     if (!commander.useCustomSetup && !commander.useCustomSecondSetup)
                         if (!IsGameStarted) return;

@@ -13,7 +13,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using GiftsTransitions;
 using Ragdoll.Menu;
-using UI;
 using Project.SceneManager;
 
 namespace CustomMenu

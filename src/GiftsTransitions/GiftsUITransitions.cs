@@ -39,7 +39,7 @@ namespace GiftsTransitions
         private readonly int hashAct = Animator.StringToHash("Activate");
         private readonly int hashDeact = Animator.StringToHash("Deactivate");
         private Animator currentAnimator;
-        TimeManager timeManager = new TimeManager();
+        Server.Time.TimeManager timeManager = new Server.Time.TimeManager();
         RewardReadiness rewardReadiness = new RewardReadiness();
         RewardTimer rewardTimer = new RewardTimer();
         internal bool isRouletteActive;

@@ -7,12 +7,10 @@ using Photon.Pun;
 using UnityChan;
 using UnityEngine;
 using Ragdoll.Interfaces;
-using Ragdoll.Bullets;
 using Ragdoll.Targets;
 using Managers;
 using Ragdoll.HealthSystem;
 using Ragdoll.Boosts;
-using Ragdoll.Difficulties;
 using Utility;
 
 namespace Person

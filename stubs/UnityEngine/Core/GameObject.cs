@@ -70,7 +70,7 @@ namespace UnityEngine
 			if (type == typeof(RectTransform))
 			{
 				if (m_Transform is RectTransform rt) return rt;
-				var r = new RectTransform();
+				var r = new RectTransform { m_GameObject = this };
 				r.CopyFrom(m_Transform);
 				m_Transform.destroyed = true;
 				components[components.IndexOf(m_Transform)] = r;

@@ -154,6 +154,7 @@ namespace UnityEngine
 			ResumeCoroutines(Ready);
 			RunInvokes();
 			foreach (var mb in Live()) if (mb.started) Messages.Call(mb, mb.messages.LateUpdate);
+			FrameUpdate.Run();
 			ResumeCoroutines(y => y is WaitForEndOfFrame);
 			RunDestroys();
 			SceneManagement.SceneManager.ApplyPending();

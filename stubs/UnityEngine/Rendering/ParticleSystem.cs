@@ -54,7 +54,7 @@ namespace UnityEngine
 		public ShapeModule shape { get { return new ShapeModule(this); } }
 		public TextureSheetAnimationModule textureSheetAnimation { get { return new TextureSheetAnimationModule(this); } }
 
-		public bool isPlaying { get { return playing; } }
+		public bool isPlaying { get { return playing && gameObject.activeInHierarchy; } }
 
 		/// <summary>Play, Stop and Clear act on this system and the systems under it, as far as they are active.</summary>
 		public void Play()
