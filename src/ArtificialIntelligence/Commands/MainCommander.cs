@@ -1,5 +1,4 @@
 using Ragdoll.Targets;
-using Ragdoll.Utils;
 using Ragdoll.Boosts;
 using System;
 using System.Collections;

@@ -81,7 +81,7 @@ namespace Ragdoll.Arena
 
         private void Punch(GunPosition otherGp)
         {
-            if(otherGp.type == GunPosition.Type.Player)
+            if(otherGp.type == CharacterType.Player)
             {
                 otherGp.player.ChestRB().velocity = gp.joystick * GlobalController.instance.gameSettings.punchForce;
                 otherGp.player.AfterPunch();
@@ -198,7 +198,7 @@ namespace Ragdoll.Arena
         private void SetBuff(GunPosition otherGp)
         {
             SpecialType special = SpecialType.none;
-            if (gp.type == GunPosition.Type.Player)
+            if (gp.type == CharacterType.Player)
             {
                 if(gp.player.specials != null)
                 {
@@ -215,7 +215,7 @@ namespace Ragdoll.Arena
 
             if (special == SpecialType.PoisonIvy)
             {
-                if (otherGp.type == GunPosition.Type.Player)
+                if (otherGp.type == CharacterType.Player)
                 {
                     if(otherGp.player.poisonEffect == null)
                         otherGp.player.SetPoison(buffEffect);

@@ -167,7 +167,7 @@ namespace Ragdoll.Boosts
 
             System.Action callBack = () => { b.DjetPack(); };
             float percent = new WitcherBonusMultiplicator().HeraltBonus(b);
-            var upgrade = Ragdoll.Upgrades.UpgradesData.Instance.GetUpgradeData(Ragdoll.Upgrades.BonusType.喷气背包, true);
+            var upgrade = Ragdoll.Upgrades.UpgradesData.Instance.GetUpgradeData(Ragdoll.Upgrades.BonusType.喷气背包, false);
             b.boostCounter.CountBoost(callBack, upgradableData.jetWorkTime * percent + upgrade.Time, new System.Action(b.DjetPackEnd), hashedRectTransform.gameObject);
         }
 

@@ -117,7 +117,7 @@ namespace Ragdoll.Boosts
 
             Health health = view.GetComponent<Health>();
 
-            health.AddHealth(bdata.firstAidHp + UpgradesData.Instance.GetUpgradeData(type, GlobalController.instance.IsLocal(healthId)).HitPointAid);
+            health.AddHealth(bdata.firstAidHp + UpgradesData.Instance.GetUpgradeData(type, GlobalController.instance.IsLocal(PhotonView.Find(healthId).Owner.ActorNumber)).HitPointAid);
 
             gameObject.SetActive(false);
         }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ragdoll.Targets;
-using Ragdoll.IndicatorsSpace;
 using Person;
 using ArtificialIntelligence;
 using Ragdoll.Boosts;
@@ -92,7 +91,7 @@ namespace Ragdoll.HealthSystem
             if (SceneManager.GetActiveScene().name == "Tutorial_3.1" && health - damageTaken < 1)
             {
                 var target = current;
-                if (target != null && target.type == TargetType.Person)
+                if (target != null && target.type == TargetType.Player)
                 {
                     
                 }
@@ -339,7 +338,7 @@ namespace Ragdoll.HealthSystem
         {
             if (current != null)
             {
-                if (current.type == TargetType.Person)
+                if (current.type == TargetType.Player)
                 {
                     return pl.iBalance.chestRb;
                 }

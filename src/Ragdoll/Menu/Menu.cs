@@ -77,8 +77,8 @@ namespace Ragdoll.Menu
 			{
 				if (Application.internetReachability != NetworkReachability.NotReachable)
 				{
-					yield return new WaitWhile(() => !new TimeManager().IsLoginIn());
-					new TimeManager().ServerTime(callback);
+					yield return new WaitWhile(() => !new Server.Time.TimeManager().IsLoginIn());
+					new Server.Time.TimeManager().ServerTime(callback);
 				}
 				else
 				{
@@ -147,7 +147,7 @@ namespace Ragdoll.Menu
 			return storeHandler.isActive;
 		}
 
-		TimeManager timeManager = new TimeManager();
+		Server.Time.TimeManager timeManager = new Server.Time.TimeManager();
 
 		public void EveryDayBonus()
 		{

@@ -30,13 +30,13 @@ namespace Ragdoll.Roulette
         private Animator anim;
         private GameObject character;
 
-        internal void SetCharacter(CharacterStore.HeroType typeToViz)
+        internal void SetCharacter(UnityEngine.UI.Extensions.CharacterStore.HeroType typeToViz)
         {
             SetCharacterGO(typeToViz, chars.Find(a => a.heroType == typeToViz).character);
 
         }
 
-        private void SetCharacterGO(CharacterStore.HeroType typeToViz, GameObject go)
+        private void SetCharacterGO(UnityEngine.UI.Extensions.CharacterStore.HeroType typeToViz, GameObject go)
         {
             var temp = Instantiate(go, Vector3.zero, Quaternion.identity, parent.transform);
 

@@ -11,7 +11,7 @@ namespace Ragdoll.Upgrades
         public AnimationCurve scaleCurve;
         public float scaleAnimTime;
 
-        [SerializeField] internal BuyCoinsEnergy energyBanner;
+        [SerializeField] internal Ragdoll.Menus.BuyCoinsEnergy energyBanner;
         [SerializeField] internal RealMoneyShop shop;
 
         public SLayout menuS;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace SOLID.Daily
 {
     // Проверяет соответствует ли данное значение требуемому времени.
-    class DailyRewardChecker : TimeManager
+    class DailyRewardChecker : SOLID.Managers.TimeManager
     {
         internal bool IsDailyRewardReady(Button button, ulong lastGiftTime, float minutes)
         {

@@ -1,6 +1,6 @@
 using SOLID.Daily.Path;
 using UnityEngine;
-using static DailyReward;
+using DailyReward;
 
 namespace SOLID.Daily
 {

@@ -25,7 +25,7 @@ namespace Server.Time
                     {
                         callback(result.Time);
                         serverConnectionResult = true;
-                        MonoDebug.LogBlue("Response from PlayFab Server was received successfully at: " + result.Time, showDebug: true);
+                        MonoDebug.LogBlue("Response from PlayFab Server was received successfully at: " + result.Time, ShowDebug: true);
 
                     }
                     else
@@ -34,7 +34,7 @@ namespace Server.Time
                         // and the callback is not invoked.
                         PlayFabLogin.instance?.Login();
                         serverConnectionResult = false;
-                        MonoDebug.LogError("No PlayFabLogin, check connection or wait until PlayFabLogin finished!", showDebug: true);
+                        MonoDebug.LogError("No PlayFabLogin, check connection or wait until PlayFabLogin finished!", ShowDebug: true);
                     }
                 }, null);
 
@@ -43,7 +43,7 @@ namespace Server.Time
             else
             {
                 PlayFabLogin.instance?.Login();
-                MonoDebug.LogError("No PlayFabLogin, check connection or wait until PlayFabLogin finished!", showDebug: true);
+                MonoDebug.LogError("No PlayFabLogin, check connection or wait until PlayFabLogin finished!", ShowDebug: true);
                 return false;
             }
         }

@@ -2,7 +2,7 @@ using SOLID.Daily.Banner.Skin;
 using SOLID.Daily.Gifts;
 using UnityEngine;
 using UnityEngine.UI;
-using static DailyReward;
+using DailyReward;
 
 namespace SOLID.Daily.Banner
 {

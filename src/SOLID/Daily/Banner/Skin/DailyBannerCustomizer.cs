@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static DailyReward;
+using DailyReward;
 
 namespace SOLID.Daily.Banner.Skin
 {

@@ -231,8 +231,8 @@ namespace UnityEngine.UI.Extensions.CharacterStore
                 storeData.CharacterName = "龙妈";
                 storeData.forInstagram = false;
             }
-            if (!File.Exists(PathManager.GetCharacterPath() + data.GetName() + ".json"))
-                if (data != null)
+            if (data != null)
+                if (!File.Exists(PathManager.GetCharacterPath() + data.GetName() + ".json"))
                 {
                     data = LoadManager.SaveCharacterData(data);
                     return;
@@ -644,7 +644,7 @@ namespace UnityEngine.UI.Extensions.CharacterStore
             AudioManager.instance.PlayOneShotUiMixer(AudioManager.instance.audioFiles.startGameClick);
             if (PlayerGlobalSettings.Instance.Energy <= 0)
             {
-                FindObjectOfType<BuyCoinsEnergy>().OpenEnergy();
+                FindObjectOfType<Ragdoll.Menus.BuyCoinsEnergy>().OpenEnergy();
                 return;
             }
             if (index == 2)
