@@ -705,4 +705,21 @@ using Ragdoll.Menu;
             System.IO.File.WriteAllText(path, serialized);
         }
 
+        // Rows furthest on first and the finished ones last; a tie goes by achievement index.
+        private void SortAchievements()
+        {
+            achList.Sort((a, b) =>
+            {
+                int done = a.currentInfo.t3claimed.CompareTo(b.currentInfo.t3claimed);
+                if (done != 0) return done;
+                int percent = b.GetPercent().CompareTo(a.GetPercent());
+                return percent != 0 ? percent : a.currentInfo.index.CompareTo(b.currentInfo.index);
+            });
+
+            for (int i = 0; i < achList.Count; i++)
+            {
+                achList[i].transform.SetSiblingIndex(i);
+            }
+        }
+
     }

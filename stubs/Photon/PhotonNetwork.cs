@@ -30,8 +30,9 @@ namespace Photon.Pun
 		{
 			state = State.Disconnected; room = null; levelLoad = null; unreachableTime = 0f; lastViewSubId = 0;
 			targets.Clear(); incoming.Clear(); views.Clear(); handler = null;
-			LocalPlayer.ActorNumber = -1;
-			IsMessageQueueRunning = true;
+			LocalPlayer.ActorNumber = -1; LocalPlayer.NickName = "";
+			AutomaticallySyncScene = false; GameVersion = null; UseRpcMonoBehaviourCache = false; KeepAliveInBackground = 60f;
+			SendRate = 30; SerializationRate = 10; IsMessageQueueRunning = true;
 		}
 
 		public static bool AutomaticallySyncScene { get; set; }
@@ -156,12 +157,17 @@ namespace Photon.Pun
 		{
 			var prefab = Resources.Load<GameObject>(prefabName);
 			if (prefab == null) { Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder."); return null; }
+			// As PUN does, the copy wakes only after its views have their IDs and owner.
+			bool wasActive = prefab.activeSelf;
+			prefab.SetActive(false);
 			var go = UnityEngine.Object.Instantiate(prefab, position, rotation);
+			prefab.SetActive(wasActive);
 			foreach (var view in go.GetComponentsInChildren<PhotonView>(true))
 			{
 				view.ownerActorNr = owner;
 				view.ViewID = AllocateViewID(owner);
 			}
+			go.SetActive(wasActive);
 			return go;
 		}
 

@@ -43,8 +43,9 @@ namespace Photon.Pun
 		/// <summary>This machine's objects and the scene's (the one player is their master client).</summary>
 		public bool IsMine => ownerActorNr == 0 || ownerActorNr == PhotonNetwork.LocalPlayer.ActorNumber;
 
-		public static PhotonView Get(Component component) { return component.GetComponentInParent<PhotonView>(); }
-		public static PhotonView Get(GameObject gameObj) { return gameObj.GetComponentInParent<PhotonView>(); }
+		/// <summary>The view on the object itself, else on its nearest parent, as PUN finds it.</summary>
+		public static PhotonView Get(Component component) { return Get(component.gameObject); }
+		public static PhotonView Get(GameObject gameObj) { return gameObj.GetComponent<PhotonView>() ?? gameObj.GetComponentInParent<PhotonView>(); }
 
 		public static PhotonView Find(int viewID)
 		{

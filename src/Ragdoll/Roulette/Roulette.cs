@@ -1,6 +1,5 @@
 using System.Collections;
 using GiftsTransitions;
-using Loot;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;

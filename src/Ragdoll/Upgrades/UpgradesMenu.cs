@@ -351,6 +351,19 @@ namespace Ragdoll.Upgrades
             fillMeter.fillAmount = level / levelToEndTier;
         }
 
+        void SetUpgradingImages(WeaponUpgradeSetting setting)
+        {
+            int currentLevel = UpgradesData.Instance.GetUpgradeData(setting.type).currentTier;
+            WeaponUpgradeTier dataToShow = upgradeSettings.GetTierData(setting.type, currentLevel);
+            for (int i = 0; i < dataToShow.fields.Count; ++i)
+            {
+                upgradeFields[i].image.sprite = upgradeSettings.GetTypeImage(dataToShow.fields[i].field);
+                upgradeFields[i].amount.text = setting.GetShopUpgradeValue(dataToShow.fields[i].field, currentLevel).newValue.ToString();
+                upgradeFields[i].progressBar.fillAmount = setting.GetShopUpgradeValue(dataToShow.fields[i].field, currentLevel).progress;
+                upgradeFields[i].desc.text = upgradeSettings.GetTypeDesc(dataToShow.fields[i].field);
+                upgradeFields[i].image.transform.parent.gameObject.SetActive(true);
+            }
+        }
         void SetUpgradingImages(BonusUpgradeSetting setting)
         {
             int currentLevel = UpgradesData.Instance.GetUpgradeData(setting.type).currentTier;

@@ -58,7 +58,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "body", "enemyBody", "playerBody", "Teleport", "SecurityPoint", "NodeTrigger", "Gun", "Ground", "Obstacle" };
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Ground", "Obstacle", "Gun", "Teleport", "SecurityPoint", "Bullet", "EnemyBullet", "Pickup", "Trap", "NodeTrigger", "", "", "RouletteCell", "", "", "", "", "", "", "", "", "playerBody", "enemyBody", "body" };
 		int m_Mask;
 		public int value { get { return m_Mask; } set { m_Mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }

@@ -50,13 +50,18 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 
-	/// <summary>The Android bridge: a Java class is looked up among the registered .NET bridge classes
-	/// (AndroidJavaClass.Register), whose static methods of the same name are called.</summary>
+	/// <summary>Names the Java class that a stand-in class plays on the Android bridge.</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AndroidJavaClassName : Attribute { public readonly string name; public AndroidJavaClassName(string name) { this.name = name; } }
+
+	/// <summary>The Android bridge: a Java class is looked up among the stand-in classes marked with
+	/// AndroidJavaClassName, whose static methods of the same name are called.</summary>
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		static readonly Dictionary<string, Type> bridges = new Dictionary<string, Type>();
+		static readonly Dictionary<string, Type> bridges = typeof(AndroidJavaClass).Assembly.GetTypes()
+			.Where(t => t.IsDefined(typeof(AndroidJavaClassName), false))
+			.ToDictionary(t => t.GetCustomAttribute<AndroidJavaClassName>().name);
 		readonly Type type;
-		public static void Register(string className, Type bridge) { bridges[className] = bridge; }
 		public AndroidJavaClass(string className) : base(null) { bridges.TryGetValue(className, out type); }
 
 		MethodInfo Method(string name, object[] args)

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return m_Parent ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale; } }
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.FromToRotation(Vector3.forward, value); } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

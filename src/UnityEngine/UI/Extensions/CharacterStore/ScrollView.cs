@@ -10,6 +10,7 @@ namespace UnityEngine.UI.Extensions.CharacterStore
         // このスクロールビューにのみ追加されているのでSerializeFieldで受け取っている
         // 他のスクロールビューでも使う場合は依存を外してあげれば良い
         [SerializeField] ScrollPositionController scrollPositionController;
+        [SerializeField] CellMaker maker;
 
         protected void OnEnable()
         {

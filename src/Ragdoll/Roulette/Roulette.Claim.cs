@@ -1,0 +1,15 @@
+namespace Ragdoll.Roulette
+{
+	public partial class Roulette
+	{
+		/// <summary>
+		/// The prize banner's claim buttons: closes the banner and gives the prize, twice over for
+		/// the ×2 button.
+		/// </summary>
+		private void Claim(Item item, bool isDouble = false)
+		{
+			CloseBanner(prizeBanner);
+			GetPrize(item, isDouble);
+		}
+	}
+}

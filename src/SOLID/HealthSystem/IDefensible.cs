@@ -1,0 +1,9 @@
+namespace SOLID.HealthSystem
+{
+    /// <summary>
+    /// Marks a defence such as the SOLID Shield.
+    /// </summary>
+    interface IDefensible
+    {
+    }
+}

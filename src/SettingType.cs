@@ -1,0 +1,9 @@
+/*
+ * The switches of the settings menu.
+ */
+public enum SettingType
+{
+    music,
+    sound,
+    vibro
+}
