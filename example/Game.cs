@@ -15,6 +15,7 @@ namespace Example
 			Resources.Clear();
 			Scenes.Register();
 			SceneManager.LoadNow(0);
+			PlayerLoop.RunFrame();
 		}
 
 		public static Collider2D FindCollider(string name)

@@ -1,4 +1,5 @@
-// The game's scenes, built in code from the game's own classes (the engine's scene files are not written).
+// The game's scenes, built in code from the game's own classes (the engine's scene files are not written),
+// registered by build index and name.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -6,9 +7,26 @@ namespace Example
 {
 	public static class Scenes
 	{
+		public static readonly string[] Levels = { "Level 1", "Level 2", "Level 3", "Arena 1" };
+
 		public static void Register()
 		{
-			SceneManager.AddScene("Boot", () => { new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }; });
+			SceneManager.AddScene("Boot", BootScene.Build);
+			SceneManager.AddScene("Menu", () => Camera());
+			SceneManager.AddScene("Load", () => Camera());
+			SceneManager.AddScene("Tutorial 1", () => Camera());
+			SceneManager.AddScene("Tutorial 2", () => Camera());
+			SceneManager.AddScene("Tutorial_3.1", () => Camera());
+			SceneManager.AddScene("Tutorial_3.2", () => Camera());
+			SceneManager.AddScene("MultiReset", () => Camera());
+			foreach (var level in Levels) SceneManager.AddScene(level, () => Camera());
+		}
+
+		public static Camera Camera()
+		{
+			var cam = Build.Go("Main Camera").AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			return cam;
 		}
 	}
 }

@@ -58,8 +58,8 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Ground", "Obstacle", "Gun", "Teleport", "SecurityPoint", "Bullet", "EnemyBullet", "Pickup", "Trap", "NodeTrigger", "", "", "RouletteCell", "", "", "", "", "", "", "", "", "playerBody", "enemyBody", "body" };
-		int m_Mask;
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Ground", "Obstacle", "Gun", "Teleport", "SecurityPoint", "Bullet", "EnemyBullet", "SecondBullet", "SecondEnemyBullet", "NodeTrigger", "TurretBullet", "Shield", "RouletteCell", "Pickup", "Trap", "", "", "", "", "", "secondEnemyBody", "playerBody", "enemyBody", "body" };
+		[SerializeField] int m_Mask;
 		public int value { get { return m_Mask; } set { m_Mask = value; } }
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }

@@ -1,0 +1,48 @@
+// Build index 0: the boot scene with SceneSelector, the consent popup (GDPR), SelectorEnabler and the
+// controllers that survive scene changes.
+using AnalyticsModule;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+	public static class BootScene
+	{
+		public static void Build()
+		{
+			Scenes.Camera();
+			var global = Example.Build.Add<GlobalController>("GlobalController");
+			global.gameSettings = GameAssets.Settings();
+			global.achievements = Example.Build.Asset<AchievementListData>("AchievementListData");
+			global.achievements.images = Example.Build.Asset<AchievementImages>("AchievementImages");
+			global.achievements.rankData = Example.Build.Asset<RankData>("RankData");
+			global.dailyQuest = Example.Build.Asset<DailyQuestList>("DailyQuestList");
+			global.publish = ScriptableObject.CreateInstance<PublishReferences>();
+			global.screenshot = global.gameObject.AddComponent<Screenshot>();
+			global.notifications = global.gameObject.AddComponent<NotificationWrapper>();
+
+			GGManager.GetInstance();
+			var audio = Example.Build.Add<AudioManager>("AudioManager");
+			audio.audioFiles = Example.Build.Asset<AudioFiles>("AudioFiles");
+			var analytics = Example.Build.Add<AnalyticsModuleManager>("AnalyticsModuleManager");
+			analytics.devToDev = analytics.gameObject.AddComponent<DevToDevController>();
+			analytics.facebook = analytics.gameObject.AddComponent<FacebookController>();
+			Example.Build.Add<Ragdoll.Roulette.RouletteModManager>("RouletteModManager");
+
+			var canvas = Example.Build.Canvas("Canvas");
+			var loading = Example.Build.Text("Loading", canvas.transform, "Loading...");
+			loading.gameObject.SetActive(false);
+			var popup = Example.Build.Go("ConsentPopup", canvas.transform, typeof(RectTransform));
+			Example.Build.Text("ConsentText", popup.transform, "We use your data to show ads and improve the game. Do you agree?");
+			var gdpr = popup.transform.parent.gameObject.AddComponent<GDPR>();
+			gdpr.popup = popup;
+			gdpr.acceptButton = Example.Build.Button("Accept", popup.transform);
+
+			var selector = Example.Build.Add<SceneSelector>("SceneSelector");
+			selector.gdpr = gdpr;
+			var enabler = selector.gameObject.AddComponent<SelectorEnabler>();
+			enabler.selector = selector;
+			Example.Build.Set(enabler, "objects", new[] { loading.gameObject });
+		}
+	}
+}
