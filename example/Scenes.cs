@@ -12,14 +12,14 @@ namespace Example
 		public static void Register()
 		{
 			SceneManager.AddScene("Boot", BootScene.Build);
-			SceneManager.AddScene("Menu", () => Camera());
+			SceneManager.AddScene("Menu", MenuScene.Build);
 			SceneManager.AddScene("Load", () => Camera());
 			SceneManager.AddScene("Tutorial 1", () => Camera());
 			SceneManager.AddScene("Tutorial 2", () => Camera());
 			SceneManager.AddScene("Tutorial_3.1", () => Camera());
 			SceneManager.AddScene("Tutorial_3.2", () => Camera());
 			SceneManager.AddScene("MultiReset", () => Camera());
-			foreach (var level in Levels) SceneManager.AddScene(level, () => Camera());
+			foreach (var level in Levels) SceneManager.AddScene(level, () => LevelScene.Build(level));
 		}
 
 		public static Camera Camera()

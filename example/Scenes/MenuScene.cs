@@ -1,0 +1,35 @@
+// The "Menu" scene: one canvas whose parts are put together by the builders below, in this order.
+using UnityEngine;
+
+namespace Example
+{
+	public static class MenuScene
+	{
+		public static void Build()
+		{
+			Scenes.Camera();
+			var canvas = Example.Build.Canvas("Canvas");
+			MenuCore.Build(canvas.transform);
+			MenuDaily.Build(canvas.transform);
+			MenuProgress.Build(canvas.transform);
+		}
+	}
+
+	/// <summary>Currencies, shops, the menu's buttons and panels, settings, the character store (J3–J12).</summary>
+	public static partial class MenuCore
+	{
+		public static void Build(Transform canvas) { }
+	}
+
+	/// <summary>Daily reward, roulette, reminders (J13–J15).</summary>
+	public static partial class MenuDaily
+	{
+		public static void Build(Transform canvas) { }
+	}
+
+	/// <summary>Upgrades, achievements, daily quests, rank (J16–J19).</summary>
+	public static partial class MenuProgress
+	{
+		public static void Build(Transform canvas) { }
+	}
+}
