@@ -14,6 +14,7 @@ namespace Example
 			SceneManager.ClearScenes();
 			Resources.Clear();
 			Scenes.Register();
+			Prefabs.Register();
 			SceneManager.LoadNow(0);
 			PlayerLoop.RunFrame();
 		}
@@ -24,8 +25,13 @@ namespace Example
 				?? GameObject.Find(name)?.GetComponentInChildren<Collider2D>();
 		}
 
+		/// <summary>The host's move (left) and aim (right): the touch joysticks of the scene point that way.</summary>
 		public static void SetJoystick(bool left, Vector2 direction)
 		{
+			if (left)
+				foreach (var j in Object.FindObjectsOfType<LeftJoystick>()) j.SetInputDirection(direction);
+			else
+				foreach (var j in Object.FindObjectsOfType<RightJoystick>()) j.SetInputDirection(direction);
 		}
 	}
 }

@@ -13,6 +13,7 @@ namespace Example
 			s.botLevels = Build.Asset<BotLevels>("BotLevels");
 			s.pvpLevels = Build.Asset<LevelPack>("PvpLevels");
 			s.upgradeSettings = Build.Asset<UpgradeSettings>("UpgradeSettings");
+			Prefabs.Settings(s);
 			return s;
 		}
 	}

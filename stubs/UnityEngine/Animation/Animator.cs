@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's Animator, RuntimeAnimatorController, AnimationClip, AnimatorStateInfo and
 // AnimatorClipInfo (Unity is not available here): parameters are kept by name hash, and the current
-// state's normalized time runs with game time, the animator's speed and its clip's length. There is no
-// state machine: triggers and bools are only stored, and the state changes only by Play.
+// state's normalized time runs with game time, the animator's speed and its clip's length; the clip's
+// animation events call the method of that name on the animator's object as their time is passed (on the
+// clip's first pass only). There is no state machine: triggers and bools are only stored, and the state
+// changes only by Play.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +12,8 @@ namespace UnityEngine
 	{
 		/// <summary>Seconds of one pass of the clip (Unity reads it from the clip's curves).</summary>
 		internal float m_Length = 1f;
+		/// <summary>Animation events: the time in the clip and the method the event calls.</summary>
+		internal readonly List<(float time, string function)> m_Events = new List<(float, string)>();
 		public float length { get { return m_Length; } }
 	}
 
@@ -104,7 +108,12 @@ namespace UnityEngine
 		internal void Advance(float deltaTime)
 		{
 			var clip = CurrentClip();
-			if (clip != null && clip.length > 0f) normalizedTime += deltaTime * m_Speed / clip.length;
+			if (clip == null || clip.length <= 0f) return;
+			float from = normalizedTime * clip.length;
+			normalizedTime += deltaTime * m_Speed / clip.length;
+			foreach (var e in clip.m_Events.ToArray())
+				if (e.time >= from && e.time < normalizedTime * clip.length && isActiveAndEnabled)
+					gameObject.SendMessage(e.function, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }
