@@ -30,7 +30,19 @@ public class Emotes : MonoBehaviour {
 
     internal PhotonView photonView;
 
-    void Start () {
+    System.Collections.IEnumerator Start () {
+        photonView = PhotonView.Get(this);
+        leftRend = emoteLeft.GetComponent<SpriteRenderer>();
+        rightRend = emoteRight.GetComponent<SpriteRenderer>();
+        iconLeft = emoteLeft.GetComponent<EmoteIcon>();
+        iconRight = emoteRight.GetComponent<EmoteIcon>();
+        centerStartY = center.position.y;
+        downStartY = down.position.y;
+        for (int i = 0; i < buttons.Length; i++)
+            AddButton(buttons[i], i);
+        yield return new WaitUntil(() => Person.Player.LocalPlayerInstance != null);
+        SetLocalPlayer(Person.Player.LocalPlayerInstance.transform);
+        UpdatePlayers();
     }
 
     public void OpenAll()

@@ -38,11 +38,35 @@ namespace Example
 			gdpr.popup = popup;
 			gdpr.acceptButton = Example.Build.Button("Accept", popup.transform);
 
+			Offers();
+
 			var selector = Example.Build.Add<SceneSelector>("SceneSelector");
 			selector.gdpr = gdpr;
 			var enabler = selector.gameObject.AddComponent<SelectorEnabler>();
 			enabler.selector = selector;
 			Example.Build.Set(enabler, "objects", new[] { loading.gameObject });
+		}
+
+		/// <summary>The post-match offers (CustomOffer), on their own canvas that survives scene loads.</summary>
+		static void Offers()
+		{
+			var canvas = Example.Build.Canvas("OfferCanvas");
+			var offer = canvas.gameObject.AddComponent<Ragdoll.Offers.CustomOffer>();
+			offer.current = canvas;
+			Ragdoll.Offers.OfferProperty Banner(string name, string accept, string decline, string text)
+			{
+				var banner = Example.Build.Go(name, canvas.transform, typeof(RectTransform));
+				return new Ragdoll.Offers.OfferProperty
+				{
+					banner = banner,
+					accept = Example.Build.Button(accept, banner.transform),
+					decline = Example.Build.Button(decline, banner.transform),
+					text = Example.Build.Text(name + "Text", banner.transform, text),
+				};
+			}
+			offer.moreChanceProperty = Banner("MoreChanceBanner", "MoreChanceWatch", "MoreChanceDecline", "One more chance? Watch a video to get your health back.");
+			offer.rateGameProperty = Banner("RateBanner", "RateYes", "RateNo", "Do you like the game? Rate it!");
+			offer.characterRentProperty = Banner("RentBanner", "RentWatch", "RentDecline", "");
 		}
 	}
 }

@@ -148,6 +148,7 @@ namespace Example
 		{
 			rh.emotesCanvas = B.Canvas("EmotesCanvas");
 			var canvas = rh.emotesCanvas.transform;
+			canvas.gameObject.AddComponent<Photon.Pun.PhotonView>();
 			var emotes = canvas.gameObject.AddComponent<Emotes>();
 			emotes.animTime = 0.2f;
 			emotes.height = 100f;
@@ -276,12 +277,14 @@ namespace Example
 			rh.chestOpenButton = Button("OpenChest", chest, rh.ChestOpen);
 			rh.addCoins = Prefabs.Particles(B.Go("AddCoins", chest), playOnAwake: false);
 
-			rh.timeChecker = B.Go("Energy", canvas, typeof(RectTransform)).AddComponent<EnergyHandler>();
-			rh.timeChecker.energyText = B.Text("EnergyCount", rh.timeChecker.transform);
-			rh.timeChecker.timerText = B.Text("EnergyTimer", rh.timeChecker.transform);
-			rh.timeChecker.noInternet = B.Text("NoInternet", rh.timeChecker.transform, "no internet").gameObject;
+			// Flee and the energy shop find the energy counter while the results are still hidden.
+			rh.timeChecker = rh.settingsCanvas.gameObject.AddComponent<EnergyHandler>();
+			var energy = B.Go("Energy", canvas, typeof(RectTransform)).transform;
+			rh.timeChecker.energyText = B.Text("EnergyCount", energy);
+			rh.timeChecker.timerText = B.Text("EnergyTimer", energy);
+			rh.timeChecker.noInternet = B.Text("NoInternet", energy, "no internet").gameObject;
 			rh.timeChecker.noInternet.SetActive(false);
-			rh.timeChecker.addEnergyEffect = Prefabs.Particles(B.Go("EnergyEffect", rh.timeChecker.transform), playOnAwake: false);
+			rh.timeChecker.addEnergyEffect = Prefabs.Particles(B.Go("EnergyEffect", energy), playOnAwake: false);
 			EnergyBanner(canvas);
 			rh.rankBadge = Rank(canvas);
 			rh.achievements = NewAchievements(canvas, rh.slidePanel);
