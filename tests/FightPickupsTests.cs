@@ -44,6 +44,7 @@ namespace Tests
 		[InlineData("Witcher")]
 		[InlineData("Rick")]
 		[InlineData("PoisonIvy")]
+		[InlineData("HarleyQueen")]
 		public void TheHeroesSpecialsWork(string hero)
 		{
 			StartLevel(hero: hero);
@@ -76,6 +77,14 @@ namespace Tests
 					Assert.Equal(85f, Enemy.health);
 					Run("wait 6");
 					Assert.Equal(65f, Enemy.health);
+					break;
+				case "HarleyQueen": // above a head she throws her hammer
+					Enemy.commander.StopAllCoroutines();
+					Enemy.StopAllCoroutines();
+					Enemy.ChestRB().velocity = Vector2.zero;
+					Me.transform.position = Enemy.transform.Find("Head").position + Vector3.up * 1.5f;
+					Run("wait 0.1", "hit HarleyHammer " + Enemy.name);
+					Assert.Equal(80f, Enemy.health);
 					break;
 			}
 			Assert.Equal(errors, Debug.errorCount);

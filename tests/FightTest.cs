@@ -51,10 +51,12 @@ namespace Tests
 		internal static Player Me { get { return Player.LocalPlayerInstance.GetComponent<Player>(); } }
 		internal static Bot Enemy { get { return Object.FindObjectOfType<Bot>(); } }
 
-		/// <summary>The bot takes the gun and fires it to the left, at the player.</summary>
+		/// <summary>The bot takes the gun and fires it to the left, at the player, its own aim stopped.</summary>
 		protected void EnemyShoots(string gun = "MachineGun")
 		{
 			Run("touch " + gun + " " + Enemy.name);
+			Enemy.commander.StopAllCoroutines();
+			Enemy.StopAllCoroutines();
 			Enemy.gunPos.BotJoystick(Vector2.left);
 			Run("wait 0.2");
 		}

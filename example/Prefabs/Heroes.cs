@@ -125,7 +125,8 @@ namespace Example
 			var fore = Child(side + "Forearm", root, new Vector2(x, -0.1f), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(HingeJoint2D), typeof(DistanceJoint2D));
 			var elbow = fore.GetComponent<HingeJoint2D>();
 			elbow.connectedBody = upper.GetComponent<Rigidbody2D>();
-			var fist = Child(side + "Knuckle", fore, new Vector2(0f, -0.4f), typeof(Rigidbody2D), typeof(CircleCollider2D));
+			var fist = Child(side + "Knuckle", fore, new Vector2(0f, -0.4f), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HingeJoint2D));
+			fist.GetComponent<HingeJoint2D>().connectedBody = fore.GetComponent<Rigidbody2D>();
 			fist.GetComponent<CircleCollider2D>().radius = 0.2f;
 			var knuckle = fist.AddComponent<Knuckle>();
 			knuckle.punchCollider = fist.GetComponent<CircleCollider2D>();

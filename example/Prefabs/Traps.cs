@@ -1,5 +1,6 @@
 // The traps and obstacles of the levels: saw, thorns and bomb (NonBulletCon/ExplosionCon), the gun turret
 // with its floor button, the trampoline, the explosive barrel and the crate; and the sudden death's bomb rain.
+using System.Linq;
 using Ragdoll.Obstacle;
 using UnityEngine;
 
@@ -7,7 +8,8 @@ namespace Example
 {
 	public static partial class Prefabs
 	{
-		internal static readonly string[] PooledTraps = { "FallingBomb", "BarrelExplosion", "TurretBullet", "BombRain" };
+		internal static readonly string[] PooledTraps = { "FallingBomb", "BarrelExplosion", "BombRain" };
+		internal static readonly string[] TrapBullets = { "TurretBullet", "TurretLaser" };
 
 		static void Traps()
 		{
@@ -75,6 +77,54 @@ namespace Example
 				button.offSprite = Build.Blank<Sprite>();
 				turret.buttons = new[] { button };
 				turret.moveWhilePressed = false;
+			});
+			Resources.AddPrefab("Axe", go =>
+			{
+				var axe = go.AddComponent<AxeRotator>();
+				axe.toRotate = Child("Blade", go, new Vector2(0f, 4f)).transform;
+				Trap(axe.toRotate.gameObject, "AxeImpact", 20f, TrapsType.Saw, 0.5f).nonBulletImpactForce = 15f;
+				axe.toRotate.gameObject.AddComponent<CircleCollider2D>().radius = 1f;
+				// Swings left and right, a swing a curve unit, for as long as a fight lasts.
+				axe.curve = new AnimationCurve(Enumerable.Range(0, 200).Select(i => new Keyframe(i * 0.5f, i % 2 == 0 ? 1f : -1f)).ToArray());
+				axe.timeMod = 0.5f;
+				axe.angleMod = 80f;
+				axe.deltaY = 2f;
+			});
+			Resources.AddPrefab("TurretLaser", go =>
+			{
+				go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+				go.AddComponent<CollisionEffectsController>().effectsList = Impact("TurretLaserImpact", 10f, DamagebleType.Turret, WeaponType.激光枪);
+				go.GetComponent<CollisionEffectsController>().damageCooldown = 0.5f;
+				var line = Build.Blanks(go.AddComponent<Ragdoll.Guns.Laser.LaserLine>());
+				Build.Set(line, "line", go.GetComponent<LineRenderer>());
+				Build.Set(line, "col", go.GetComponent<EdgeCollider2D>());
+				Build.Set(line, "system", Particles(Child("Sparks", go, Vector2.zero), loop: true));
+				Build.Set(line, "thickMat", new[] { Build.Blank<Material>() });
+				Build.Set(line, "rayLenght", 20f);
+				Build.Set(line, "maxSegmentLenght", 2f);
+				Build.Set(line, "layersToHit", (LayerMask)(768 | -268435456));
+			});
+			Resources.AddPrefab("LaserTurret", go =>
+			{
+				go.layer = LayerMask.NameToLayer("Obstacle");
+				go.AddComponent<SpriteRenderer>().sprite = Build.Blank<Sprite>();
+				var turret = go.AddComponent<Ragdoll.Guns.Laser.LaserTurret>();
+				Build.Set(turret, "timeShooting", 2f);
+				Build.Set(turret, "timeRest", 3f);
+				Build.Set(turret, "lineForce", 10f);
+				Build.Set(turret, "bulletPrefab", Get<CollisionEffectsController>("TurretLaser"));
+				Build.Set(turret, "shootPoint", Child("ShootPoint", go, new Vector2(0f, 0.5f)).transform);
+			});
+			Resources.AddPrefab("MovingPlatform", go =>
+			{
+				var mover = go.AddComponent<WaypointMover>();
+				mover.platform = Child("Board", go, Vector2.zero, typeof(BoxCollider2D));
+				mover.platform.layer = LayerMask.NameToLayer("Ground");
+				mover.platform.GetComponent<BoxCollider2D>().size = new Vector2(4f, 0.5f);
+				mover.myWaypoints = new System.Collections.Generic.List<Transform> { Child("From", go, Vector2.zero).transform, Child("To", go, new Vector2(0f, 5f)).transform };
+				mover.mode = MoveMode.pingPong;
+				mover.moveSpeed = 2f;
+				mover.buttons = new OnOffButton[0];
 			});
 			Resources.AddPrefab("Trampoline", go =>
 			{

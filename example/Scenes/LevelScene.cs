@@ -21,8 +21,8 @@ namespace Example
 		{
 			new[] { new[] { "MachineGun", "AcidGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns" } },
 			new[] { new[] { "LaserGun", "GrenadeLauncher" }, new[] { "MirrorShield", "JetBoost", "AntiGravity" }, new[] { "Saw", "GunTurret", "Trampoline" } },
-			new[] { new[] { "CrabGun", "DragonGun" }, new[] { "LightningShield", "SpinesShield", "AmoebaBoost" }, new[] { "Barrel", "Crate", "Saw" } },
-			new[] { new[] { "MachineGun", "LaserGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns" } },
+			new[] { new[] { "CrabGun", "DragonGun" }, new[] { "LightningShield", "SpinesShield", "AmoebaBoost" }, new[] { "Barrel", "Crate", "Axe" } },
+			new[] { new[] { "MachineGun", "LaserGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns", "LaserTurret", "MovingPlatform" } },
 		};
 
 		public static void Build(string name)
@@ -39,7 +39,7 @@ namespace Example
 			pool.pooledObjectParent = pool.BulletParent = pool.transform;
 			pool.itemsToPool = Prefabs.PooledEffects.Concat(Prefabs.PooledTraps).Concat(Prefabs.GunNames).Append("SuperAmoeba")
 				.Select(n => new ObjectPoolItem { pooledObject = Prefabs.Get(n), pooledAmount = 3, isEffect = !Prefabs.GunNames.Contains(n) }).ToList();
-			Example.Build.Set(pool, "BulletsToPool", new[] { "AcidBullet", "MachineGunBullet", "LaserLine", "CrabBullet", "DragonBullet", "Grenade", "TurretBullet" }
+			Example.Build.Set(pool, "BulletsToPool", new[] { "AcidBullet", "MachineGunBullet", "LaserLine", "CrabBullet", "DragonBullet", "Grenade" }.Concat(Prefabs.TrapBullets)
 				.Select(n => new BulletsPoolItem { pooledBullet = Prefabs.Get<CollisionEffectsController>(n), pooledAmount = 10 }).ToList());
 
 			var game = Example.Build.Go("GameManager", null, typeof(PhotonView));

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's 2D physics (Unity is not available here): bodies are not simulated beyond velocity.
-// Joints and effectors keep their settings; nothing holds bodies together or pushes them.
+// Joints and effectors keep their settings; a joint only carries its body along with the body it connects
+// (Physics2D.Simulate), and nothing pushes them.
 namespace UnityEngine
 {
 	public struct JointAngleLimits2D { public float min, max; }

@@ -22,24 +22,40 @@ namespace UnityEngine
 
 		/// <summary>One fixed step: every awake body of an active object moves by its velocity (see Rigidbody2D.Step).
 		/// New poses are worked out first and written parents first, so a body moved under a moving parent body
-		/// ends where its own velocity takes it, as each body keeps its own world pose in Unity.</summary>
+		/// ends where its own velocity takes it, as each body keeps its own world pose in Unity. An enabled joint
+		/// holds its body to the body it connects: the body also makes that body's move, along the chain of joints
+		/// (a ragdoll moves as one until its joints break; the joints' anchors, limits and springs are not solved).</summary>
 		public static void Simulate(float step)
 		{
 			bodies.RemoveAll(b => b == null);
 			var moves = new List<(int depth, Rigidbody2D body, Vector3 pos, Quaternion rot)>();
+			var shift = new Dictionary<Rigidbody2D, Vector3>();
 			foreach (var b in bodies.ToArray())
 			{
 				if (!b.gameObject.activeInHierarchy || !b.Step(step, out Vector3 pos, out Quaternion rot)) continue;
 				int depth = 0;
 				for (Transform t = b.transform.parent; t != null; t = t.parent) depth++;
 				moves.Add((depth, b, pos, rot));
+				shift[b] = pos - b.transform.position;
 			}
+			var held = new Dictionary<Rigidbody2D, Vector3>();
 			foreach (var m in moves.OrderBy(m => m.depth))
 			{
 				if (m.body == null) continue;
-				m.body.transform.position = m.pos;
+				m.body.transform.position = m.pos + Held(m.body, shift, held, 0);
 				m.body.transform.rotation = m.rot;
 			}
+		}
+
+		/// <summary>The move this step of the body that the body's first enabled joint connects it to.</summary>
+		static Vector3 Held(Rigidbody2D body, Dictionary<Rigidbody2D, Vector3> shift, Dictionary<Rigidbody2D, Vector3> held, int depth)
+		{
+			var joint = body.GetComponents<Joint2D>().FirstOrDefault(j => j.enabled && j.connectedBody != null && j.connectedBody != body);
+			if (joint == null || depth > 16) return Vector3.zero;
+			var to = joint.connectedBody;
+			if (!held.TryGetValue(to, out var move))
+				held[to] = move = (shift.TryGetValue(to, out var own) ? own : Vector3.zero) + Held(to, shift, held, depth + 1);
+			return move;
 		}
 
 		static IEnumerable<Collider2D> Live(int layerMask)
