@@ -98,6 +98,7 @@ namespace Tests
 			Assert.False(bot.Alive());
 			Assert.Contains("text Right1HP: 0", Screen());
 			Run("wait 0.2");
+			Assert.True(Time.timeScale < 1f); // slow motion
 			Assert.Contains(bot.GetComponentsInChildren<HingeJoint2D>(), j => !j.enabled);
 			Assert.Equal(1, PlayerGlobalSettings.Instance.matchData[1]);
 			Assert.True(Object.FindObjectOfType<ResultsHandler>().gameOver);

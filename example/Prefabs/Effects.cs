@@ -36,6 +36,7 @@ namespace Example
 				icon.images = new[] { Build.Image("IconImage", go.transform) };
 				icon.text = Build.Text("AchievementName", go.transform);
 			});
+			Resources.AddPrefab("Packs", Packs);
 			Resources.AddPrefab("AquaShield", go => Particles(go, 1f, ParticleSystemStopAction.Disable, true));
 			Resources.AddPrefab("WonderShield", go =>
 			{
@@ -65,6 +66,29 @@ namespace Example
 				go.AddComponent<CircleCollider2D>().radius = 1.5f;
 			});
 			ShieldEffect<SpinesShield>("SpinesShieldEffect", go => go.AddComponent<CapsuleCollider2D>().isTrigger = true);
+		}
+
+		/// <summary>The starter and master pack offers the results may open (ResultsHandler.Packs).</summary>
+		static void Packs(GameObject go)
+		{
+			go.AddComponent<RectTransform>();
+			go.AddComponent<Canvas>();
+			var packs = go.AddComponent<PackTransition>();
+			Pack Offer(string name, PackType type)
+			{
+				var pack = Build.Go(name, go.transform, typeof(RectTransform)).AddComponent<Pack>();
+				pack.type = type;
+				pack.banner = Build.Go(name + "Banner", pack.transform, typeof(RectTransform));
+				Build.Button("Close" + name, pack.banner.transform, pack.Close);
+				pack.banner.SetActive(false);
+				return pack;
+			}
+			packs.starter = Offer("StarterPack", PackType.Starter);
+			packs.master = Offer("MasterPack", PackType.Master);
+			packs.starterButton = Build.Button("StarterPackButton", go.transform);
+			packs.masterButton = Build.Button("MasterPackButton", go.transform);
+			packs.starterButton.gameObject.SetActive(false);
+			packs.masterButton.gameObject.SetActive(false);
 		}
 
 		/// <summary>Two digits, each a particle system showing a frame of the digit sheet.</summary>

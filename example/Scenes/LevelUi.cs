@@ -36,6 +36,7 @@ namespace Example
 			rh.manAnimCon = B.Blank<RuntimeAnimatorController>();
 			rh.winUI = B.Blanks(new UISetup { aura = Prefabs.Get("WinAura") });
 			rh.loseUI = B.Blanks(new UISetup { aura = Prefabs.Get("LoseAura") });
+			rh.Packs = Prefabs.Get("Packs");
 
 			Input(mm, rh);
 			var settings = Settings(rh);
