@@ -29,16 +29,16 @@ namespace UnityEngine
 		/// <summary>Host: the touches of this frame.</summary>
 		public static Touch[] touchList = new Touch[0];
 
-		/// <summary>Host: holds a key for that much game time (from the next frame on).</summary>
+		/// <summary>Host: holds a key for that many seconds of real time, as a finger does (from the next frame on).</summary>
 		public static void HoldKey(KeyCode key, float seconds)
 		{
 			if (!held.ContainsKey(key)) downFrame[key] = Time.frameCount + 1;
-			held[key] = Time.time + seconds;
+			held[key] = Time.unscaledTime + seconds;
 		}
 		static void Refresh()
 		{
 			foreach (var k in held.Keys.ToArray())
-				if (Time.time >= held[k]) { held.Remove(k); upFrame[k] = Time.frameCount; }
+				if (Time.unscaledTime >= held[k]) { held.Remove(k); upFrame[k] = Time.frameCount; }
 		}
 		public static bool GetKey(KeyCode key) { Refresh(); return held.ContainsKey(key) && Time.frameCount >= downFrame[key]; }
 		public static bool GetKeyDown(KeyCode key) { Refresh(); return held.ContainsKey(key) && downFrame[key] == Time.frameCount; }
