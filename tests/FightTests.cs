@@ -1,28 +1,117 @@
 // J23 fight set-up, J24 controls, J25 guns, J26 melee, J27 damage and death; the rules of damage with
-// shields and specials, one more chance, death once and pooling.
+// shields and specials, one more chance, death once and pooling; and the base of the fight tests.
 using System.Linq;
 using ArtificialIntelligence;
 using Managers;
+using Person;
 using Ragdoll.Settings;
 using Ragdoll.Targets;
 using Ragdoll.Upgrades;
+using UnityEngine.UI.Extensions.CharacterStore;
+using UnityEngine.UI.Extensions.Managers;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+	public abstract class FightTest : GameTest
+	{
+		/// <summary>Errors logged before the level loaded; a test ends with no more than these.</summary>
+		protected int errors;
+
+		/// <summary>The countdown before the fight starts ("startSpawn"), and a little more.</summary>
+		protected const string Countdown = "wait 3.5";
+
+		/// <summary>Loads the level with that many bots of the given hero, the player playing the given hero.</summary>
+		protected void StartLevel(string level = "Level 1", int bots = 1, string hero = null, string bot = "Man")
+		{
+			FinishedTutorialsSave();
+			Start();
+			if (hero != null) Select(hero);
+			var opponent = ScriptableObject.CreateInstance<BotOjbect>();
+			opponent.currentBot = ScriptableObject.CreateInstance<CharacterObject>();
+			opponent.currentBot.characterType = Hero(bot);
+			LoadManager.Save(opponent, "Bot", PathManager.GetBotPath());
+			Run("wait 2");
+			StaticSettings.IsThisGameThisBot = true;
+			StaticSettings.botCount = bots;
+			errors = Debug.errorCount;
+			UnityEngine.SceneManagement.SceneManager.LoadScene(level);
+			Run("wait 0.1");
+		}
+
+		public override void Dispose()
+		{
+			StaticSettings.IsThisGameThisBot = StaticSettings.IsGameStarted = false;
+			base.Dispose();
+		}
+
+		static HeroType Hero(string name) { return (HeroType)System.Enum.Parse(typeof(HeroType), name); }
+
+		/// <summary>Unlocks and selects the hero, as the character store does.</summary>
+		protected static void Select(string hero)
+		{
+			var data = ScriptableObject.CreateInstance<CharacterObject>();
+			data.characterType = Hero(hero);
+			data = LoadManager.Load(data, hero, PathManager.GetCharacterPath());
+			data.isUnlocked = data.isSelected = true;
+			LoadManager.SaveCharacterData(data);
+		}
+
+		internal static Player Me { get { return Player.LocalPlayerInstance.GetComponent<Player>(); } }
+		internal static Bot Enemy { get { return Object.FindObjectOfType<Bot>(); } }
+
+		/// <summary>The bot takes the gun and fires it to the left, at the player, its own aim stopped.</summary>
+		protected void EnemyShoots(string gun = "MachineGun")
+		{
+			Run("touch " + gun + " " + Enemy.name);
+			Enemy.commander.StopAllCoroutines();
+			Enemy.StopAllCoroutines();
+			Enemy.gunPos.BotJoystick(Vector2.left);
+			Run("wait 0.2");
+		}
+
+		/// <summary>Takes the machine gun and shoots the bot until it dies.</summary>
+		protected void WinRound()
+		{
+			var bot = Enemy;
+			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2");
+			for (int i = 0; i < 40 && bot.health > 0; i++) Run("hit MachineGunBullet(Clone) " + bot.name, "wait 0.1");
+			Run("aim 0 0", "wait 7");
+		}
+
+		/// <summary>The bot shoots the player dead; the offer of one more chance is declined.</summary>
+		protected void LoseRound()
+		{
+			Run(Countdown);
+			EnemyShoots();
+			for (int i = 0; i < 40 && Me.health > 0; i++)
+				Run("hit MachineGunBullet(Clone) Man(Clone)", "wait 0.1", "click MoreChanceDecline");
+			Run("wait 7");
+		}
+
+		protected static int Active(string name)
+		{
+			return Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
+		}
+	}
+
 	public class FightTests : FightTest
 	{
-		[Fact]
-		public void ALevelSpawnsThePlayerTheBotsAndTheHudAndTheFightStartsAfterTheCountdown()
+		[Theory]
+		[InlineData("Level 1", 1)]
+		[InlineData("Level 2", 3)]
+		[InlineData("Level 3", 2)]
+		[InlineData("Arena 1", 1)]
+		public void ALevelSpawnsThePlayerTheBotsAndTheHudAndTheFightStartsAfterTheCountdown(string level, int count)
 		{
-			StartLevel("Level 2", bots: 3);
+			StartLevel(level, bots: count);
 			Assert.Equal("Man(Clone)", Me.name);
-			var bots = Object.FindObjectsOfType<Bot>();
-			Assert.Equal(new[] { 30, 28, 29 }, bots.Select(b => b.gameObject.layer).OrderByDescending(l => l == 30).ThenBy(l => l));
+			var layers = Object.FindObjectsOfType<Bot>().Select(b => b.gameObject.layer).ToArray();
+			Assert.Equal(new[] { 30, 28, 29 }.Take(count).OrderBy(l => l), layers.OrderBy(l => l));
 			var screen = Screen();
 			Assert.Contains("text Counter: 3", screen);
-			Assert.Contains("text Right3HP: 100", screen);
+			Assert.Contains("text Right" + count + "HP: 100", screen);
 			Assert.False(StaticSettings.IsGameStarted);
 			Run(Countdown);
 			Assert.True(StaticSettings.IsGameStarted);
