@@ -13,7 +13,7 @@ namespace Example
 		{
 			SceneManager.AddScene("Boot", BootScene.Build);
 			SceneManager.AddScene("Menu", MenuScene.Build);
-			SceneManager.AddScene("Load", () => Camera());
+			SceneManager.AddScene("Load", LoadScene.Build);
 			SceneManager.AddScene("Tutorial 1", () => Camera());
 			SceneManager.AddScene("Tutorial 2", () => Camera());
 			SceneManager.AddScene("Tutorial_3.1", () => Camera());

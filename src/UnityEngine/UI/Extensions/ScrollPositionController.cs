@@ -1,8 +1,8 @@
 /*
  * Holds the scroll position of a FancyScrollView, in data items. Setting it reports the new
- * position to the view (OnUpdatePosition) first, so the cells are placed and filled, and then the
- * index of the item now in focus to every listener (OnIndexChange). The position stays within the
- * data.
+ * position to the view (OnUpdatePosition) at once, so the cells are placed and filled, and the
+ * index of the item now in focus to every listener (OnIndexChange) on the next Update, once the
+ * scroll has settled. The position stays within the data.
  */
 using System;
 using UnityEngine;
@@ -15,6 +15,7 @@ namespace UnityEngine.UI.Extensions
         public event Action<float> OnUpdatePosition;
 
         int dataCount;
+        int? settledIndex;
 
         public void SetDataCount(int dataCount)
         {
@@ -32,6 +33,17 @@ namespace UnityEngine.UI.Extensions
             {
                 OnUpdatePosition(index);
             }
+            settledIndex = index;
+        }
+
+        void Update()
+        {
+            if (settledIndex == null)
+            {
+                return;
+            }
+            int index = settledIndex.Value;
+            settledIndex = null;
             if (OnIndexChange != null)
             {
                 OnIndexChange(index);
