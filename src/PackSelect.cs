@@ -75,7 +75,7 @@ using UnityEngine.UI;
 
         private void SetPrice(GameObject go, int price)
         {
-            go.GetComponentInChildren<Text>().text = price.ToString();
+            go.GetComponentInChildren<Text>(true).text = price.ToString();
         }
 
         public void ShowPanel()

@@ -77,7 +77,7 @@ namespace Example
 				var character = B.Add<Character>(data.GetName(), characters);
 				character.storeData = storeData;
 				character.data = data;
-				character.current = Off(Ui(data.GetName(), models.transform));
+				character.current = Off(Ui(data.GetName() + "Model", models.transform));
 				B.Set(character, "lockedSprite", B.Blank<Sprite>());
 				B.Set(character, "unlockedSprite", B.Blank<Sprite>());
 				B.Set(character, "coins", coins);
