@@ -13,6 +13,7 @@ using B = Example.Build;
 
 namespace Example
 {
+	/// <summary>Currencies, shops, the menu's buttons and panels, settings, the character store (J3–J12).</summary>
 	public static partial class MenuCore
 	{
 		public static void Build(Transform canvas)

@@ -15,11 +15,6 @@ namespace Example
 		}
 	}
 
-	/// <summary>Currencies, shops, the menu's buttons and panels, settings, the character store (J3–J12).</summary>
-	public static partial class MenuCore
-	{
-	}
-
 	/// <summary>Daily reward, roulette, reminders (J13–J15).</summary>
 	public static partial class MenuDaily
 	{

@@ -65,14 +65,7 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindAll(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T)).Cast<T>().ToArray(); }
-		/// <summary>As Unity, the array's element type is the type asked for (callers cast it: `as GameObject[]`).</summary>
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var found = FindAll(type).ToArray();
-			var result = Array.CreateInstance(type, found.Length);
-			Array.Copy(found, result, found.Length);
-			return (Object[])result;
-		}
+		public static Object[] FindObjectsOfType(Type type) { var found = FindAll(type).ToArray(); var typed = (Object[])Array.CreateInstance(type, found.Length); found.CopyTo(typed, 0); return typed; }
 
 		static IEnumerable<Object> FindAll(Type type)
 		{
