@@ -49,8 +49,8 @@ namespace Tests
 			Assert.NotNull(canvas.GetComponentInChildren<GameSettingsMenu>(true));
 			Run("wait 5");
 			var screen = Screen();
-			Assert.Contains("text CoinsText: 500", screen);
-			Assert.Contains("text EnergyText: 5", screen);
+			Assert.Contains("text Coins: 500", screen);
+			Assert.Contains("text Energy: 5", screen);
 			Assert.Equal(errors, Debug.errorCount);
 		}
 
@@ -59,12 +59,12 @@ namespace Tests
 		{
 			StartInMenu(", \"energy\": 0");
 			Run("click EnergyButton", "wait 1", "click BuyEnergyCoins", "wait 1");
-			Assert.Contains("text CoinsText: 300", Screen());
+			Assert.Contains("text Coins: 300", Screen());
 			Assert.False(BankIsOpen());
 			Find<CoinsHandler>().AddCoinsAnimation(-301);
 			Run("wait 1");
 			Assert.True(BankIsOpen());
-			Assert.Contains("text CoinsText: 300", Screen());
+			Assert.Contains("text Coins: 300", Screen());
 			Restart();
 			Assert.Equal(300, Saved.Points);
 		}
@@ -76,9 +76,9 @@ namespace Tests
 			var coins = Find<CoinsHandler>();
 			coins.AddCoinsAnimation(100);
 			Run("wait 0.1");
-			Assert.DoesNotContain("text CoinsText: 600", Screen());
+			Assert.DoesNotContain("text Coins: 600", Screen());
 			Run("wait 1");
-			Assert.Contains("text CoinsText: 600", Screen());
+			Assert.Contains("text Coins: 600", Screen());
 			coins.AddCoins(-600);
 			Assert.Equal(0, Saved.Points);
 			coins.AddCoins(-1);
@@ -98,8 +98,8 @@ namespace Tests
 			Find<SoulsHandler>().AddSoulsAnimation(30);
 			Run("wait 1", "click BuyEnergySouls", "wait 1");
 			var screen = Screen();
-			Assert.Contains("text SoulsText: 10", screen);
-			Assert.Contains("text EnergyText: 5", screen);
+			Assert.Contains("text Souls: 10", screen);
+			Assert.Contains("text Energy: 5", screen);
 			Restart();
 			Assert.Equal(10, Saved.Souls);
 		}
@@ -113,7 +113,7 @@ namespace Tests
 			{
 				StaticSettings.UseCheatForTest = true;
 				Run("wait 0.1", "click CheatButton", "click CheatAddSouls", "wait 1");
-				Assert.Contains("text SoulsText: 200", Screen());
+				Assert.Contains("text Souls: 200", Screen());
 				int stars = Find<PlayFabStats>().dataAsset.rankStars;
 				Run("click CheatRankUp");
 				Assert.Equal(stars + 1, Find<PlayFabStats>().dataAsset.rankStars);
@@ -129,7 +129,7 @@ namespace Tests
 			Assert.Equal("Menu", Scene());
 			Assert.Contains("button BuyEnergyVideo", Screen());
 			Run("click BuyEnergyVideo", "wait 1", "click BuyEnergyCoins", "wait 1");
-			Assert.Contains("text EnergyText: 3", Screen());
+			Assert.Contains("text Energy: 3", Screen());
 			Run("click BuyEnergySouls", "wait 1", "click BuyEnergySouls", "wait 1");
 			Assert.Equal(5, Saved.Energy);
 			Assert.Equal(80, Saved.Souls);
@@ -142,11 +142,11 @@ namespace Tests
 			Saved.TimeEnergy = DateTime.Now.AddMinutes(-25);
 			Run("wait 0.1");
 			var screen = Screen();
-			Assert.Contains("text EnergyText: 4", screen);
+			Assert.Contains("text Energy: 4", screen);
 			Assert.Contains("text EnergyTimer: 04:5", screen);
 			Saved.TimeEnergy = DateTime.Now.AddHours(-5);
 			Run("wait 0.1");
-			Assert.Contains("text EnergyText: 5", Screen());
+			Assert.Contains("text Energy: 5", Screen());
 			Assert.Equal(DateTime.MaxValue, Saved.TimeEnergy);
 			Find<EnergyHandler>().SetFleeEnergy();
 			Assert.Equal(4, Saved.Energy);
@@ -159,7 +159,7 @@ namespace Tests
 			StartInMenu(", \"points\": 1200");
 			Run("click LevelPacksButton", "wait 1", "click AsiaBuyCoins", "click CityBuyCoins", "wait 1");
 			var screen = Screen();
-			Assert.Contains("text CoinsText: 200", screen);
+			Assert.Contains("text Coins: 200", screen);
 			Assert.Contains("button AsiaSelect", screen);
 			Assert.Contains("button CityBuyCoins", screen);
 			Run("click AsiaSelect", "click PacksClose", "wait 1", "click LevelPacksButton", "wait 1");
@@ -219,7 +219,7 @@ namespace Tests
 			Saved.CustomMenu = 1;
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
 			Run("wait 1");
-			Assert.DoesNotContain("text EnergyText", Screen());
+			Assert.DoesNotContain("text Energy", Screen());
 			Find<CustomMenu.CustomMenuManager>().Claim();
 			Run("wait 1");
 			Assert.Equal(2, Saved.CustomMenu);
@@ -257,14 +257,14 @@ namespace Tests
 		public void J9_SettingsTogglesAndTheControlLayoutAreSaved()
 		{
 			StartInMenu();
-			Run("click SettingsButton", "wait 1", "click MusicButton", "click VibroButton", "click ControlsFloat", "click SettingsClose", "wait 1");
+			Run("click Settings", "wait 1", "click MusicButton", "click VibroButton", "click ControlsFloat", "click SettingsClose", "wait 1");
 			Assert.DoesNotContain("button MusicButton", Screen());
 			Restart();
 			Assert.False(Saved.Music);
 			Assert.True(Saved.Sound);
 			Assert.False(Saved.Vibro);
 			Assert.Equal((int)InputType.floatJoysticks, Saved.ControlsType);
-			Run("wait 3", "click SettingsButton", "wait 1", "click MusicButton");
+			Run("wait 3", "click Settings", "wait 1", "click MusicButton");
 			Assert.True(Saved.Music);
 		}
 

@@ -20,14 +20,14 @@ namespace Example
 		{
 			var top = Ui("TopBar", canvas);
 			var coins = B.Add<CoinsHandler>("CoinsHandler", top.transform);
-			coins.coinsText = B.Text("CoinsText", coins.transform, "0");
+			coins.coinsText = B.Text("Coins", coins.transform, "0");
 			coins.plateAddCoinsEffect = Particles("CoinsEffect", coins.transform);
 			var souls = B.Add<SoulsHandler>("SoulsHandler", top.transform);
-			souls.soulsText = B.Text("SoulsText", souls.transform, "0");
+			souls.soulsText = B.Text("Souls", souls.transform, "0");
 			souls.plateAddSoulsEffect = Particles("SoulsEffect", souls.transform);
 			var energyHolder = Ui("EnergyHolder", top.transform);
 			var energy = energyHolder.AddComponent<EnergyHandler>();
-			energy.energyText = B.Text("EnergyText", energyHolder.transform, "0");
+			energy.energyText = B.Text("Energy", energyHolder.transform, "0");
 			energy.timerText = B.Text("EnergyTimer", energyHolder.transform);
 			energy.addEnergyEffect = Particles("EnergyEffect", energyHolder.transform);
 			energy.onUpdate = true;
@@ -62,11 +62,11 @@ namespace Example
 			var settingsMenu = B.Add<GameSettingsMenu>("GameSettingsMenu", canvas);
 			settingsMenu.gameObject.AddComponent<UIPooler>().itemsToPool = new System.Collections.Generic.List<UIPoolItem>();
 			var side = Ui("SideButtons", canvas);
-			var settingsButton = SideButton("SettingsButton", side, settingsMenu.OpenSettings);
-			var questsButton = SideButton("QuestsButton", side, settingsMenu.OpenQuests);
-			var achButton = SideButton("AchievementsButton", side, settingsMenu.OpenAchievements);
-			settingsMenu.questRedButton = B.Image("QuestsRedDot", questsButton.transform).gameObject;
-			settingsMenu.redButton = B.Image("AchievementsRedDot", achButton.transform).gameObject;
+			var settingsButton = SideButton("Settings", side, settingsMenu.OpenSettings);
+			var questsButton = SideButton("Quests", side, settingsMenu.OpenQuests);
+			var achButton = SideButton("Achievements", side, settingsMenu.OpenAchievements);
+			settingsMenu.questRedButton = B.Image("QuestsNew", questsButton.transform).gameObject;
+			settingsMenu.redButton = B.Image("AchievementsNew", achButton.transform).gameObject;
 			settingsMenu.questButton = questsButton.GetComponent<Button>();
 			settingsMenu.achButton = achButton.GetComponent<Button>();
 			settingsMenu.buttonsToHide = new[] { settingsButton, questsButton, achButton };
@@ -260,11 +260,11 @@ namespace Example
 			menu.scroll = Ui("AchievementsScroll", menu.achievementsBanner.transform).AddComponent<ScrollRect>();
 			menu.achPanelsParent = (RectTransform)Ui("AchievementsContent", menu.scroll.transform).transform;
 			menu.scroll.content = menu.achPanelsParent;
-			B.Button("AchievementsClose", menu.achievementsBanner.transform, menu.CloseAchievements);
+			B.Button("AchievementsBack", menu.achievementsBanner.transform, menu.CloseAchievements);
 			menu.questsBaner = Panel("QuestsBanner", menu.transform);
-			B.Text("QuestsTitle", menu.questsBaner.transform, "quests");
+			B.Text("QuestsTitle", menu.questsBaner.transform, "daily quests");
 			menu.questPanelParent = Ui("QuestsContent", menu.questsBaner.transform).transform;
-			B.Button("QuestsClose", menu.questsBaner.transform, menu.CloseQuests);
+			B.Button("QuestsBack", menu.questsBaner.transform, menu.CloseQuests);
 
 			menu.noInternetBanner = Panel("NoInternet", menu.transform);
 			menu.noInternetBanner.gameObject.AddComponent<Image>();
