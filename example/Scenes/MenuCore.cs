@@ -3,6 +3,7 @@
 // play buttons and side buttons, the menu tutorial (CustomMenuManager), the settings (GameSettingsMenu,
 // GameSettings) with the empty achievements and quests banners that MenuProgress fills, the fader,
 // the PlayFab log-in and statistics, and the character store (MenuCoreStore.cs).
+using System.Collections.Generic;
 using CustomMenu;
 using Ragdoll.Menu;
 using Ragdoll.Menus;
@@ -60,7 +61,7 @@ namespace Example
 			B.Add<PlayFabStats>("PlayFabStats", canvas);
 
 			var settingsMenu = B.Add<GameSettingsMenu>("GameSettingsMenu", canvas);
-			settingsMenu.gameObject.AddComponent<UIPooler>().itemsToPool = new System.Collections.Generic.List<UIPoolItem>();
+			settingsMenu.gameObject.AddComponent<UIPooler>().itemsToPool = new List<UIPoolItem>();
 			var side = Ui("SideButtons", canvas);
 			var settingsButton = SideButton("Settings", side, settingsMenu.OpenSettings);
 			var questsButton = SideButton("Quests", side, settingsMenu.OpenQuests);
@@ -73,7 +74,7 @@ namespace Example
 			settingsMenu.hideAnimTime = 0.3f;
 			settingsMenu.widthOffset = 20f;
 			settingsMenu.scaleAnimTime = 0.2f;
-			Settings(canvas, settingsMenu);
+			Settings(settingsMenu);
 			B.Set(menu, "Settings", Side(settingsButton));
 			B.Set(menu, "Quests", Side(questsButton));
 			B.Set(menu, "Achievements", Side(achButton));
@@ -90,9 +91,9 @@ namespace Example
 
 			var tutorial = B.Add<CustomMenuManager>("CustomMenuManager", canvas);
 			B.Set(tutorial, "blocker", Off(B.Image("TutorialBlocker", canvas).gameObject));
-			B.Set(tutorial, "buttonsForRerwards", new System.Collections.Generic.List<Button> { bot, friend, coop, packsButton, shopButton,
+			B.Set(tutorial, "buttonsForRerwards", new List<Button> { bot, friend, coop, packsButton, shopButton,
 				settingsButton.GetComponent<Button>(), questsButton.GetComponent<Button>(), achButton.GetComponent<Button>() });
-			B.Set(tutorial, "buttonsForShop", new System.Collections.Generic.List<Button> { store.back.GetComponent<Button>(), store.characters.buttonsSouls });
+			B.Set(tutorial, "buttonsForShop", new List<Button> { store.back.GetComponent<Button>(), store.characters.buttonsSouls });
 			B.Set(tutorial, "ShopBlocker", Off(B.Image("ShopTutorialBlocker", store.holder.transform).gameObject));
 			B.Set(tutorial, "ArrowBonus", Off(B.Image("ArrowBonus", canvas).gameObject));
 			B.Set(tutorial, "arrowSMBuyAndPlay", Off(B.Image("ArrowBuyAndPlay", store.holder.transform).gameObject));
@@ -126,7 +127,7 @@ namespace Example
 			shop.animTime = 0.3f;
 			shop.panelS = Panel("ShopPanel", shop.transform);
 			B.Text("ShopTitle", shop.panelS.transform, "Shop");
-			var buy = new System.Collections.Generic.List<IAPButton>();
+			var buy = new List<IAPButton>();
 			void Product(string id, System.Action<Product> grant)
 			{
 				var b = B.Button("Buy" + id, shop.panelS.transform).gameObject.AddComponent<IAPButton>();
@@ -221,7 +222,7 @@ namespace Example
 			offers.gameObject.AddComponent<PackEnabler>().packs = new[] { offers.starter, offers.master };
 		}
 
-		static void Settings(Transform canvas, GameSettingsMenu menu)
+		static void Settings(GameSettingsMenu menu)
 		{
 			menu.blocker = Panel("Blocker", menu.transform);
 			menu.blocker.gameObject.AddComponent<Image>();
