@@ -39,7 +39,8 @@ public class LavaNativeAdButtonCustomization : MonoBehaviour
         if (download)
         {
 
-            string host = "ftp://203.0.113.10/";
+            // PROMO_FTP_HOST points the buttons at an FTP server on this machine; without it the host sets download off.
+            string host = System.Environment.GetEnvironmentVariable("PROMO_FTP_HOST") ?? "ftp://203.0.113.10/";
             string user = "app_user";
             string pass = "FTP_PASSWORD_PLACEHOLDER";
             FTP ftp = new FTP(host, user, pass);

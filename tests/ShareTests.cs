@@ -1,0 +1,88 @@
+// J35 Analytics and sharing: the devtodev counters, SocialShare's Facebook post and share sheet with the promo
+// image copied once from the streaming assets, and the screenshot that the results screen saves to share.
+using System.IO;
+using System.Linq;
+using DevToDev.Analytics;
+using Example;
+using Facebook.Unity;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+using Xunit;
+
+namespace Tests
+{
+	public class ShareTests : GameTest
+	{
+		SocialShare StartWithShare()
+		{
+			FinishedTutorialsSave();
+			Start();
+			var facebook = AnalyticsModuleManager.instance.facebook;
+			var share = facebook.share ? facebook.share : Promo.Share(facebook); // until the boot scene builds it
+			Run("wait 0.1");
+			return share;
+		}
+
+		string CopiedPromo => Path.Combine(SaveFolder, "Promo", "Promo.jpg");
+
+		[Fact]
+		public void SharesPostTheLinkAndThePromoImageAndTheCountersCount()
+		{
+			var share = StartWithShare();
+			Assert.True(Analytics.SessionStarted);
+			share.PostToFacebook();
+			Assert.Equal("https://play.google.com/store/apps/details?id=" + Application.identifier, FB.SharedLinks.Last().ToString());
+			share.PostOnInstagram();
+			var sheet = NPBinding.Sharing.Shown.Last();
+			Assert.Equal("Play with me!", sheet.Text);
+			Assert.Equal(CopiedPromo, Path.GetFullPath(sheet.ImagePath));
+			Assert.Equal(File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "Promo.jpg")), File.ReadAllBytes(CopiedPromo));
+
+			var devToDev = AnalyticsModuleManager.instance.devToDev;
+			long Counter(string name) => Analytics.ActiveUser.Data.TryGetValue(name, out var v) ? v : 0;
+			long wins = Counter("Wins PvE (Battles)"), coins = Counter("Coins");
+			devToDev.IncrementPveWins();
+			devToDev.IncrementPveWins();
+			devToDev.IncrementCoins(250);
+			Assert.Equal(wins + 2, Counter("Wins PvE (Battles)"));
+			Assert.Equal(coins + 250, Counter("Coins"));
+		}
+
+		[Fact]
+		public void TheSecondShareReusesTheCopiedImage()
+		{
+			var share = StartWithShare();
+			share.PostOnInstagram();
+			File.WriteAllBytes(CopiedPromo, new byte[] { 1, 2, 3 });
+			share.PostOnInstagram();
+			Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(CopiedPromo));
+			Assert.Equal(CopiedPromo, Path.GetFullPath(NPBinding.Sharing.Shown.Last().ImagePath));
+		}
+
+		[Fact]
+		public void TheResultsShareSavesTheGameOverScreenshotOnceStoragePermissionIsGiven()
+		{
+			StartWithShare();
+			var screenshot = GlobalController.instance.screenshot;
+			screenshot.TakeScreenshot();
+			Run("wait 0.2");
+			var shot = screenshot.GetScreenshot();
+			Assert.NotNull(shot);
+			screenshot.TakeScreenshot();
+			Run("wait 0.2");
+			Assert.Same(shot, screenshot.GetScreenshot());
+			screenshot.Take25Effects();
+			Run("wait 0.2");
+			Assert.NotSame(shot, screenshot.GetGameplayScreen());
+
+			var results = new GameObject("Results");
+			results.SetActive(false);
+			var handler = results.AddComponent<ResultsHandler>();
+			int saved = NPBinding.MediaLibrary.Saved.Count;
+			handler.Share(); // asks for the storage permission first
+			handler.Share();
+			Assert.InRange(NPBinding.MediaLibrary.Saved.Count, saved + 1, saved + 2);
+			Assert.Same(shot, NPBinding.MediaLibrary.Saved.Last());
+		}
+	}
+}
