@@ -13,6 +13,7 @@ namespace Example
 			string line;
 			while ((line = Console.In.ReadLine()) != null)
 				if (!host.Execute(line)) break;
+			UnityEngine.PlayerLoop.Reset();
 			return 0;
 		}
 	}

@@ -12,6 +12,7 @@ namespace Example
 		{
 			Scenes.Camera();
 			var global = Example.Build.Add<GlobalController>("GlobalController");
+			global.useAds = true;
 			global.gameSettings = GameAssets.Settings();
 			global.achievements = Example.Build.Asset<AchievementListData>("AchievementListData");
 			global.achievements.images = Example.Build.Asset<AchievementImages>("AchievementImages");
@@ -27,6 +28,7 @@ namespace Example
 			var analytics = Example.Build.Add<AnalyticsModuleManager>("AnalyticsModuleManager");
 			analytics.devToDev = analytics.gameObject.AddComponent<DevToDevController>();
 			analytics.facebook = analytics.gameObject.AddComponent<FacebookController>();
+			Promo.Share(analytics.facebook);
 			Example.Build.Add<Ragdoll.Roulette.RouletteModManager>("RouletteModManager");
 
 			var canvas = Example.Build.Canvas("Canvas");

@@ -12,6 +12,7 @@ namespace Example
 			MenuCore.Build(canvas.transform);
 			MenuDaily.Build(canvas.transform);
 			MenuProgress.Build(canvas.transform);
+			Promo.Build(canvas.transform);
 		}
 	}
 
