@@ -26,10 +26,4 @@ namespace Example
 	{
 		public static void Build(Transform canvas) { }
 	}
-
-	/// <summary>Upgrades, achievements, daily quests, rank (J16–J19).</summary>
-	public static partial class MenuProgress
-	{
-		public static void Build(Transform canvas) { }
-	}
 }

@@ -68,7 +68,6 @@ namespace UnityEngine
 			{
 				if (!child) continue;
 				var c = CopyTree(child.gameObject, map);
-				GameObject.all.Remove(c);
 				c.sceneHandle = 0;
 				c.transform.m_Parent = go.transform;
 				go.transform.children.Add(c.transform);
