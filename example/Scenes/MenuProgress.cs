@@ -85,8 +85,8 @@ namespace Example
 			var m = B.Add<UpgradesMenu>("UpgradesMenu", canvas);
 			open.AddListener(m.OpenUpgrades);
 			m.upgradeSettings = s;
-			m.energyBanner = canvas.GetComponentInChildren<Ragdoll.Menus.BuyCoinsEnergy>(true);
-			m.shop = canvas.GetComponentInChildren<RealMoneyShop>(true);
+			m.energyBanner = canvas.GetComponentInChildren<Ragdoll.Menus.BuyCoinsEnergy>(true) ?? Object.FindObjectOfType<Ragdoll.Menus.BuyCoinsEnergy>();
+			m.shop = canvas.GetComponentInChildren<RealMoneyShop>(true) ?? Object.FindObjectOfType<RealMoneyShop>();
 			m.menuOpenTime = m.moveTime = m.rpAnimTime = m.scaleAnimTime = m.bgTime = m.iconTime = 0.2f;
 			m.showTime = 1f;
 			m.scrollMod = 1f;
