@@ -49,14 +49,21 @@ namespace Example
 		{
 			output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
 			foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
-				if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine("text " + t.name + ": " + t.text.Replace("\n", " "));
+				if (t.enabled && !string.IsNullOrEmpty(t.text) && Visible(t.transform)) output.WriteLine("text " + t.name + ": " + t.text.Replace("\n", " "));
 			foreach (var b in UnityEngine.Object.FindObjectsOfType<Button>())
-				output.WriteLine("button " + b.name + (b.interactable ? "" : " (not interactable)"));
+				if (Visible(b.transform)) output.WriteLine("button " + b.name + (b.interactable ? "" : " (not interactable)"));
+		}
+
+		/// <summary>An object scaled to nothing (a closed panel) is not on the screen.</summary>
+		static bool Visible(Transform t)
+		{
+			for (; t; t = t.parent) if (t.localScale.x == 0f || t.localScale.y == 0f) return false;
+			return true;
 		}
 
 		void Click(string name)
 		{
-			var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.interactable && b.enabled);
+			var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.interactable && b.enabled && Visible(b.transform));
 			if (button == null) { output.WriteLine("no active button: " + name); return; }
 			button.onClick.Invoke();
 		}
