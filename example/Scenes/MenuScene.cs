@@ -21,12 +21,6 @@ namespace Example
 		public static void Build(Transform canvas) { }
 	}
 
-	/// <summary>Daily reward, roulette, reminders (J13–J15).</summary>
-	public static partial class MenuDaily
-	{
-		public static void Build(Transform canvas) { }
-	}
-
 	/// <summary>Upgrades, achievements, daily quests, rank (J16–J19).</summary>
 	public static partial class MenuProgress
 	{
