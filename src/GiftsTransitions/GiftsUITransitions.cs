@@ -277,6 +277,7 @@ namespace GiftsTransitions
             Debug.Log("mira--GiftsUITransitions--ActivateRouletteButton转盘按钮显示");
             HidePack();
             rouletteButton.gameObject.SetActive(true);
+            rouletteButton.onClick.RemoveAllListeners();
             rouletteButton.onClick.AddListener(() => ActivateSlidePlane(true));
         }
 

@@ -248,7 +248,7 @@ namespace Ragdoll.Roulette
 					return ExchangeCharacter(pickedCharacter, pickedItem);
 				}
 
-				if (pickedItem.itemType == ItemType.rare && !IsHasClosedSkin())
+				if (pickedItem.itemType == ItemType.rare && !IsHasClosedSpecialSkin())
 				{
 					return ExchangeCharacter(pickedSpecialCharacter, pickedItem);
 				}
