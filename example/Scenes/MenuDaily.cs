@@ -80,7 +80,6 @@ namespace Example
 			daily.transitions = transitions;
 			daily.gameSettingsMenu = settingsMenu;
 			daily.bonusButtonGameObject = bonus.gameObject;
-			daily.bonusBtn = bonus;
 			daily.button = B.Button("DailyClaim", banner.transform);
 			daily.doubleButton = B.Button("DailyDouble", banner.transform);
 			daily.adsButton = B.Button("DailyNext", banner.transform);
