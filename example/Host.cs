@@ -32,6 +32,7 @@ namespace Example
 					case "move": Game.SetJoystick(true, new Vector2(F(parts[1]), F(parts[2]))); break;
 					case "hit": Deliver(parts, false); break;
 					case "touch": Deliver(parts, true); break;
+					case "focus": Focus(parts[1] == "on"); break;
 					default: output.WriteLine("unknown command: " + parts[0]); break;
 				}
 			}
@@ -59,6 +60,13 @@ namespace Example
 		{
 			for (; t; t = t.parent) if (t.localScale.x == 0f || t.localScale.y == 0f) return false;
 			return true;
+		}
+
+		/// <summary>The game loses or regains focus (the phone's home button and back).</summary>
+		static void Focus(bool focus)
+		{
+			foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+				if (go.transform.parent == null) go.BroadcastMessage("OnApplicationFocus", focus, SendMessageOptions.DontRequireReceiver);
 		}
 
 		void Click(string name)

@@ -21,10 +21,4 @@ namespace Example
 	{
 		public static void Build(Transform canvas) { }
 	}
-
-	/// <summary>Daily reward, roulette, reminders (J13–J15).</summary>
-	public static partial class MenuDaily
-	{
-		public static void Build(Transform canvas) { }
-	}
 }
