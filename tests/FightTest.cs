@@ -23,12 +23,12 @@ namespace Tests
 		{
 			FinishedTutorialsSave();
 			Start();
-			if (hero != null) Select(hero);
 			var opponent = ScriptableObject.CreateInstance<BotOjbect>();
 			opponent.currentBot = ScriptableObject.CreateInstance<CharacterObject>();
 			opponent.currentBot.characterType = Hero(bot);
 			LoadManager.Save(opponent, "Bot", PathManager.GetBotPath());
 			Run("wait 2");
+			if (hero != null) Select(hero);
 			StaticSettings.IsThisGameThisBot = true;
 			StaticSettings.botCount = bots;
 			errors = Debug.errorCount;
@@ -46,6 +46,14 @@ namespace Tests
 			data = LoadManager.Load(data, hero, PathManager.GetCharacterPath());
 			data.isUnlocked = data.isSelected = true;
 			LoadManager.SaveCharacterData(data);
+			foreach (HeroType other in System.Enum.GetValues(typeof(HeroType)))
+			{
+				var o = ScriptableObject.CreateInstance<CharacterObject>();
+				o.characterType = other;
+				o = LoadManager.Load(o, other.ToString(), PathManager.GetCharacterPath());
+				if (other != data.characterType && o.isSelected) { o.isSelected = false; LoadManager.SaveCharacterData(o); }
+			}
+			PlayerGlobalSettings.Instance.LoadSelectedCharacter();
 		}
 
 		internal static Player Me { get { return Player.LocalPlayerInstance.GetComponent<Player>(); } }
