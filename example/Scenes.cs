@@ -18,7 +18,7 @@ namespace Example
 			SceneManager.AddScene("Tutorial 2", () => Camera());
 			SceneManager.AddScene("Tutorial_3.1", () => Camera());
 			SceneManager.AddScene("Tutorial_3.2", () => Camera());
-			SceneManager.AddScene("MultiReset", () => Camera());
+			SceneManager.AddScene("MultiReset", Online.MultiReset);
 			foreach (var level in Levels) SceneManager.AddScene(level, () => LevelScene.Build(level));
 		}
 
