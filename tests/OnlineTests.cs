@@ -6,6 +6,7 @@ using Photon.Pun;
 using Photon.Realtime;
 using Ragdoll.Settings;
 using UnityEngine;
+using UnityEngine.UI.Extensions.CharacterStore;
 using Xunit;
 
 namespace Tests
@@ -38,7 +39,7 @@ namespace Tests
 			Run("wait 3");
 			var launcher = UnityEngine.Object.FindObjectOfType<Launcher>();
 			launcher.OnPlayerEnteredRoom(Opponent());
-			FromOpponent(UnityEngine.Object.FindObjectOfType<AvatarManager>(), "SetAvatar", 2, "Knight");
+			FromOpponent(UnityEngine.Object.FindObjectOfType<AvatarManager>(), "SetAvatar", 2, HeroType.Joker.ToString());
 			FromOpponent(launcher, "SetUpgradeSettings", "{}", 2);
 			Run("wait 1.1");
 		}
