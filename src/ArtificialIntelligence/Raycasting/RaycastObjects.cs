@@ -6,7 +6,7 @@ namespace ArtificialIntelligence.Raycasting
     internal class RaycastObjects : MonoBehaviour
     {
         [SerializeField]
-        private float originOffsetY = -1.5f;
+        private float originOffsetY = -0.5f;
 
         [SerializeField]
         private float rayLength = 2f;
