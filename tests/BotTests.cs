@@ -89,5 +89,91 @@ namespace Tests
 			Assert.True(Object.FindObjectsOfType<CollisionEffectsController>().Count(b => b.name.StartsWith("MachineGunBullet")) > bullets);
 			Assert.Equal(errors, Debug.errorCount);
 		}
+
+		/// <summary>A 5 x 3 grid of unit nodes around the origin, blocked by Ground colliders.</summary>
+		static PathGrid SmallGrid()
+		{
+			var go = new GameObject("Grid");
+			go.SetActive(false);
+			var grid = go.AddComponent<PathGrid>();
+			grid.gridWorldSize = new Vector2(5f, 3f);
+			grid.nodeRadius = 0.5f;
+			grid.unwalkableMask = LayerMask.GetMask("Ground");
+			go.SetActive(true);
+			return grid;
+		}
+
+		static GameObject Block(Vector2 size)
+		{
+			var go = new GameObject("Block") { layer = LayerMask.NameToLayer("Ground") };
+			go.AddComponent<BoxCollider2D>().size = size;
+			return go;
+		}
+
+		static (Vector3[] path, bool ok) FindPath(Vector3 from, Vector3 to)
+		{
+			(Vector3[], bool) answer = (null, false);
+			PathRequestManager.RequestPath(new PathRequest(from, to, (p, ok) => answer = (p, ok)));
+			return answer;
+		}
+
+		[Fact]
+		public void PathGoesTheShortestWayAroundABlockedNodeAndFailsWhenWalledOff()
+		{
+			var block = Block(new Vector2(0.5f, 0.5f));
+			var grid = SmallGrid();
+			var (path, ok) = FindPath(new Vector3(-2f, 0f), new Vector3(2f, 0f));
+			Assert.True(ok);
+			Assert.Equal(new Vector3(2f, 0f), path.Last());
+			Assert.DoesNotContain(Vector3.zero, path);
+			float length = 0f;
+			var from = new Vector3(-2f, 0f);
+			foreach (var p in path) { length += Vector3.Distance(from, p); from = p; }
+			Assert.Equal(2f + 2f * Mathf.Sqrt(2f), length, 3); // two steps straight, two diagonal round the block
+
+			Object.DestroyImmediate(grid.gameObject);
+			Object.DestroyImmediate(block);
+			Block(new Vector2(0.5f, 3f));
+			SmallGrid();
+			Assert.Equal((null, false), FindPath(new Vector3(-2f, 0f), new Vector3(2f, 0f)));
+		}
+
+		[Fact]
+		public void UnarmedBotFetchesTheCloserGunThenABetterOneIsOnOffer()
+		{
+			var bot = StartBotLevel();
+			var machineGun = Find<GunController>("MachineGun");
+			var acidGun = Find<GunController>("AcidGun");
+			machineGun.transform.position = new Vector3(3f, 1.5f, 0f); // closer to the bot (x 6) than the acid gun (x 0)
+			Run("touch AcidGun Ground", "touch MachineGun Ground", "wait 4");
+			Assert.True(acidGun.asset.bullet.effectsList.damage > machineGun.asset.bullet.effectsList.damage);
+			Assert.Same(machineGun, bot.commander.hashedGun);
+
+			Assert.True(Reach(bot, "MachineGun", 5f));
+			Assert.Same(machineGun, bot.botGun);
+			var db = bot.targeting.db;
+			Assert.True(db.IsBetterGunExistInDB(machineGun));
+			Assert.Same(acidGun, db.GetBetterGun(machineGun));
+			Assert.False(db.IsBetterGunExistInDB(acidGun));
+		}
+
+		[Fact]
+		public void EasySettingsGiveWayToNormalOnesFromTheTwentiethGameWithBots()
+		{
+			var bot = StartBotLevel(gamesPlayed: 18);
+			var asset = bot.commander.assetManager.asset;
+			Assert.Equal(19, asset.gameWithBotPlayed);
+			Assert.False(bot.commander.MoreThenTenGames());
+			Assert.Equal(0.3f, asset.targetShootingOffset);
+			Assert.False(asset.canAttackMelee || asset.checkForBetterGun || asset.checkForShields);
+
+			SceneManager.LoadScene("Level 1");
+			Run("wait 0.1");
+			asset = Object.FindObjectOfType<Bot>().commander.assetManager.asset;
+			Assert.Equal(20, asset.gameWithBotPlayed);
+			Assert.Equal(0f, asset.targetShootingOffset);
+			Assert.Equal(0f, asset.aimRateInSeconds);
+			Assert.True(asset.canAttackMelee && asset.checkForBetterGun && asset.checkForShields && asset.checkForBoost && asset.checkForFirstAidKit);
+		}
 	}
 }
