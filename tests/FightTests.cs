@@ -27,12 +27,12 @@ namespace Tests
 		{
 			FinishedTutorialsSave();
 			Start();
-			if (hero != null) Select(hero);
 			var opponent = ScriptableObject.CreateInstance<BotOjbect>();
 			opponent.currentBot = ScriptableObject.CreateInstance<CharacterObject>();
 			opponent.currentBot.characterType = Hero(bot);
 			LoadManager.Save(opponent, "Bot", PathManager.GetBotPath());
 			Run("wait 2");
+			if (hero != null) Select(hero);
 			StaticSettings.IsThisGameThisBot = true;
 			StaticSettings.botCount = bots;
 			errors = Debug.errorCount;
@@ -56,6 +56,14 @@ namespace Tests
 			data = LoadManager.Load(data, hero, PathManager.GetCharacterPath());
 			data.isUnlocked = data.isSelected = true;
 			LoadManager.SaveCharacterData(data);
+			foreach (HeroType other in System.Enum.GetValues(typeof(HeroType)))
+			{
+				var o = ScriptableObject.CreateInstance<CharacterObject>();
+				o.characterType = other;
+				o = LoadManager.Load(o, other.ToString(), PathManager.GetCharacterPath());
+				if (other != data.characterType && o.isSelected) { o.isSelected = false; LoadManager.SaveCharacterData(o); }
+			}
+			PlayerGlobalSettings.Instance.LoadSelectedCharacter();
 		}
 
 		internal static Player Me { get { return Player.LocalPlayerInstance.GetComponent<Player>(); } }
@@ -88,6 +96,11 @@ namespace Tests
 			for (int i = 0; i < 40 && Me.health > 0; i++)
 				Run("hit MachineGunBullet(Clone) Man(Clone)", "wait 0.1", "click MoreChanceDecline");
 			Run("wait 7");
+		}
+
+		protected static T Find<T>(string name) where T : Component
+		{
+			return Object.FindObjectsOfType<T>().First(c => c.name == name);
 		}
 
 		protected static int Active(string name)

@@ -65,6 +65,7 @@ namespace Example
 				if (twoHands) go.tag = "twoHandGun";
 				go.AddComponent<SpriteRenderer>().sprite = Build.Blank<Sprite>();
 				go.AddComponent<Rigidbody2D>();
+				go.AddComponent<Photon.Pun.PhotonView>();
 				var col = go.AddComponent<CircleCollider2D>();
 				col.isTrigger = true;
 				col.radius = 0.7f;

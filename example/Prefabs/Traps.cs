@@ -1,6 +1,7 @@
 // The traps and obstacles of the levels: saw, thorns and bomb (NonBulletCon/ExplosionCon), the gun turret
 // with its floor button, the trampoline, the explosive barrel and the crate; and the sudden death's bomb rain.
 using System.Linq;
+using Photon.Pun;
 using Ragdoll.Obstacle;
 using UnityEngine;
 
@@ -38,6 +39,7 @@ namespace Example
 			Resources.AddPrefab("BombRain", go =>
 			{
 				go.transform.position = new Vector3(0f, 18f, 0f);
+				go.AddComponent<PhotonView>();
 				var rain = go.AddComponent<EndBombsSpawner>();
 				rain.bombPrefab = Get("FallingBomb");
 				rain.spawnSize = new Vector2(30f, 2f);
@@ -60,6 +62,7 @@ namespace Example
 				go.tag = "obstacle";
 				go.AddComponent<SpriteRenderer>().sprite = Build.Blank<Sprite>();
 				go.AddComponent<BoxCollider2D>();
+				go.AddComponent<PhotonView>();
 				var turret = go.AddComponent<Turret>();
 				turret.type = TurretType.curved;
 				turret.shootPoint = Child("ShootPoint", go, new Vector2(0f, 1f)).transform;
@@ -80,6 +83,7 @@ namespace Example
 			});
 			Resources.AddPrefab("Axe", go =>
 			{
+				go.AddComponent<PhotonView>();
 				var axe = go.AddComponent<AxeRotator>();
 				axe.toRotate = Child("Blade", go, new Vector2(0f, 4f)).transform;
 				Trap(axe.toRotate.gameObject, "AxeImpact", 20f, TrapsType.Saw, 0.5f).nonBulletImpactForce = 15f;
@@ -108,6 +112,7 @@ namespace Example
 			{
 				go.layer = LayerMask.NameToLayer("Obstacle");
 				go.AddComponent<SpriteRenderer>().sprite = Build.Blank<Sprite>();
+				go.AddComponent<PhotonView>();
 				var turret = go.AddComponent<Ragdoll.Guns.Laser.LaserTurret>();
 				Build.Set(turret, "timeShooting", 2f);
 				Build.Set(turret, "timeRest", 3f);
@@ -117,6 +122,7 @@ namespace Example
 			});
 			Resources.AddPrefab("MovingPlatform", go =>
 			{
+				go.AddComponent<PhotonView>();
 				var mover = go.AddComponent<WaypointMover>();
 				mover.platform = Child("Board", go, Vector2.zero, typeof(BoxCollider2D));
 				mover.platform.layer = LayerMask.NameToLayer("Ground");

@@ -61,7 +61,7 @@ namespace Example
 
 			var layout = Layouts[level];
 			var gunPoints = new[] { Point("GunSpawn1", -10f, 8f), Point("GunSpawn2", 10f, 8f), Point("GunSpawn3", 0f, 8f) };
-			var spawner = Example.Build.Add<GunSpawner>("GunSpawner");
+			var spawner = Example.Build.Go("GunSpawner", null, typeof(PhotonView)).AddComponent<GunSpawner>();
 			spawner.guns = Prefabs.GunNames.Select(n => Prefabs.Get<GunController>(n)).ToArray();
 			spawner.points = gunPoints;
 			spawner.firstDelay = 5f;

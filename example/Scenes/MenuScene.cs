@@ -12,24 +12,7 @@ namespace Example
 			MenuCore.Build(canvas.transform);
 			MenuDaily.Build(canvas.transform);
 			MenuProgress.Build(canvas.transform);
+			Promo.Build(canvas.transform);
 		}
-	}
-
-	/// <summary>Currencies, shops, the menu's buttons and panels, settings, the character store (J3–J12).</summary>
-	public static partial class MenuCore
-	{
-		public static void Build(Transform canvas) { }
-	}
-
-	/// <summary>Daily reward, roulette, reminders (J13–J15).</summary>
-	public static partial class MenuDaily
-	{
-		public static void Build(Transform canvas) { }
-	}
-
-	/// <summary>Upgrades, achievements, daily quests, rank (J16–J19).</summary>
-	public static partial class MenuProgress
-	{
-		public static void Build(Transform canvas) { }
 	}
 }
