@@ -73,7 +73,7 @@ namespace Tests
 					Assert.NotEqual(-6f, Me.transform.position.x);
 					break;
 				case "PoisonIvy": // her punch poisons: 5 a second for 5 seconds
-					Run("aim 1 0", "wait 0.2", "hit LeftKnuckle ManBot(Clone)", "wait 0.05");
+					Run("aim 1 0", "wait 0.2", "hit LeftKnuckle Enemy(Clone)", "wait 0.05");
 					Assert.Equal(85f, Enemy.health);
 					Run("wait 6");
 					Assert.Equal(65f, Enemy.health);

@@ -167,7 +167,7 @@ namespace Tests
 			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.3");
 			Assert.True(Me.gunPos.hasGun);
 			Assert.NotEqual(0, Active("MachineGunBullet(Clone)"));
-			Run("hit MachineGunBullet(Clone) ManBot(Clone)", "wait 1");
+			Run("hit MachineGunBullet(Clone) Enemy(Clone)", "wait 1");
 			Assert.Equal(100f - 5f - upgrade, Enemy.health);
 			var hdm = Object.FindObjectOfType<HealthDamageManager>();
 			Assert.Equal(5f + upgrade, hdm.damageAmount[Me.current].damageDealt);
@@ -181,10 +181,10 @@ namespace Tests
 			StartLevel();
 			Run(Countdown, "aim 1 0", "wait 0.2");
 			Assert.True(Me.gunPos.melee);
-			Run("hit LeftKnuckle ManBot(Clone)", "hit LeftKnuckle ManBot(Clone)");
+			Run("hit LeftKnuckle Enemy(Clone)", "hit LeftKnuckle Enemy(Clone)");
 			Assert.Equal(90f, Enemy.health);
 			Assert.True(Enemy.ChestRB().velocity.x > 0f);
-			Run("wait 0.6", "hit LeftKnuckle ManBot(Clone)");
+			Run("wait 0.6", "hit LeftKnuckle Enemy(Clone)");
 			Assert.Equal(80f, Enemy.health);
 			Assert.Equal(errors, Debug.errorCount);
 		}
@@ -195,7 +195,7 @@ namespace Tests
 			StartLevel();
 			var bot = Enemy;
 			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2");
-			for (int i = 0; i < 25; i++) Run("hit MachineGunBullet(Clone) ManBot(Clone)", "wait 0.05");
+			for (int i = 0; i < 25; i++) Run("hit MachineGunBullet(Clone) Enemy(Clone)", "wait 0.05");
 			Assert.True(bot.health < 0f);
 			Assert.False(bot.Alive());
 			Assert.Contains("text Right1HP: 0", Screen());
@@ -255,7 +255,7 @@ namespace Tests
 			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.1", "aim 0 0");
 			var bullet = Object.FindObjectsOfType<CollisionEffectsController>().First(b => b.name == "MachineGunBullet(Clone)");
 			Assert.True(pool.IsInPool(bullet));
-			Run("hit MachineGunBullet(Clone) ManBot(Clone)");
+			Run("hit MachineGunBullet(Clone) Enemy(Clone)");
 			Assert.False(bullet.gameObject.activeSelf);
 			var all = (System.Collections.Generic.List<CollisionEffectsController>)Example.Build.Get(pool, "bullets");
 			Run("aim 1 0", "wait 0.05");
