@@ -33,19 +33,12 @@ namespace Tests
 			StaticSettings.IsThisGameThisBot = true;
 			StaticSettings.botCount = 1;
 			errors = Debug.errorCount;
-			SceneManager.sceneLoaded += AddBots;
 			SceneManager.LoadScene("Level 1");
 			Run("wait 0.1");
 			return Object.FindObjectOfType<Bot>();
 		}
 
-		static void AddBots(Scene scene, LoadSceneMode mode) { Example.LevelBots.AddToLevel(); }
-
-		public override void Dispose()
-		{
-			SceneManager.sceneLoaded -= AddBots;
-			base.Dispose();
-		}
+		static T Find<T>(string name) where T : Component { return Object.FindObjectsOfType<T>().First(c => c.name == name); }
 
 		/// <summary>Frames until the bot's body is within the gun's trigger, then the trigger the engine would send.</summary>
 		bool Reach(Bot bot, string gun, float seconds)

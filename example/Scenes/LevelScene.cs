@@ -49,10 +49,7 @@ namespace Example
 			var bots = Example.Build.Add<BotCustomizer>("BotCustomizer");
 			Example.Build.Set(bots, "allBots", Prefabs.Bots.ToList());
 			Example.Build.Set(bots, "points", new[] { mm.right, Point("BotSpawn2", 10f), Point("BotSpawn3", 2f) });
-			Example.Build.Add<Database>("Database");
-			var grid = Example.Build.Add<ArtificialIntelligence.Path.Grid>("Grid");
-			grid.transform.position = new Vector3(0f, 10f, 0f);
-			grid.unwalkableMask = 768;
+			LevelBots.AddToLevel();
 			var hdm = Example.Build.Go("HealthDamageManager", null, typeof(PhotonView)).AddComponent<HealthDamageManager>();
 			Example.Build.Add<PlayFabStats>("PlayFabStats");
 			Example.Build.Add<LevelSettingInfo>("LevelSettingInfo").levelSetting = (LevelSetting)(level % 4);
