@@ -14,10 +14,10 @@ namespace Example
 			SceneManager.AddScene("Boot", BootScene.Build);
 			SceneManager.AddScene("Menu", MenuScene.Build);
 			SceneManager.AddScene("Load", LoadScene.Build);
-			SceneManager.AddScene("Tutorial 1", () => Camera());
-			SceneManager.AddScene("Tutorial 2", () => Camera());
-			SceneManager.AddScene("Tutorial_3.1", () => Camera());
-			SceneManager.AddScene("Tutorial_3.2", () => Camera());
+			SceneManager.AddScene("Tutorial 1", LevelScene.Tutorial1);
+			SceneManager.AddScene("Tutorial 2", LevelScene.Tutorial2);
+			SceneManager.AddScene("Tutorial_3.1", LevelScene.Tutorial31);
+			SceneManager.AddScene("Tutorial_3.2", LevelScene.Tutorial32);
 			SceneManager.AddScene("MultiReset", () => Camera());
 			foreach (var level in Levels) SceneManager.AddScene(level, () => LevelScene.Build(level));
 		}
