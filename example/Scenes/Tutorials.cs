@@ -23,7 +23,7 @@ namespace Example
 	{
 		/// <summary>What the tutorial scenes share: the world, the pool, the managers, the player, the dummy enemy,
 		/// the HUD, input and results, and the skip button that shows after a few seconds.</summary>
-		static (ResultsHandler rh, Player player, Bot enemy) Tutorial(string next, bool toMenu = false)
+		static (ResultsHandler rh, Player player, Bot enemy) Tutorial(string next, bool toMenu = false, bool placePlayer = true)
 		{
 			var cam = Scenes.Camera();
 			cam.orthographicSize = 12f;
@@ -53,10 +53,11 @@ namespace Example
 			var follow = B.Add<CinemachineVirtualCamera>("FollowCamera");
 			B.Add<CameraGroupSetup>("CameraGroupSetup").followCam = follow;
 
-			// The tutorial's fighters stand in the scene: the player (so MultiplayerManager spawns none) and a
-			// dummy enemy that does not fight back.
-			var player = Object.Instantiate(Prefabs.Get("Man"), mm.left.position, Quaternion.identity);
-			player.name = "Player";
+			// The tutorial's fighters stand in the scene: in the first two the player, Mr. Moustache (so
+			// MultiplayerManager spawns none; later ones spawn the hero the player chose), and a dummy enemy that
+			// does not fight back.
+			var player = placePlayer ? Object.Instantiate(Prefabs.Get("Man"), mm.left.position, Quaternion.identity) : null;
+			if (player) player.name = "Player";
 			var enemy = Object.Instantiate(Prefabs.Get("Bots/ManBot"), mm.right.position, Quaternion.identity);
 			enemy.name = "Enemy";
 			enemy.GetComponent<MainCommander>().enabled = false;
@@ -64,7 +65,7 @@ namespace Example
 
 			var rh = Ui(mm, hdm, cam, pp, volume, follow);
 			mm.results = rh;
-			rh.inputCanvas.GetComponent<InputSelector>().pl = player.GetComponent<Player>();
+			if (player) rh.inputCanvas.GetComponent<InputSelector>().pl = player.GetComponent<Player>();
 
 			var canvas = B.Canvas("SkipCanvas");
 			var skip = canvas.gameObject.AddComponent<SkipButton>();
@@ -75,7 +76,7 @@ namespace Example
 			// The coins plate that skipping to the menu pays the tutorial's prize into.
 			var coins = canvas.gameObject.AddComponent<CoinsHandler>();
 			coins.coinsText = B.Text("TutorialCoins", canvas.transform);
-			return (rh, player.GetComponent<Player>(), enemy.GetComponent<Bot>());
+			return (rh, player ? player.GetComponent<Player>() : null, enemy.GetComponent<Bot>());
 		}
 
 		/// <summary>A hint arrow over a place, shown or hidden by the tutorial's scripts.</summary>
@@ -228,10 +229,11 @@ namespace Example
 		/// <summary>How to disarm: the popup, a punch that knocks the gun out of the enemy's hands, then the kill.</summary>
 		public static void Tutorial31()
 		{
-			var (rh, player, enemy) = Tutorial("Tutorial_3.2");
+			var (rh, player, enemy) = Tutorial("Tutorial_3.2", false, false);
 			Popup(rh, "DisarmPopup", "How to disarm", "disarm");
-			var gun = Gun("MachineGun", 6f);
+			var gun = Gun("MachineGun", 3f);
 			gun.AddComponent<AfterPunchDrop>();
+			Arrow("GunArrow", 3f, true);
 			enemy.gameObject.AddComponent<TutorialEnd>();
 			Arrow("EnemyArrow", 6f, true);
 		}
@@ -240,9 +242,8 @@ namespace Example
 		/// the results whose exit goes to the menu.</summary>
 		public static void Tutorial32()
 		{
-			var (rh, player, enemy) = Tutorial("Menu", true);
+			var (rh, player, enemy) = Tutorial("Menu", true, false);
 			rh.gameObject.AddComponent<Tutor32End>();
-			player.GetComponent<InputManager>().disableControls = true;
 			var popup = Popup(rh, "ControlsPopup", "Choose your controls", null);
 			var choice = popup.gameObject.AddComponent<TutorControls>();
 			choice.selected = B.Blank<Sprite>();
@@ -253,9 +254,16 @@ namespace Example
 			choice.buttons = B.Button("JoyAndButtons", popup.panel.transform, choice.SelectButtons).GetComponent<Image>();
 
 			var pad = Zone("Teleport", -1f);
+			pad.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 			var dest = Point("TeleportExit", 4f, 3f);
-			B.Set(pad.AddComponent<DoodleJump>(), "destinationPoint", dest);
+			var jump = pad.AddComponent<DoodleJump>();
+			B.Set(jump, "destinationPoint", dest);
+			B.Set(jump, "forceAmount", 10f);
+			var direction = typeof(DoodleJump).GetField("enteringDirectionType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			direction.SetValue(jump, System.Enum.ToObject(direction.FieldType, 1)); // Right: the player comes from the left
 			pad.AddComponent<TeleportAnalityc>();
+			Gun("MachineGun", 4f);
+			Arrow("GunArrow", 4f, true);
 			enemy.gameObject.AddComponent<TutorialEnd>();
 			Arrow("EnemyArrow", 6f, true);
 		}
