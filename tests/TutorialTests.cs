@@ -94,5 +94,22 @@ namespace Tests
 			Assert.Equal(2, Saved.TutorialsFinished);
 			Assert.Equal(new[] { 16, 18, 19, 20, 22, 21, 23, 25 }, Steps().SkipWhile(s => s != 16).ToArray());
 		}
+		[Fact]
+		public void SkipShowsAfterItsWaitTheFirstSkipGoesToTutorial2AndTheSecondPaysThePrizeInTheMenu()
+		{
+			StartFresh();
+			Run("wait 1");
+			Assert.DoesNotContain("button Skip", Screen());
+			Run("wait 2", "click Skip", "wait 1");
+			Assert.Equal("Tutorial 2", Scene());
+			Run("click Skip");
+			Assert.Equal("Tutorial 2", Scene());
+			Run("wait 3", "click Skip", "wait 1");
+			Assert.Equal("Menu", Scene());
+			Assert.Equal(1, Saved.TutorialsFinished);
+			Assert.Equal(1020, Saved.Points);
+			// Skipped tutorials log their start steps only, never their ends (5, 10).
+			Assert.Equal(new[] { -1, 6 }, Steps());
+		}
 	}
 }

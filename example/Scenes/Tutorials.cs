@@ -48,7 +48,6 @@ namespace Example
 			grid.unwalkableMask = 768;
 			var hdm = B.Go("HealthDamageManager", null, typeof(PhotonView)).AddComponent<HealthDamageManager>();
 			hdm.tutorial = true;
-			B.Add<PlayFabStats>("PlayFabStats");
 			B.Add<LevelSettingInfo>("LevelSettingInfo").levelSetting = (LevelSetting)0;
 			var follow = B.Add<CinemachineVirtualCamera>("FollowCamera");
 			B.Add<CameraGroupSetup>("CameraGroupSetup").followCam = follow;
@@ -65,6 +64,9 @@ namespace Example
 
 			var rh = Ui(mm, hdm, cam, pp, volume, follow);
 			mm.results = rh;
+			// After the results, which close their canvas (and its achievement popup) before it starts: the popup
+			// that coins paid during the tutorial would show is not found then.
+			B.Add<PlayFabStats>("PlayFabStats");
 			if (player) rh.inputCanvas.GetComponent<InputSelector>().pl = player.GetComponent<Player>();
 
 			var canvas = B.Canvas("SkipCanvas");
