@@ -110,6 +110,18 @@ namespace Example
 			return wall;
 		}
 
+		/// <summary>The wall at the camera's left edge that keeps the player from walking back (TutorColliderSetter):
+		/// placed once by the follow camera, or, for two fighters, moved with the main camera until the enemy is dead.</summary>
+		static TutorColliderSetter Edge(ResultsHandler rh, Bot enemy)
+		{
+			var edge = Block("LeftEdge", new Vector2(-18f, 10f), new Vector2(1f, 22f)).AddComponent<TutorColliderSetter>();
+			edge.cam = rh.deathCam;
+			edge.cam2 = rh.gameCam;
+			edge.forTwo = enemy != null;
+			edge.health = enemy;
+			return edge;
+		}
+
 		static CinemachineVirtualCamera Cam(string name)
 		{
 			var cam = B.Add<CinemachineVirtualCamera>(name);
@@ -129,6 +141,7 @@ namespace Example
 		public static void Tutorial1()
 		{
 			var (rh, player, enemy) = Tutorial("Tutorial 2");
+			Edge(rh, null);
 			var input = rh.inputCanvas.GetComponent<InputSelector>();
 			var hints = B.Go("TutorialHints", rh.inputCanvas.transform, typeof(RectTransform)).AddComponent<TutorialJoystick>();
 			hints.firstDelay = hints.secondDelay = 0.5f;
@@ -185,6 +198,7 @@ namespace Example
 		public static void Tutorial2()
 		{
 			var (rh, player, enemy) = Tutorial("Menu", true);
+			Edge(rh, enemy);
 			var gunZone = Zone("GunZone", -3f).AddComponent<GunPickUpTutor2>();
 			gunZone.cam = Cam("GunCamera");
 			gunZone.thisArrow = Arrow("GunArrow", -3f, true);
