@@ -1,8 +1,8 @@
-// The four tutorial scenes, each a fight level with HealthDamageManager.tutorial set, the player placed in the scene
-// and SkipButton: "Tutorial 1" (move, jump and fire hints, take the gun, kill the dummy, the saw's scripted end),
-// "Tutorial 2" (take the gun, kill, the floor button, the trampoline into the thorns, the player's scripted death,
-// the prize chest, then Menu), "Tutorial_3.1" (how to disarm: punch the gun out of the enemy's hands, kill him) and
-// "Tutorial_3.2" (the control-layout choice, the teleport, the last kill, the results' exit to Menu).
+// The four tutorial scenes, each a fight level with HealthDamageManager.tutorial set, a dummy enemy and SkipButton:
+// "Tutorial 1" (move, jump and fire hints, take the gun, kill the dummy, the saw's scripted end), "Tutorial 2" (take
+// the gun, kill, the floor button, the trampoline into the thorns, the player's scripted death, the prize chest, then
+// Menu), "Tutorial_3.1" (the "How to disarm" popup, the gun, the kill) and "Tutorial_3.2" (the control-layout choice,
+// the teleport, the last kill, the results' exit to Menu). Each kill ends the scene as its scripts chain it.
 using System.Linq;
 using ArtificialIntelligence;
 using ArtificialIntelligence.BotDatabase;
@@ -242,7 +242,8 @@ namespace Example
 			death.cam = Cam("EndCamera");
 		}
 
-		/// <summary>How to disarm: the popup, a punch that knocks the gun out of the enemy's hands, then the kill.</summary>
+		/// <summary>How to disarm: the popup, the gun (a punch that knocks it out of a fighter's hands logs the disarm,
+		/// AfterPunchDrop), then the kill.</summary>
 		public static void Tutorial31()
 		{
 			var (rh, player, enemy) = Tutorial("Tutorial_3.2", false, false);
@@ -254,7 +255,7 @@ namespace Example
 			Arrow("EnemyArrow", 6f, true);
 		}
 
-		/// <summary>The control-layout choice first (input stays off until it is made), the teleport, the kill, and
+		/// <summary>The control-layout choice first (its popup pauses the game until it is made), the teleport, the kill, and
 		/// the results whose exit goes to the menu.</summary>
 		public static void Tutorial32()
 		{
