@@ -88,11 +88,12 @@ namespace Tests
 			player = Person.Player.LocalPlayerInstance.name;
 			Run("touch Teleport " + player);
 			TakeGunAndKill(player);
-			Run("wait 8");
+			Run("wait 8", "click Upgrades", "wait 1", "click Weapon1", "wait 1", "click UpgradeBuyCoins", "wait 1");
+			Assert.True(GameObject.Find("ExitArrow").activeSelf);
 			Run("click Exit", "wait 3");
 			Assert.Equal("Menu", Scene());
 			Assert.Equal(2, Saved.TutorialsFinished);
-			Assert.Equal(new[] { 16, 18, 19, 20, 22, 21, 23, 25 }, Steps().SkipWhile(s => s != 16).ToArray());
+			Assert.Equal(new[] { 16, 18, 19, 20, 22, 21, 23, 24, 25 }, Steps().SkipWhile(s => s != 16).ToArray());
 		}
 		[Fact]
 		public void SkipShowsAfterItsWaitTheFirstSkipGoesToTutorial2AndTheSecondPaysThePrizeInTheMenu()

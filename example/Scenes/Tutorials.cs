@@ -261,6 +261,13 @@ namespace Example
 		{
 			var (rh, player, enemy) = Tutorial("Menu", true, false);
 			rh.gameObject.AddComponent<Tutor32End>();
+			// The results' upgrades: arrows point at the menu and a purchase, then at the exit (Tutorial32Arrows).
+			var results = rh.gameOverCanvas.transform;
+			B.Set(rh, "upgrades", MenuProgress.Upgrades(results, Button("Upgrades", results, null).onClick));
+			var arrows = results.gameObject.AddComponent<Tutorial32Arrows>();
+			arrows.scrollArrow = B.Image("UpgradesArrow", results).gameObject;
+			arrows.buyArrows = B.Image("BuyArrow", results).gameObject;
+			arrows.exitArrow = B.Image("ExitArrow", results).gameObject;
 			var popup = Popup(rh, "ControlsPopup", "Choose your controls", null);
 			var choice = popup.gameObject.AddComponent<TutorControls>();
 			choice.selected = B.Blank<Sprite>();
