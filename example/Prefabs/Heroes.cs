@@ -33,7 +33,7 @@ namespace Example
 			{
 				Resources.AddPrefab(hero.ToString(), go => Fighter(go, hero, false));
 				// Whatever its hero, a bot is called Enemy, so that a player can name it in the host's commands.
-				var bot = Resources.AddPrefab("Bots/" + hero, go => Fighter(go, hero, true));
+				var bot = Resources.AddPrefab("Bots/" + hero + "Bot", go => Fighter(go, hero, true));
 				bot.name = "Enemy";
 				Bots.Add(new BotStruct { heroType = hero, botPrefab = bot.GetComponent<Bot>() });
 				EndCharacters.Add(Resources.AddPrefab("End/" + hero, go => go.AddComponent<Animator>()));
