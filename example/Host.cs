@@ -33,6 +33,7 @@ namespace Example
 					case "hit": Deliver(parts, false); break;
 					case "touch": Deliver(parts, true); break;
 					case "focus": Focus(parts[1] == "on"); break;
+					case "swipe": Swipe(parts[1], F(parts[2])); break;
 					default: output.WriteLine("unknown command: " + parts[0]); break;
 				}
 			}
@@ -67,6 +68,17 @@ namespace Example
 		{
 			foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 				if (go.transform.parent == null) go.BroadcastMessage("OnApplicationFocus", focus, SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// <summary>A finger swipes across the object named NAME by DX screen points (negative: to the left).</summary>
+		void Swipe(string name, float dx)
+		{
+			var target = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.GetComponent<UnityEngine.EventSystems.IDragHandler>() != null && Visible(g.transform));
+			if (target == null) { output.WriteLine("nothing to swipe: " + name); return; }
+			var data = new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(dx, 0f) };
+			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
+			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
+			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
 		}
 
 		void Click(string name)

@@ -28,12 +28,12 @@ namespace Tests
 		/// <summary>Whether `screen` printed this whole line.</summary>
 		protected static bool Shows(string screen, string line) { return Array.Exists(screen.Split('\n'), l => l.TrimEnd('\r') == line); }
 
-		/// <summary>Scrolls the store's carousel to a hero, as a swipe would.</summary>
+		/// <summary>Swipes the store's carousel to its first hero, then on to this one.</summary>
 		void Focus(HeroType type)
 		{
 			int index = Find<StoreCharacters>().maker.all.FindIndex(c => c.GetData().characterType == type);
-			Find<ScrollPositionController>().SetScrollPosition(index);
-			Run("wait 0.5");
+			float width = ((RectTransform)Find<ScrollPositionController>().transform).rect.width;
+			Run("swipe ScrollView 100000", "wait 0.5", "swipe ScrollView " + (-index * width).ToString(System.Globalization.CultureInfo.InvariantCulture), "wait 0.5");
 		}
 
 		[Fact]

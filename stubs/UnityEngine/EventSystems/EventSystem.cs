@@ -23,9 +23,13 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public Vector2 delta { get; set; }
 	}
 
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 }
