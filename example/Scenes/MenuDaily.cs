@@ -1,6 +1,5 @@
-// The Menu scene's daily reward (calendar banner, claim, double and next-gift buttons, countdown), the roulette
-// (button, cooldown, wheel, prize banner) and, for the menu parts these read, the objects MenuCore builds when
-// it has not built them. The reminders (NotificationWrapper) sit on the boot scene's GlobalController.
+// The Menu scene's daily reward (calendar banner, claim, double and next-gift buttons, countdown) and the roulette
+// (button, cooldown, wheel, prize banner). The reminders (NotificationWrapper) sit on the boot scene's GlobalController.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,13 +20,9 @@ namespace Example
 	{
 		public static void Build(Transform canvas)
 		{
-			var menu = Find<Menu>(canvas) ?? MinimalMenu(canvas);
-			var coins = Find<CoinsHandler>(canvas) ?? Currency<CoinsHandler>(canvas, "Coins");
-			if (!Find<SoulsHandler>(canvas)) Currency<SoulsHandler>(canvas, "Souls");
-			if (!Find<EnergyHandler>(canvas)) Currency<EnergyHandler>(canvas, "Energy");
-			if (!Find<PlayFabLogin>(canvas)) B.Add<PlayFabLogin>("PlayFabLogin", canvas);
-			if (!Find<PlayFabStats>(canvas)) B.Add<PlayFabStats>("PlayFabStats", canvas);
-			var pack = Find<PackTransition>(canvas) ?? MinimalPack(canvas);
+			var menu = Find<Menu>(canvas);
+			var coins = Find<CoinsHandler>(canvas);
+			var pack = Find<PackTransition>(canvas);
 			var settingsMenu = Find<GameSettingsMenu>(canvas);
 
 			var transitions = B.Add<GiftsUITransitions>("GiftsUITransitions", canvas);
@@ -185,57 +180,6 @@ namespace Example
 		static T Find<T>(Transform canvas) where T : Component
 		{
 			return canvas.GetComponentInChildren<T>(true) ?? UnityEngine.Object.FindObjectOfType<T>();
-		}
-
-		// The parts of MenuCore that the daily reward and the roulette read, for a menu that MenuCore has not built.
-
-		static Menu MinimalMenu(Transform canvas)
-		{
-			var menu = B.Add<Menu>("Menu", canvas);
-			foreach (var side in new[] { "Settings", "Quests", "Achievements", "characterStoreBackButton" })
-			{
-				var handler = new SideButtonsAnimatorHandler();
-				B.Set(handler, "sButton", B.Add<SLayout>(side + "Side", menu.transform));
-				B.Set(menu, side, handler);
-			}
-			var store = new StoreAnimationHandler();
-			B.Set(store, "holder", B.Add<Animator>("MenuHolder", menu.transform));
-			B.Set(store, "storeHolder", B.Add<Animator>("StoreHolder", menu.transform));
-			B.Set(store, "buttons", new Button[0]);
-			B.Set(menu, "storeHandler", store);
-			B.Set(menu, "scrollPositionController", B.Add<ScrollPositionController>("StoreScroll", menu.transform));
-			B.Set(menu, "EnergyHolderUI", B.Go("EnergyHolder", menu.transform));
-			B.Set(menu, "friend", B.Button("PlayFriend", menu.transform));
-			B.Set(menu, "coop", B.Button("PlayCoop", menu.transform));
-			return menu;
-		}
-
-		static T Currency<T>(Transform canvas, string name) where T : MonoBehaviour
-		{
-			var handler = B.Add<T>(name + "Handler", canvas);
-			var text = B.Text(name, handler.transform);
-			if (handler is CoinsHandler c) c.coinsText = text;
-			if (handler is SoulsHandler s) s.soulsText = text;
-			if (handler is EnergyHandler e) { e.energyText = text; e.timerText = B.Text("EnergyTimer", handler.transform); }
-			return handler;
-		}
-
-		static PackTransition MinimalPack(Transform canvas)
-		{
-			var pack = B.Add<PackTransition>("PackTransition", canvas);
-			pack.starterButton = B.Button("StarterPack", pack.transform);
-			pack.masterButton = B.Button("MasterPack", pack.transform);
-			pack.starter = B.Add<Pack>("StarterPackOffer", pack.transform);
-			pack.master = B.Add<Pack>("MasterPackOffer", pack.transform);
-			B.Set(pack.master, "type", PackType.Master);
-			foreach (var offer in new[] { pack.starter, pack.master })
-			{
-				offer.banner = B.Go(offer.name + "Banner", offer.transform, typeof(RectTransform));
-				offer.banner.SetActive(false);
-			}
-			pack.starterButton.gameObject.SetActive(false);
-			pack.masterButton.gameObject.SetActive(false);
-			return pack;
 		}
 	}
 }

@@ -1,8 +1,7 @@
 // The menu's progress parts (J16–J19): the upgrades menu (UpgradesMenu), the achievements and daily quests
 // panels of GameSettingsMenu with their row prefabs, the new-achievement popup (AchievementList), PlayFabLogin
-// and PlayFabStats; and the results screen's rank badge (RankBadge). GameSettingsMenu, CoinsHandler and
-// SoulsHandler belong to MenuCore: they are made here only when the scene lacks them, and only the fields of
-// the achievements and quests panels that are still empty are filled.
+// and PlayFabStats; and the results screen's rank badge (RankBadge). GameSettingsMenu belongs to MenuCore:
+// only the fields of its achievements and quests panels that are still empty are filled.
 using System.Collections.Generic;
 using Ragdoll.Upgrades;
 using UnityEngine;
@@ -16,7 +15,6 @@ namespace Example
 	{
 		public static void Build(Transform canvas)
 		{
-			Currencies(canvas);
 			var settings = SettingsMenu(canvas);
 			Achievements(canvas, settings.redButton);
 			Upgrades(canvas, B.Button("Upgrades", canvas).onClick);
@@ -169,43 +167,10 @@ namespace Example
 			return B.Blanks(m);
 		}
 
-		static void Currencies(Transform canvas)
-		{
-			if (!canvas.GetComponentInChildren<CoinsHandler>(true))
-			{
-				var coins = Ui("CoinsHandler", canvas).AddComponent<CoinsHandler>();
-				coins.coinsText = B.Text("Coins", coins.transform);
-			}
-			if (!canvas.GetComponentInChildren<SoulsHandler>(true))
-			{
-				var souls = Ui("SoulsHandler", canvas).AddComponent<SoulsHandler>();
-				souls.soulsText = B.Text("Souls", souls.transform);
-			}
-		}
-
-		/// <summary>GameSettingsMenu's achievements and daily quests panels, with the menu itself when MenuCore has not made it.</summary>
+		/// <summary>GameSettingsMenu's achievements and daily quests panels.</summary>
 		static GameSettingsMenu SettingsMenu(Transform canvas)
 		{
 			var g = canvas.GetComponentInChildren<GameSettingsMenu>(true);
-			if (!g)
-			{
-				g = Ui("GameSettingsMenu", canvas).AddComponent<GameSettingsMenu>();
-				g.blocker = Panel("Blocker", canvas);
-				g.settingsBanner = Panel("SettingsBanner", canvas);
-				var side = Ui("SideButtons", canvas).AddComponent<SLayout>();
-				side.width = 200;
-				g.buttonsToHide = new[] { side };
-				g.achButton = B.Button("Achievements", side.transform, g.OpenAchievements);
-				g.redButton = B.Text("AchievementsNew", g.achButton.transform, "!").gameObject;
-				g.questButton = B.Button("Quests", side.transform, g.OpenQuests);
-				g.questRedButton = B.Text("QuestsNew", g.questButton.transform, "!").gameObject;
-				g.noInternetBanner = Panel("NoInternet", canvas);
-				g.noInternetInner = Panel("NoInternetInner", g.noInternetBanner.transform);
-				B.Text("NoInternetText", g.noInternetInner.transform, "no internet connection");
-				g.closeNoInternet = B.Button("NoInternetClose", g.noInternetInner.transform, g.CloseNoInternet);
-				g.scaleAnimTime = g.hideAnimTime = 0.2f;
-				g.widthOffset = 20;
-			}
 			if (!g.achievementsBanner)
 			{
 				g.achievementsBanner = Panel("AchievementsBanner", canvas);
