@@ -287,7 +287,7 @@ namespace Example
 			rh.timeChecker.noInternet.SetActive(false);
 			rh.timeChecker.addEnergyEffect = Prefabs.Particles(B.Go("EnergyEffect", energy), playOnAwake: false);
 			EnergyBanner(canvas);
-			rh.rankBadge = Rank(canvas);
+			rh.rankBadge = MenuProgress.RankBadge(canvas);
 			rh.achievements = NewAchievements(canvas, rh.slidePanel);
 
 			var fader = B.Canvas("Fader");
@@ -330,26 +330,6 @@ namespace Example
 			shop.middle = Offer("BuyEnergySouls", BuyEnergyButtonType.souls, 5);
 			shop.right = Offer("BuyEnergyVideo", BuyEnergyButtonType.video, 0);
 			B.Button("CloseEnergy", shop.energyPanel.transform, shop.CloseEnergy);
-		}
-
-		static RankBadge Rank(Transform canvas)
-		{
-			var rank = B.Go("Rank", canvas, typeof(RectTransform)).AddComponent<RankBadge>();
-			rank.badge = B.Image("RankBadge", rank.transform);
-			rank.newRankEffect = B.Go("NewRank", rank.transform);
-			rank.newRankEffect.SetActive(false);
-			rank.appearEffect = rank.disappearEffect = Prefabs.Get("PunchEffect");
-			RankImageData Stars(string name)
-			{
-				var holder = B.Go(name, rank.transform, typeof(RectTransform));
-				return new RankImageData { holder = holder, images = Enumerable.Range(1, 5).Select(i => B.Image(name + "Star" + i, holder.transform)).ToArray() };
-			}
-			rank.r25_21 = Stars("Ranks25to21");
-			rank.r20_16 = Stars("Ranks20to16");
-			rank.r15_11 = Stars("Ranks15to11");
-			rank.r10_6 = Stars("Ranks10to6");
-			rank.r5_1 = Stars("Ranks5to1");
-			return rank;
 		}
 
 		/// <summary>The popup of the achievements and quests reached in the fight.</summary>
