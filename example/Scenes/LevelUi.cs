@@ -286,7 +286,7 @@ namespace Example
 			rh.timeChecker.noInternet = B.Text("NoInternet", energy, "no internet").gameObject;
 			rh.timeChecker.noInternet.SetActive(false);
 			rh.timeChecker.addEnergyEffect = Prefabs.Particles(B.Go("EnergyEffect", energy), playOnAwake: false);
-			EnergyBanner(canvas);
+			MenuCore.EnergyShop(canvas);
 			rh.rankBadge = MenuProgress.RankBadge(canvas);
 			rh.achievements = NewAchievements(canvas, rh.slidePanel);
 
@@ -309,27 +309,6 @@ namespace Example
 			var controller = B.Blank<RuntimeAnimatorController>();
 			controller.m_Clips = new[] { clip };
 			return controller;
-		}
-
-		/// <summary>The energy shop the Next button opens when no energy is left (BuyCoinsEnergy).</summary>
-		static void EnergyBanner(Transform canvas)
-		{
-			var shop = B.Go("EnergyShop", canvas, typeof(RectTransform)).AddComponent<BuyCoinsEnergy>();
-			shop.scaleTime = 0.2f;
-			shop.blocker = B.Image("EnergyBlocker", shop.transform).gameObject;
-			shop.energyPanel = Layout("EnergyPanel", shop.transform);
-			shop.bloodAnim = shop.energyPanel.gameObject.AddComponent<Animator>();
-			shop.energyAdd = new ParticleSystem[0];
-			BuyEnergyButtonSetup Offer(string name, BuyEnergyButtonType type, int price) => new BuyEnergyButtonSetup
-			{
-				type = type, priceInt = price, energyAmountInt = 1,
-				buyButton = B.Button(name, shop.energyPanel.transform),
-				price = B.Text(name + "Price", shop.energyPanel.transform),
-			};
-			shop.left = Offer("BuyEnergyCoins", BuyEnergyButtonType.coins, 100);
-			shop.middle = Offer("BuyEnergySouls", BuyEnergyButtonType.souls, 5);
-			shop.right = Offer("BuyEnergyVideo", BuyEnergyButtonType.video, 0);
-			B.Button("CloseEnergy", shop.energyPanel.transform, shop.CloseEnergy);
 		}
 
 		/// <summary>The popup of the achievements and quests reached in the fight.</summary>

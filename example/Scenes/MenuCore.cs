@@ -144,7 +144,8 @@ namespace Example
 			return shop;
 		}
 
-		static BuyCoinsEnergy EnergyShop(Transform canvas)
+		/// <summary>The energy shop (BuyCoinsEnergy), in the menu and on the results screen.</summary>
+		internal static BuyCoinsEnergy EnergyShop(Transform canvas)
 		{
 			var shop = B.Add<BuyCoinsEnergy>("EnergyShop", canvas);
 			shop.scaleTime = 0.2f;
