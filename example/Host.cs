@@ -1,8 +1,10 @@
-// The host's commands: screen, click, wait, key, aim, move, hit, touch, quit.
+// The host's commands: screen, click, wait, key, aim, move, hit, touch, quit, and those that jobs need
+// beyond them: focus, swipe, network and peer.
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -34,10 +36,12 @@ namespace Example
 					case "touch": Deliver(parts, true); break;
 					case "focus": Focus(parts[1] == "on"); break;
 					case "swipe": Swipe(parts[1], F(parts[2])); break;
+					case "network": Application.internetReachability = parts[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
+					case "peer": Peer(parts); break;
 					default: output.WriteLine("unknown command: " + parts[0]); break;
 				}
 			}
-			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is ArgumentException)
+			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is ArgumentException || ex is InvalidCastException)
 			{
 				output.WriteLine("bad command: " + line.Trim());
 			}
@@ -79,6 +83,27 @@ namespace Example
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
+		}
+
+		/// <summary>The other player of an online match, over the network: joins this player's room, spawns its fighter PREFAB at the object named AT, sends an RPC from its copy of the object named NAME, leaves.</summary>
+		void Peer(string[] parts)
+		{
+			bool sent;
+			switch (parts[1])
+			{
+				case "join": sent = PhotonNetwork.OtherJoins(parts.Length > 2 ? parts[2] : "Peer"); break;
+				case "spawn":
+					var at = GameObject.Find(parts[3]);
+					sent = at != null && PhotonNetwork.OtherInstantiates(parts[2], at.transform.position);
+					break;
+				case "leave": sent = PhotonNetwork.OtherLeaves(); break;
+				case "rpc":
+					var go = GameObject.Find(parts[2]);
+					sent = go != null && PhotonView.Get(go) != null && PhotonView.Get(go).FromOther(parts[3], parts.Skip(4).ToArray());
+					break;
+				default: throw new ArgumentException(parts[1]);
+			}
+			if (!sent) output.WriteLine("not sent: " + Rest(parts, 1));
 		}
 
 		void Click(string name)

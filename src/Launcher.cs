@@ -179,6 +179,7 @@ public class Launcher : MonoBehaviourPunCallbacks
     public override void OnPlayerLeftRoom(Player otherPlayer)
     {
         StopAllCoroutines();
+        upgradesReceived = 0;
         FindObjectOfType<AvatarManager>().DisableAvatars();
         if (PhotonNetwork.InRoom)
         {

@@ -1,12 +1,9 @@
 // J20–J21: finding an opponent in the "Load" scene and the online match. Photon here has one player, so no
-// opponent ever joins by itself; where a test needs one, it delivers the opponent's messages (its RPCs and the
-// room callbacks) to the game's objects, as the network would.
-using System;
+// opponent ever joins by itself; where a test needs one, the host's `peer` commands bring the other player's
+// messages over the network: it joins the room, sends its avatar, upgrades and RPCs, spawns its fighter, leaves.
 using Photon.Pun;
-using Photon.Realtime;
 using Ragdoll.Settings;
 using UnityEngine;
-using UnityEngine.UI.Extensions.CharacterStore;
 using Xunit;
 
 namespace Tests
@@ -22,27 +19,15 @@ namespace Tests
 			Assert.Equal("Load", Scene());
 		}
 
-		static Player Opponent()
-		{
-			var p = (Player)Activator.CreateInstance(typeof(Player), true);
-			p.NickName = "Opponent";
-			return p;
-		}
-
-		/// <summary>An RPC of the opponent's copy of this object, arriving here.</summary>
-		static void FromOpponent(Component target, string method, params object[] args) { PhotonView.Get(target).RPC(method, RpcTarget.All, args); }
-
 		/// <summary>In the search, an opponent joins the room and sends its avatar and upgrades: the arena loads.</summary>
 		void OpponentJoins()
 		{
 			PlayOnline();
-			Run("wait 3");
-			var launcher = UnityEngine.Object.FindObjectOfType<Launcher>();
-			launcher.OnPlayerEnteredRoom(Opponent());
-			FromOpponent(UnityEngine.Object.FindObjectOfType<AvatarManager>(), "SetAvatar", 2, HeroType.Joker.ToString());
-			FromOpponent(launcher, "SetUpgradeSettings", "{}", 2);
-			Run("wait 1.1");
+			Run("wait 3", "peer join Rival", "peer rpc AvatarManager SetAvatar 2 Joker", "peer rpc Launcher SetUpgradeSettings {} 2", "wait 1.1");
 		}
+
+		/// <summary>The opponent's fighter arrives and it has loaded the arena too.</summary>
+		const string OpponentLoaded = "peer spawn Joker EnemySpawn", OpponentReady = "peer rpc GameManager Loaded 2";
 
 		[Fact]
 		public void J21_TheOnlineMatchSpawnsTheFighterThroughPhotonCountsDownAndStarts()
@@ -55,13 +40,14 @@ namespace Tests
 			Assert.True(fighter.IsMine);
 			Assert.Equal(1001, fighter.ViewID);
 			Assert.DoesNotContain("text Counter", Screen());
-			FromOpponent(UnityEngine.Object.FindObjectOfType<MultiplayerManager>(), "Loaded", 2);
-			Run("wait 0.5");
+			Run(OpponentLoaded, OpponentReady, "wait 0.5");
 			Assert.Contains("text Counter: 3", Screen());
+			Assert.False(PhotonView.Get(GameObject.Find("Joker(Clone)")).IsMine);
 			Run("wait 3.5");
 			var screen = Screen();
 			Assert.DoesNotContain("text Counter", screen);
 			Assert.Contains("text Timer: 59", screen);
+			Assert.Contains("text Right1HP: 100", screen);
 			Assert.Equal(errors, Debug.errorCount);
 		}
 
@@ -69,9 +55,7 @@ namespace Tests
 		void MatchStarted()
 		{
 			OpponentJoins();
-			Run("wait 0.5");
-			FromOpponent(UnityEngine.Object.FindObjectOfType<MultiplayerManager>(), "Loaded", 2);
-			Run("wait 4");
+			Run("wait 0.5", OpponentLoaded, OpponentReady, "wait 4");
 		}
 
 		[Fact]
@@ -79,12 +63,10 @@ namespace Tests
 		{
 			PlayOnline();
 			Run("wait 3");
-			var launcher = UnityEngine.Object.FindObjectOfType<Launcher>();
 			var room = PhotonNetwork.CurrentRoom;
-			launcher.OnPlayerEnteredRoom(Opponent());
+			Run("peer join Rival", "wait 0.1");
 			Assert.False(room.IsOpen);
-			launcher.OnPlayerLeftRoom(Opponent());
-			Run("wait 0.2");
+			Run("peer leave", "wait 2");
 			Assert.True(PhotonNetwork.InRoom);
 			Assert.NotSame(room, PhotonNetwork.CurrentRoom);
 			Assert.True(PhotonNetwork.CurrentRoom.IsOpen);
@@ -92,9 +74,9 @@ namespace Tests
 
 			PlayerLoop.Reset();
 			MatchStarted();
-			UnityEngine.Object.FindObjectOfType<MultiplayerManager>().OnPlayerLeftRoom(Opponent());
-			Run("wait 1");
+			Run("peer leave", "wait 1");
 			var screen = Screen();
+			Assert.Null(GameObject.Find("Joker(Clone)"));
 			Assert.Contains("text Status: Player left", screen);
 			Assert.Contains("text UnderCoinsPoints: +30", screen);
 		}
@@ -103,30 +85,32 @@ namespace Tests
 		public void ADisconnectDuringTheMatchGoesToTheMenu()
 		{
 			MatchStarted();
-			Application.internetReachability = NetworkReachability.NotReachable;
-			Run("wait 9");
+			Run("network off", "wait 9");
 			Assert.Equal("Arena 1", Scene());
 			Run("wait 2");
 			Assert.Equal("Menu", Scene());
 		}
 
 		[Fact]
-		public void ARematchPassesThroughMultiResetBackToTheSameArena()
+		public void AWonRoundIsARematchThroughMultiResetInTheSameArena()
 		{
 			MatchStarted();
-			PlayerGlobalSettings.Instance.lastLevel = Scene();
-			PhotonNetwork.LoadLevel("MultiReset");
-			Run("wait 0.1");
+			var opponent = GameObject.Find("Joker(Clone)").GetComponent<Person.Player>();
+			Run("touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2");
+			for (int i = 0; i < 40 && opponent.health > 0; i++) Run("hit MachineGunBullet(Clone) Joker(Clone)", "wait 0.1");
+			Assert.True(opponent.health <= 0);
+			Run("aim 0 0", "wait 3", "peer rpc GameManager AddWinCount 2 False", "wait 3");
 			Assert.Equal("Arena 1", Scene());
+			Assert.Equal(100, Me.health);
 			Assert.True(PhotonView.Get(Person.Player.LocalPlayerInstance).IsMine);
+			Assert.Equal(1, PlayerGlobalSettings.Instance.matchData[1]);
 		}
 
 		[Fact]
 		public void WithTheNetworkUnreachableTheBotMatchShownAsOnlineStartsAtOnce()
 		{
 			PlayOnline();
-			Application.internetReachability = NetworkReachability.NotReachable;
-			Run("wait 3.5");
+			Run("network off", "wait 3.5");
 			Assert.True(Scene().StartsWith("Level"), Scene());
 			Assert.False(PhotonNetwork.IsConnected);
 			Assert.True(PlayerGlobalSettings.Instance.isFromPvp);

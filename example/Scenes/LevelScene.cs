@@ -25,8 +25,11 @@ namespace Example
 			new[] { new[] { "MachineGun", "LaserGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns", "LaserTurret", "MovingPlatform" } },
 		};
 
+		static int sceneViews; // the editor numbers the PhotonViews of the scene's copies of prefabs
+
 		public static void Build(string name)
 		{
+			sceneViews = 0;
 			int level = Array.IndexOf(Scenes.Levels, name);
 			var cam = Scenes.Camera();
 			cam.orthographicSize = 12f;
@@ -109,6 +112,7 @@ namespace Example
 			{
 				var go = UnityEngine.Object.Instantiate(Prefabs.Get(n), new Vector3(x, y, 0f), Quaternion.identity);
 				go.name = n;
+				foreach (var view in go.GetComponentsInChildren<PhotonView>(true)) view.ViewID = ++sceneViews;
 				setup?.Invoke(go);
 				x += 3f;
 			}

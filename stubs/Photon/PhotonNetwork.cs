@@ -1,8 +1,10 @@
 // Stand-in for Photon PUN 2's PhotonNetwork (Photon is not available here). One player on this machine:
 // connecting, matchmaking and rooms answer through the callbacks on a later frame, as over a network; no
-// other player and no room of another player ever exist.
+// room of another player ever exists, and another player joins this player's room only when the host's
+// `peer` commands bring one (OtherJoins, OtherInstantiates, OtherLeaves, PhotonView.FromOther).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ExitGames.Client.Photon;
 using Photon.Realtime;
 using UnityEngine;
@@ -16,6 +18,7 @@ namespace Photon.Pun
 
 		static State state;
 		static Room room;
+		static Player other; // the other player in this player's room
 		static AsyncOperation levelLoad;
 		static float unreachableTime;
 		static int lastViewSubId;
@@ -28,7 +31,7 @@ namespace Photon.Pun
 
 		static void Reset()
 		{
-			state = State.Disconnected; room = null; levelLoad = null; unreachableTime = 0f; lastViewSubId = 0;
+			state = State.Disconnected; room = null; other = null; levelLoad = null; unreachableTime = 0f; lastViewSubId = 0;
 			targets.Clear(); incoming.Clear(); views.Clear(); handler = null;
 			LocalPlayer.ActorNumber = -1; LocalPlayer.NickName = "";
 			AutomaticallySyncScene = false; GameVersion = null; UseRpcMonoBehaviourCache = false; KeepAliveInBackground = 60f;
@@ -51,8 +54,8 @@ namespace Photon.Pun
 		public static Room CurrentRoom => room;
 		public static Player LocalPlayer { get; } = new Player();
 		public static Player MasterClient => room != null ? LocalPlayer : null;
-		public static Player[] PlayerList => room != null ? new[] { LocalPlayer } : new Player[0];
-		public static int CountOfPlayersInRooms => room != null ? 1 : 0;
+		public static Player[] PlayerList => room == null ? new Player[0] : other == null ? new[] { LocalPlayer } : new[] { LocalPlayer, other };
+		public static int CountOfPlayersInRooms => PlayerList.Length;
 		public static float LevelLoadingProgress => levelLoad == null ? 0f : levelLoad.isDone ? 1f : levelLoad.progress;
 
 		/// <summary>The round trip of a message here: it comes back on the next frame.</summary>
@@ -83,7 +86,7 @@ namespace Photon.Pun
 		{
 			state = State.Disconnecting;
 			bool wasInRoom = room != null;
-			room = null;
+			room = null; other = null;
 			LocalPlayer.ActorNumber = -1;
 			if (wasInRoom) Each<MonoBehaviourPunCallbacks>(c => c.OnLeftRoom());
 			state = State.Disconnected;
@@ -125,7 +128,7 @@ namespace Photon.Pun
 			Later(() =>
 			{
 				if (state != State.Leaving) return;
-				room = null;
+				room = null; other = null;
 				LocalPlayer.ActorNumber = -1;
 				state = State.ConnectingToMaster;
 				Each<MonoBehaviourPunCallbacks>(c => c.OnLeftRoom());
@@ -138,6 +141,43 @@ namespace Photon.Pun
 			});
 			return true;
 		}
+
+		/// <summary>The host's `peer join`: another player enters this player's open room as actor 2; the callbacks hear of it on a later frame.</summary>
+		internal static bool OtherJoins(string nickName)
+		{
+			if (room == null || other != null || !room.IsOpen) return false;
+			var r = room;
+			var p = other = new Player { ActorNumber = 2, NickName = nickName };
+			Later(() => { if (room == r && other == p) Each<IInRoomCallbacks>(c => c.OnPlayerEnteredRoom(p)); });
+			return true;
+		}
+
+		/// <summary>The host's `peer leave`: the other player leaves the room.</summary>
+		internal static bool OtherLeaves()
+		{
+			if (other == null) return false;
+			var r = room;
+			var p = other;
+			other = null;
+			Later(() =>
+			{
+				if (room != r) return;
+				foreach (var view in views.Values.Where(v => v != null && v.OwnerActorNr == p.ActorNumber).ToArray()) Destroy(view.gameObject); // the room cleans up its objects
+				Each<IInRoomCallbacks>(c => c.OnPlayerLeftRoom(p));
+			});
+			return true;
+		}
+
+		/// <summary>The host's `peer spawn`: the other player's PhotonNetwork.Instantiate reaches this machine, a copy that it owns.</summary>
+		internal static bool OtherInstantiates(string prefabName, Vector3 position)
+		{
+			if (other == null || Resources.Load<GameObject>(prefabName) == null) return false;
+			var p = other;
+			Later(() => { if (other == p) Spawn(prefabName, position, Quaternion.identity, p.ActorNumber); });
+			return true;
+		}
+
+		internal static Player Other => other;
 
 		public static void LoadLevel(string levelName) { levelLoad = SceneManager.LoadSceneAsync(levelName); }
 

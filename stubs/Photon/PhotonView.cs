@@ -1,8 +1,10 @@
 // Stand-in for Photon PUN 2's PhotonView, RpcTarget, ViewSynchronization and [PunRPC] (Photon is not
 // available here). With one player an RPC reaches only this machine: the [PunRPC] method of that name runs
 // on the MonoBehaviours of the view's GameObject, at once, or on a later frame when sent via the server.
+// The other player's RPCs, which the host's `peer rpc` sends, arrive on a later frame (FromOther).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -39,7 +41,8 @@ namespace Photon.Pun
 		}
 
 		public int OwnerActorNr => ownerActorNr;
-		public Player Owner => ownerActorNr != 0 && ownerActorNr == PhotonNetwork.LocalPlayer.ActorNumber ? PhotonNetwork.LocalPlayer : null;
+		public Player Owner => ownerActorNr == 0 ? null : ownerActorNr == PhotonNetwork.LocalPlayer.ActorNumber ? PhotonNetwork.LocalPlayer
+			: PhotonNetwork.Other != null && ownerActorNr == PhotonNetwork.Other.ActorNumber ? PhotonNetwork.Other : null;
 		/// <summary>This machine's objects and the scene's (the one player is their master client).</summary>
 		public bool IsMine => ownerActorNr == 0 || ownerActorNr == PhotonNetwork.LocalPlayer.ActorNumber;
 
@@ -59,6 +62,17 @@ namespace Photon.Pun
 			if (!PhotonNetwork.InRoom) { Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all."); return; }
 			if (target == RpcTarget.AllViaServer) PhotonNetwork.Later(() => { if (this != null) Execute(methodName, parameters); });
 			else Execute(methodName, parameters);
+		}
+
+		/// <summary>An RPC from the other player's copy of this view, to all: the texts take the types of the [PunRPC] method's parameters.</summary>
+		internal bool FromOther(string methodName, string[] args)
+		{
+			var method = GetComponents<MonoBehaviour>().Select(mb => FindRpc(mb.GetType(), methodName, new object[args.Length])).FirstOrDefault(m => m != null);
+			if (method == null || PhotonNetwork.Other == null) return false;
+			var ps = method.GetParameters();
+			var values = args.Select((a, i) => Convert.ChangeType(a, ps[i].ParameterType, CultureInfo.InvariantCulture)).ToArray();
+			PhotonNetwork.Later(() => { if (this != null && PhotonNetwork.Other != null) Execute(methodName, values); });
+			return true;
 		}
 
 		void Execute(string methodName, object[] parameters)
