@@ -199,7 +199,7 @@ namespace Tests
 			Assert.True(bot.health < 0f);
 			Assert.False(bot.Alive());
 			Assert.Contains("text Right1HP: 0", Screen());
-			Run("wait 0.2");
+			Run("wait 0.5");
 			Assert.True(Time.timeScale < 1f); // slow motion
 			Assert.Contains(bot.GetComponentsInChildren<HingeJoint2D>(), j => !j.enabled);
 			Assert.Equal(1, PlayerGlobalSettings.Instance.matchData[1]);
