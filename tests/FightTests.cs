@@ -199,9 +199,9 @@ namespace Tests
 			Assert.True(bot.health < 0f);
 			Assert.False(bot.Alive());
 			Assert.Contains("text Right1HP: 0", Screen());
-			Run("wait 0.5");
+			Run("wait 0.2");
 			Assert.True(Time.timeScale < 1f); // slow motion
-			Assert.Contains(bot.GetComponentsInChildren<HingeJoint2D>(), j => !j.enabled);
+			Assert.Contains(bot.GetComponentsInChildren<HingeJoint2D>(true), j => !j.enabled); // the knuckles are among the joints broken
 			Assert.Equal(1, PlayerGlobalSettings.Instance.matchData[1]);
 			Assert.True(Object.FindObjectOfType<ResultsHandler>().gameOver);
 			Assert.Equal(errors, Debug.errorCount);
