@@ -99,7 +99,8 @@ namespace Example
 				case "leave": sent = PhotonNetwork.OtherLeaves(); break;
 				case "rpc":
 					var go = GameObject.Find(parts[2]);
-					sent = go != null && PhotonView.Get(go) != null && PhotonView.Get(go).FromOther(parts[3], parts.Skip(4).ToArray());
+					var view = go != null ? PhotonView.Get(go) : null;
+					sent = view != null && view.FromOther(parts[3], parts.Skip(4).ToArray());
 					break;
 				default: throw new ArgumentException(parts[1]);
 			}

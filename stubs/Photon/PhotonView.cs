@@ -41,8 +41,7 @@ namespace Photon.Pun
 		}
 
 		public int OwnerActorNr => ownerActorNr;
-		public Player Owner => ownerActorNr == 0 ? null : ownerActorNr == PhotonNetwork.LocalPlayer.ActorNumber ? PhotonNetwork.LocalPlayer
-			: PhotonNetwork.Other != null && ownerActorNr == PhotonNetwork.Other.ActorNumber ? PhotonNetwork.Other : null;
+		public Player Owner => PhotonNetwork.PlayerList.FirstOrDefault(p => p.ActorNumber == ownerActorNr);
 		/// <summary>This machine's objects and the scene's (the one player is their master client).</summary>
 		public bool IsMine => ownerActorNr == 0 || ownerActorNr == PhotonNetwork.LocalPlayer.ActorNumber;
 
