@@ -119,6 +119,8 @@ namespace Example
 			var a = Game.FindCollider(parts[1]);
 			var b = Game.FindCollider(parts[2]);
 			if (a == null || b == null) { output.WriteLine("no object: " + (a == null ? parts[1] : parts[2])); return; }
+			// Two bodies touch through a trigger of the first one (a fighter's melee reach).
+			if (trigger && !a.isTrigger && !b.isTrigger) a = a.GetComponents<Collider2D>().FirstOrDefault(c => c.isTrigger && c.enabled) ?? a;
 			if (trigger) Physics2D.SendTrigger(a, b);
 			else Physics2D.SendCollision(a, b, b.attachedRigidbody ? b.attachedRigidbody.velocity - (a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector2.zero) : Vector2.zero);
 		}

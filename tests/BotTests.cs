@@ -21,15 +21,16 @@ namespace Tests
 		Bot StartBotLevel(int gamesPlayed = 0)
 		{
 			FinishedTutorialsSave();
+			Start();
+			Run("wait 2");
 			if (gamesPlayed > 0)
 			{
-				var saved = new BotAssetManager { asset = Resources.Load<AIEasy>("AIEasy") };
+				// The bots' settings as their prefab holds them, saved after that many games.
+				var saved = new BotAssetManager { asset = Resources.Load<GameObject>("Bots/ManBot").GetComponent<MainCommander>().assetManager.asset };
 				saved.InitializeAsset();
 				saved.asset.gameWithBotPlayed = gamesPlayed - 1;
 				saved.SaveGame();
 			}
-			Start();
-			Run("wait 2");
 			StaticSettings.IsThisGameThisBot = true;
 			StaticSettings.botCount = 1;
 			errors = Debug.errorCount;

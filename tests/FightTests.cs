@@ -175,11 +175,16 @@ namespace Tests
 			Assert.Equal(errors, Debug.errorCount);
 		}
 
-		[Fact]
-		public void WithoutAGunTheAimPunchesAndAKnuckleHurtsAndPushesOnceACooldown()
+		[Theory]
+		[InlineData(0, "aim 1 0")]
+		[InlineData(2, "move 1 0|touch Man(Clone) Enemy(Clone)")] // move and shoot: walking up to the enemy
+		public void WithoutAGunTheAimOrTheReachPunchesAndAKnuckleHurtsAndPushesOnceACooldown(int controls, string punch)
 		{
 			StartLevel();
-			Run(Countdown, "aim 1 0", "wait 0.2");
+			PlayerGlobalSettings.Instance.ControlsType = controls;
+			Run(Countdown);
+			Run(punch.Split('|'));
+			Run("wait 0.2");
 			Assert.True(Me.gunPos.melee);
 			Run("hit LeftKnuckle Enemy(Clone)", "hit LeftKnuckle Enemy(Clone)");
 			Assert.Equal(90f, Enemy.health);

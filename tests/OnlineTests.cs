@@ -89,6 +89,8 @@ namespace Tests
 			Assert.Equal("Arena 1", Scene());
 			Run("wait 2");
 			Assert.Equal("Menu", Scene());
+			Run("click PlayBot", "wait 1", "click Play", "wait 5");   // a bot match from the menu searches nobody
+			Assert.True(Scene().StartsWith("Level"), Scene());
 		}
 
 		[Fact]

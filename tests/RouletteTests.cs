@@ -23,8 +23,10 @@ namespace Tests
 			Assert.Contains(" 金币 获得!", screen);
 			int prize = int.Parse(Regex.Match(screen, @"text PrizeAmount: \+(\d+)").Groups[1].Value);
 			int coins = Player.Points;
+			ILBridge.Requests.Clear();
 			screen = Run("click " + button, "wait 2", "screen");
 			Assert.Equal(coins + prize * times, Player.Points);
+			Assert.Equal(times == 2, ILBridge.Requests.Contains("rewarded video"));   // the double is a video's reward
 			Assert.DoesNotContain("PrizeText", screen);
 			Assert.DoesNotContain("button RouletteButton", screen);
 			Assert.True(screen.Contains("text RouletteTimer: 00:00:4"), screen);
@@ -122,6 +124,18 @@ namespace Tests
 			Player.CustomMenu = stage;
 			var item = Table.PickItem();
 			Assert.Equal(((GroupType)group, count), (item.groupType, item.count));
+		}
+
+		[Fact]
+		public void TheMenuTutorialsEnergySpinIsClaimedBeforeTheTutorialMovesOn()
+		{
+			GiftSave(1, 1);
+			MenuStart();
+			Player.CustomMenu = CustomMenuStages.RouletteOneAfterObvolin;
+			int energy = Player.Energy;
+			Assert.Contains("text PrizeAmount: +5", Run("click RouletteButton", "wait 12", "screen"));
+			Run("click RouletteClaim", "wait 2");
+			Assert.Equal((energy, CustomMenuStages.CoinWalletWindow), (Player.Energy, Player.CustomMenu));
 		}
 
 		/// <summary>Group shares of 4000 picks with a seeded Random, from the groups' saved odds.</summary>

@@ -62,7 +62,9 @@ namespace Tests
 
 			Run("touch GunZone Player");
 			TakeGunAndKill("Player");
-			Run("touch FloorButton Player", "wait 1", "hit Trampoline Player", "wait 1", "hit Thorns Player", "wait 5");
+			Run("touch FloorButton Player", "wait 1");
+			Assert.True(GameObject.Find("Door").transform.position.y < 0f);
+			Run("hit Trampoline Player", "wait 1", "hit Thorns Player", "wait 5");
 			Assert.Contains("button Claim", Screen());
 			Run("click Claim", "wait 3");
 			Assert.Equal("Menu", Scene());

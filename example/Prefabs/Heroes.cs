@@ -46,6 +46,9 @@ namespace Example
 			go.tag = "Player";
 			var chest = go.AddComponent<Rigidbody2D>();
 			go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.5f);
+			var reach = go.AddComponent<CircleCollider2D>(); // the melee reach, MeleeCon's trigger
+			reach.isTrigger = true;
+			reach.radius = 1.5f;
 			var sprite = go.AddComponent<SpriteRenderer>();
 			sprite.sprite = Build.Blank<Sprite>();
 			go.AddComponent<PhotonView>();
@@ -103,7 +106,7 @@ namespace Example
 			{
 				go.GetComponent<FieldOfView>().EyePoint = head.transform;
 				go.GetComponent<FieldOfView>().obstacleMask = 768; // LevelSettings.layerMask.walkableLayer
-				go.GetComponent<MainCommander>().assetManager = new BotAssetManager { asset = Asset<AIEasy>("AIEasy") };
+				go.GetComponent<MainCommander>().assetManager = new BotAssetManager { asset = Build.Asset<AIEasy>("AIEasy") };
 				Nested(health, "botDebug");
 			}
 			else

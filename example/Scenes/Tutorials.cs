@@ -193,7 +193,7 @@ namespace Example
 			control.AddComponent<Button>().onClick.AddListener(() => touched.OnPointerDown(null));
 		}
 
-		/// <summary>Take the gun, kill, stand on the button that lowers the wall, then the trampoline throws the
+		/// <summary>Take the gun (a wall goes down), kill (another one goes down), stand on the button that opens the door, then the trampoline throws the
 		/// player onto the thorns: the scripted death ends the fight, and the prize chest leads to the menu.</summary>
 		public static void Tutorial2()
 		{
@@ -203,12 +203,14 @@ namespace Example
 			gunZone.cam = Cam("GunCamera");
 			gunZone.thisArrow = Arrow("GunArrow", -3f, true);
 			gunZone.nextArrow = Arrow("EnemyArrow", 6f, false);
+			gunZone.wallAnim = Wall(1.5f);
 			Gun("MachineGun", -3f).AddComponent<TutorTakeGun>();
 			var dead = enemy.gameObject.AddComponent<HealthTutor>();
 			dead.thisArrow = gunZone.nextArrow;
 			dead.nextArrow = Arrow("ButtonArrow", 9f, false);
 			dead.followCam = rh.deathCam;
 			dead.deathCam = Cam("DeathCamera");
+			dead.wall = Wall(7.5f);
 
 			var button = Zone("FloorButton", 9f);
 			button.AddComponent<SpriteRenderer>();
@@ -216,8 +218,12 @@ namespace Example
 			onOff.onSprite = B.Blank<Sprite>();
 			onOff.offSprite = B.Blank<Sprite>();
 			button.AddComponent<TutorButtonPressed>();
-			var wall = Wall(12f);
-			onOff.ButtonPressed += () => wall.move = true;
+			// The door that the button opens: it moves down to its waypoint (WaypointMover).
+			var door = Block("Door", new Vector2(12f, 3f), new Vector2(1f, 6f));
+			var mover = door.AddComponent<WaypointMover>();
+			mover.platform = door;
+			mover.buttons = new[] { onOff };
+			mover.myWaypoints = new System.Collections.Generic.List<Transform> { Point("DoorOpen", 12f, -3f) };
 
 			var tramp = Object.Instantiate(Prefabs.Get("Trampoline"), new Vector3(14f, 0.25f, 0f), Quaternion.identity);
 			tramp.name = "Trampoline";

@@ -41,6 +41,7 @@ namespace Ragdoll.Arena
         void Start()
         {
             gp = GetComponent<GunPosition>();
+            trigger = GetComponent<CircleCollider2D>();
             punchTime = cooldown;
 
             StopMelee();

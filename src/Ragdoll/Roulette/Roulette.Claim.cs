@@ -3,13 +3,21 @@ namespace Ragdoll.Roulette
 	public partial class Roulette
 	{
 		/// <summary>
-		/// The prize banner's claim buttons: closes the banner, gives the prize (twice over for the
-		/// ×2 button) and closes the roulette.
+		/// The prize banner's claim buttons: gives the prize, then closes the banner and the roulette.
+		/// The ×2 button gives it twice over in a rewarded video's callback.
 		/// </summary>
 		private void Claim(Item item, bool isDouble = false)
 		{
-			CloseBanner(prizeBanner);
+			if (isDouble)
+				AdsModel.Instance.ShowVideoForReward(() => GiveAndClose(item, true));
+			else
+				GiveAndClose(item, false);
+		}
+
+		private void GiveAndClose(Item item, bool isDouble)
+		{
 			GetPrize(item, isDouble);
+			CloseBanner(prizeBanner);
 			transitions.ActivateSlidePlane(false);
 		}
 	}

@@ -669,6 +669,7 @@ namespace UnityEngine.UI.Extensions.CharacterStore
             {
                 BotSkinManager.SetRandomBotObject();
                 Ragdoll.Settings.StaticSettings.IsThisGameThisBot = true;
+                PlayerGlobalSettings.Instance.isFromPvp = false;
                 if (index == 1)
                 {
                     Ragdoll.Settings.StaticSettings.botCount = 1;
