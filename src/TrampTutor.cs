@@ -15,8 +15,8 @@ public class TrampTutor : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D other)
     {
-        if (!collided && (other.gameObject.layer == LayerMask.NameToLayer("body") ||
-            other.gameObject.layer == LayerMask.NameToLayer("enemyBody")))
+        if (!collided && other.gameObject.layer == LayerMask.NameToLayer("body") ||
+            other.gameObject.layer == LayerMask.NameToLayer("enemyBody"))
         {
             if (toDisable != null && toDisable.activeInHierarchy)
                 toDisable.SetActive(false);

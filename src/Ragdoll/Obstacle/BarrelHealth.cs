@@ -83,7 +83,7 @@ namespace Ragdoll.Obstacle
         {
             var go = ((MonoBehaviour)damageScript).gameObject;
 
-            if (!PhotonNetwork.IsConnected || (PhotonNetwork.IsConnected && !damageScript.Alive()))
+            if (!PhotonNetwork.IsConnected || (!PhotonNetwork.IsConnected && !damageScript.Alive()))
             {
                 bool isBodyRBColider = GlobalController.instance.gameSettings.layerMask.bodyLayerMask == (GlobalController.instance.gameSettings.layerMask.bodyLayerMask | (1 << go.gameObject.layer));
                 var chance = new Offers.OneMoreChance();
