@@ -1,6 +1,5 @@
-/*
- * Drives the phone's vibrator. This machine has none, so a call only reports what it would do.
- */
+// Stands in for the phone's vibrator (the Android vibration plugin): this machine has none, so a call
+// only prints what it would do.
 using UnityEngine;
 
 public static class AndroidVibration

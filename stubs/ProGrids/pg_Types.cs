@@ -1,6 +1,5 @@
-/*
- * The axes and length units that pg_Enum's helpers take.
- */
+// Stands in for the ProGrids editor tool's types: the axes and length units that its pg_Enum helpers
+// (in src/ProGrids) take.
 namespace ProGrids
 {
 	public enum Axis
