@@ -4,7 +4,6 @@ namespace ArtificialIntelligence.Commands
     internal enum Command
     {
         WeaponSearch,
-        GunSearch,
         BoostSearch,
         ShieldSearch,
         FirstAidKitSearch,
