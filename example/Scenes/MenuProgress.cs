@@ -1,7 +1,7 @@
 // The menu's progress parts (J16–J19): the upgrades menu (UpgradesMenu), the achievements and daily quests
-// panels of GameSettingsMenu with their row prefabs, the new-achievement popup (AchievementList), PlayFabLogin
-// and PlayFabStats; and the results screen's rank badge (RankBadge). GameSettingsMenu belongs to MenuCore:
-// only the fields of its achievements and quests panels that are still empty are filled.
+// panels of GameSettingsMenu with their row prefabs, the new-achievement popup (AchievementList); and the
+// results screen's rank badge (RankBadge). GameSettingsMenu and its panels belong to MenuCore: only their row
+// prefabs are added here.
 using System.Collections.Generic;
 using Ragdoll.Upgrades;
 using UnityEngine;
@@ -20,15 +20,10 @@ namespace Example
 			Upgrades(canvas, B.Button("Upgrades", canvas).onClick);
 		}
 
-		/// <summary>PlayFabLogin, PlayFabStats and the new-achievement popup, for every scene that counts statistics.</summary>
+		/// <summary>The new-achievement popup.</summary>
 		public static AchievementList Achievements(Transform canvas, GameObject redButton)
 		{
-			if (!Object.FindObjectOfType<PlayFabLogin>()) B.Add<PlayFabLogin>("PlayFabLogin");
-			if (!Object.FindObjectOfType<PlayFabStats>()) B.Add<PlayFabStats>("PlayFabStats");
-			var list = canvas.GetComponentInChildren<AchievementList>(true);
-			if (list) return list;
-
-			list = Ui("AchievementList", canvas).AddComponent<SLayout>().gameObject.AddComponent<AchievementList>();
+			var list = Ui("AchievementList", canvas).AddComponent<SLayout>().gameObject.AddComponent<AchievementList>();
 			list.redButton = redButton;
 			list.newAchPanel = Panel("NewAchievements", canvas);
 			B.Text("NewAchievementsTitle", list.newAchPanel.transform, "achievement unlocked");
@@ -167,35 +162,13 @@ namespace Example
 			return B.Blanks(m);
 		}
 
-		/// <summary>GameSettingsMenu's achievements and daily quests panels.</summary>
+		/// <summary>The row prefabs of GameSettingsMenu's achievements and daily quests panels.</summary>
 		static GameSettingsMenu SettingsMenu(Transform canvas)
 		{
 			var g = canvas.GetComponentInChildren<GameSettingsMenu>(true);
-			if (!g.achievementsBanner)
-			{
-				g.achievementsBanner = Panel("AchievementsBanner", canvas);
-				B.Text("AchievementsTitle", g.achievementsBanner.transform, "achievements");
-				B.Button("AchievementsBack", g.achievementsBanner.transform, g.CloseAchievements);
-			}
-			if (!g.scroll)
-			{
-				g.scroll = Ui("AchievementsScroll", g.achievementsBanner.transform).AddComponent<ScrollRect>();
-				g.scroll.content = (RectTransform)Ui("AchievementsContent", g.scroll.transform).transform;
-			}
-			if (!g.achPanelsParent) g.achPanelsParent = g.scroll.content;
-			if (!g.achievementPanel) g.achievementPanel = Resources.AddPrefab("Menu/AchievementPanel", AchievementRow);
-			var pool = g.GetComponent<UIPooler>() ?? g.gameObject.AddComponent<UIPooler>();
-			if (pool.itemsToPool == null) pool.itemsToPool = new List<UIPoolItem>();
-			if (!pool.itemsToPool.Exists(i => i.pooledObject == g.achievementPanel))
-				pool.itemsToPool.Add(new UIPoolItem { pooledObject = g.achievementPanel, parent = g.achPanelsParent, pooledAmount = 0 });
-			if (!g.questsBaner)
-			{
-				g.questsBaner = Panel("QuestsBanner", canvas);
-				B.Text("QuestsTitle", g.questsBaner.transform, "daily quests");
-				B.Button("QuestsBack", g.questsBaner.transform, g.CloseQuests);
-			}
-			if (!g.questPanelParent) g.questPanelParent = Ui("QuestRows", g.questsBaner.transform).transform;
-			if (!g.questPanel) g.questPanel = Resources.AddPrefab("Menu/QuestPanel", QuestRow);
+			g.achievementPanel = Resources.AddPrefab("Menu/AchievementPanel", AchievementRow);
+			g.GetComponent<UIPooler>().itemsToPool.Add(new UIPoolItem { pooledObject = g.achievementPanel, parent = g.achPanelsParent, pooledAmount = 0 });
+			g.questPanel = Resources.AddPrefab("Menu/QuestPanel", QuestRow);
 			return g;
 		}
 
