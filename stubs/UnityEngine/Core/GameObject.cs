@@ -65,7 +65,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (var t in new[] { req.m_Type0, req.m_Type1 })
 					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
 			if (type == typeof(RectTransform))
 			{

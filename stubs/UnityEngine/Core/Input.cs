@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (Unity is not available here): keys and touches are set by the host's input.
+// Stand-in for UnityEngine.Input (Unity is not available here): keys are held by the host's input; no touch arrives.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,11 +14,8 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -26,8 +23,7 @@ namespace UnityEngine
 		static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
 		static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
 		static readonly Dictionary<KeyCode, int> upFrame = new Dictionary<KeyCode, int>();
-		/// <summary>Host: the touches of this frame.</summary>
-		public static Touch[] touchList = new Touch[0];
+		static readonly Touch[] touchList = new Touch[0];
 
 		/// <summary>Host: holds a key for that many seconds of real time, as a finger does (from the next frame on).</summary>
 		public static void HoldKey(KeyCode key, float seconds)
@@ -43,17 +39,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { Refresh(); return held.ContainsKey(key) && Time.frameCount >= downFrame[key]; }
 		public static bool GetKeyDown(KeyCode key) { Refresh(); return held.ContainsKey(key) && downFrame[key] == Time.frameCount; }
 		public static bool GetKeyUp(KeyCode key) { Refresh(); return upFrame.TryGetValue(key, out var f) && f == Time.frameCount; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static Vector3 mousePosition { get; set; }
-		public static float GetAxis(string axisName) { return 0f; }
 		public static Touch[] touches { get { return touchList; } }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return held.Keys.Any(GetKeyDown); } }
-		internal static void Clear() { held.Clear(); downFrame.Clear(); upFrame.Clear(); touchList = new Touch[0]; }
 	}
 
 	public struct LayerMask
@@ -64,7 +52,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 		public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName) is int i && i >= 0 && layerName != "" ? i : -1; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 }

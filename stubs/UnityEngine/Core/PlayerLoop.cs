@@ -15,15 +15,10 @@ namespace UnityEngine
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : m_DeltaTime; } }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float fixedTime { get; internal set; }
-		public static float fixedUnscaledTime { get { return fixedTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - PlayerLoop.levelLoadTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
 	public class YieldInstruction { }
@@ -41,8 +36,7 @@ namespace UnityEngine
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
 		float until;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.unscaledTime + time; }
+		public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
 		public override bool keepWaiting { get { return Time.unscaledTime < until; } }
 	}
 	public sealed class WaitUntil : CustomYieldInstruction
@@ -63,16 +57,12 @@ namespace UnityEngine
 		internal bool done;
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed;
-		internal void Complete() { done = true; completed?.Invoke(this); }
+		internal void Complete() { done = true; }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingOn;
@@ -88,7 +78,6 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<MonoBehaviour> pendingActivation = new List<MonoBehaviour>();
 		internal static int deferDepth;
-		internal static float levelLoadTime;
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
 		sealed class Invocation { public MonoBehaviour target; public string method; public float time, repeat; }
@@ -139,7 +128,6 @@ namespace UnityEngine
 			while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				try
 				{
@@ -191,7 +179,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			var co = new Coroutine { owner = owner, methodName = methodName };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Step(co);
@@ -254,10 +242,6 @@ namespace UnityEngine
 		{
 			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Any(i => i.target == (object)target && (method == null || i.method == method));
-		}
 		static void RunInvokes()
 		{
 			foreach (var inv in invokes.ToArray())
@@ -296,8 +280,8 @@ namespace UnityEngine
 			foreach (var so in ScriptableObject.all.ToArray()) so.DestroyNow();
 			GameObject.all.Clear(); ScriptableObject.all.Clear();
 			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingActivation.Clear();
-			deferDepth = 0; fixedAccumulator = 0f; levelLoadTime = 0f;
-			Time.time = Time.unscaledTime = Time.fixedTime = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
+			deferDepth = 0; fixedAccumulator = 0f;
+			Time.time = Time.unscaledTime = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
 			EndOfFrame = null;
 			ResetHooks?.Invoke();
 		}

@@ -2,7 +2,6 @@
 // name and build index with the code that builds it; loading destroys what is not DontDestroyOnLoad.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
@@ -14,10 +13,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(int handle) { this.handle = handle; }
 		public string name { get { return SceneManager.NameOf(handle); } }
 		public int buildIndex { get { return SceneManager.IndexOf(handle); } }
-		public bool isLoaded { get { return handle > 0 && handle == SceneManager.ActiveHandle; } }
-		public bool IsValid() { return handle != 0 && buildIndex >= -1 && name != null; }
-		public int handleValue { get { return handle; } }
-		public GameObject[] GetRootGameObjects() { var h = handle; return GameObject.Roots().Where(g => g.sceneHandle == h).ToArray(); }
 		public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
 		public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
 		public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
@@ -34,16 +29,12 @@ namespace UnityEngine.SceneManagement
 		static (int index, AsyncOperation op)? pending;
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
 		/// <summary>Host: registers a scene; its build index is the order of registration.</summary>
 		public static void AddScene(string name, Action build) { scenes.Add((name, build)); }
 		/// <summary>Host: forgets every scene (a new start, for the tests).</summary>
-		public static void ClearScenes() { scenes.Clear(); pending = null; ActiveHandle = 0; sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+		public static void ClearScenes() { scenes.Clear(); pending = null; ActiveHandle = 0; sceneLoaded = null; }
 
-		public static int sceneCountInBuildSettings { get { return scenes.Count; } }
-		public static int sceneCount { get { return ActiveHandle > 0 ? 1 : 0; } }
 		internal static string NameOf(int handle) { if (handle == DontDestroyHandle) return "DontDestroyOnLoad"; return handleToIndex.TryGetValue(handle, out var i) ? scenes[i].name : null; }
 		internal static int IndexOf(int handle) { return handleToIndex.TryGetValue(handle, out var i) ? i : -1; }
 
@@ -52,9 +43,6 @@ namespace UnityEngine.SceneManagement
 		{
 			return name == NameOf(ActiveHandle) ? new Scene(ActiveHandle) : new Scene(0);
 		}
-		public static Scene GetSceneByBuildIndex(int index) { return IndexOf(ActiveHandle) == index ? new Scene(ActiveHandle) : new Scene(0); }
-		public static Scene GetSceneAt(int index) { return new Scene(ActiveHandle); }
-		public static bool SetActiveScene(Scene scene) { return scene.handle == ActiveHandle; }
 
 		static int Find(string name)
 		{
@@ -82,16 +70,12 @@ namespace UnityEngine.SceneManagement
 		public static void LoadNow(int index)
 		{
 			if (index < 0 || index >= scenes.Count) throw new ArgumentException("Scene with build index " + index + " couldn't be loaded");
-			var old = new Scene(ActiveHandle);
 			foreach (var go in GameObject.Roots())
 				if (go.sceneHandle != DontDestroyHandle) go.DestroyNow();
-			if (old.handle != 0) sceneUnloaded?.Invoke(old);
 			int handle = nextHandle++;
 			handleToIndex[handle] = index;
 			ActiveHandle = handle;
-			PlayerLoop.levelLoadTime = Time.time;
 			PlayerLoop.Deferred(scenes[index].build);
-			activeSceneChanged?.Invoke(old, new Scene(handle));
 			sceneLoaded?.Invoke(new Scene(handle), LoadSceneMode.Single);
 		}
 
