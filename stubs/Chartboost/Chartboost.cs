@@ -1,5 +1,5 @@
-// Stands in for the Chartboost SDK (ChartboostSDK): caching an interstitial records its location.
-using System.Collections.Generic;
+// Stands in for the Chartboost SDK (ChartboostSDK): caching an interstitial prints its location.
+using System;
 
 namespace ChartboostSDK
 {
@@ -22,12 +22,9 @@ namespace ChartboostSDK
 
     public static class Chartboost
     {
-        // Stand-in extra: the locations with a cached interstitial.
-        public static readonly HashSet<CBLocation> Cached = new HashSet<CBLocation>();
-
         public static void cacheInterstitial(CBLocation location)
         {
-            Cached.Add(location);
+            Console.WriteLine("[ads] cache interstitial " + location);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the touch-joystick asset: the dual, left-only and right-only touch controllers, the two
 // joysticks and the dual controller's jump button. There is no touch screen here: a joystick's direction
-// and the jump button's state are set by the host's input through the stand-in extras SetInputDirection
-// and SetDown. SetJoystickVisible shows a joystick's images, or hides them while the joystick is not
+// is set by the host's input (aim, move) through the stand-in extra SetInputDirection, and the jump button
+// is never pressed. SetJoystickVisible shows a joystick's images, or hides them while the joystick is not
 // always visible (it would appear under the finger).
 using UnityEngine;
 using UnityEngine.UI;
@@ -98,22 +98,8 @@ public class RightJoystick : MonoBehaviour
 
 public class JoystickJumpButton : MonoBehaviour
 {
-    bool down;
-    int downFrame = -1;
-
-    // True through the first frame in which it is asked after the button went down.
     public bool GetButtonDown()
     {
-        if (down && downFrame < 0)
-            downFrame = Time.frameCount;
-        return down && downFrame == Time.frameCount;
-    }
-
-    // Stand-in extra: the host's input presses (true) or releases (false) the button.
-    public void SetDown(bool isDown)
-    {
-        if (isDown && !down)
-            downFrame = -1;
-        down = isDown;
+        return false;
     }
 }

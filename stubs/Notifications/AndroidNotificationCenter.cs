@@ -1,5 +1,5 @@
-// Stands in for Unity Mobile Notifications (Unity.Notifications.Android): channels and scheduled
-// notifications are kept in lists that can be read back; cancelling clears the scheduled ones.
+// Stands in for Unity Mobile Notifications (Unity.Notifications.Android): the scheduled notifications are
+// kept in a list that can be read back; cancelling clears it. A channel needs no registering here.
 using System;
 using System.Collections.Generic;
 
@@ -32,14 +32,12 @@ namespace Unity.Notifications.Android
 
     public static class AndroidNotificationCenter
     {
-        // Stand-in extras: the registered channels by id, and the scheduled notifications with their channel id.
-        public static readonly Dictionary<string, AndroidNotificationChannel> Channels = new Dictionary<string, AndroidNotificationChannel>();
+        // Stand-in extra: the scheduled notifications with their channel id.
         public static readonly List<KeyValuePair<string, AndroidNotification>> Scheduled = new List<KeyValuePair<string, AndroidNotification>>();
         static int lastId;
 
         public static void RegisterNotificationChannel(AndroidNotificationChannel channel)
         {
-            Channels[channel.Id] = channel;
         }
 
         public static int SendNotification(AndroidNotification notification, string channelId)

@@ -1,16 +1,13 @@
 // Stand-in for UnityEngine's EventSystem, UIBehaviour, event data and pointer handler interfaces
-// (Unity is not available here): there is no UI raycasting, so the pointer is over a UI object only when
-// the host says so.
+// (Unity is not available here): there is no UI raycasting, so the pointer is never over a UI object.
 namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour { }
 
 	public class EventSystem : UIBehaviour
 	{
-		/// <summary>The host sets this when a touch lands on a UI object.</summary>
-		internal bool pointerOverGameObject;
 		public static EventSystem current { get; set; }
-		public bool IsPointerOverGameObject() { return pointerOverGameObject; }
+		public bool IsPointerOverGameObject() { return false; }
 		void OnEnable() { current = this; }
 		void OnDisable() { if (current == this) current = null; }
 	}
