@@ -84,9 +84,6 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static float fixedAccumulator;
 
-		/// <summary>Runs after each frame (the host uses it to apply pending scene loads).</summary>
-		public static event Action EndOfFrame;
-
 		internal static void Register(MonoBehaviour mb, bool activate = true)
 		{
 			behaviours.Add(mb);
@@ -146,7 +143,6 @@ namespace UnityEngine
 			ResumeCoroutines(y => y is WaitForEndOfFrame);
 			RunDestroys();
 			SceneManagement.SceneManager.ApplyPending();
-			EndOfFrame?.Invoke();
 			behaviours.RemoveAll(b => b.destroyed);
 		}
 
@@ -282,7 +278,6 @@ namespace UnityEngine
 			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingActivation.Clear();
 			deferDepth = 0; fixedAccumulator = 0f;
 			Time.time = Time.unscaledTime = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
-			EndOfFrame = null;
 			ResetHooks?.Invoke();
 		}
 		/// <summary>Static state of other stand-ins that a new start clears.</summary>
