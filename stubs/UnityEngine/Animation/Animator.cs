@@ -22,7 +22,6 @@ namespace UnityEngine
 		/// <summary>The clips of the controller; the first one is its default state.</summary>
 		internal AnimationClip[] m_Clips = new AnimationClip[0];
 		protected RuntimeAnimatorController() { }
-		public AnimationClip[] animationClips { get { return (AnimationClip[])m_Clips.Clone(); } }
 	}
 
 	public struct AnimatorStateInfo

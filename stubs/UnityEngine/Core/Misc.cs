@@ -9,11 +9,10 @@ using System.Reflection;
 namespace UnityEngine
 {
 	/// <summary>Reads file:// addresses and plain paths for real; other addresses fail, as there is no network here.</summary>
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		public WWW(string url)
 		{
-			this.url = url;
 			try
 			{
 				string path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
@@ -22,32 +21,21 @@ namespace UnityEngine
 			}
 			catch (Exception ex) { error = ex.Message; }
 		}
-		public string url { get; }
 		public byte[] bytes { get; } = new byte[0];
-		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 		public string error { get; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
 		public override bool keepWaiting { get { return false; } }
-		public void Dispose() { }
 	}
 
 	public static class ScreenCapture
 	{
 		public static Texture2D CaptureScreenshotAsTexture() { return new Texture2D(Screen.width, Screen.height); }
-		public static void CaptureScreenshot(string filename) { File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), new byte[0]); }
 	}
 
 	/// <summary>A Java object on the other side of the Android bridge: a plain .NET object here.</summary>
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
-		internal object target;
 		public AndroidJavaObject(string className, params object[] args) { }
-		internal AndroidJavaObject(object target) { this.target = target; }
-		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void Dispose() { }
 	}
 
 	/// <summary>Names the Java class that a stand-in class plays on the Android bridge.</summary>
@@ -62,7 +50,7 @@ namespace UnityEngine
 			.Where(t => t.IsDefined(typeof(AndroidJavaClassName), false))
 			.ToDictionary(t => t.GetCustomAttribute<AndroidJavaClassName>().name);
 		readonly Type type;
-		public AndroidJavaClass(string className) : base(null) { bridges.TryGetValue(className, out type); }
+		public AndroidJavaClass(string className) : base(className) { bridges.TryGetValue(className, out type); }
 
 		MethodInfo Method(string name, object[] args)
 		{
@@ -89,8 +77,6 @@ namespace UnityEngine.Android
 {
 	public static class Permission
 	{
-		public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
-		public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
 		static readonly HashSet<string> granted = new HashSet<string>();
 		public static bool HasUserAuthorizedPermission(string permission) { return granted.Contains(permission); }
 		/// <summary>The user grants every permission asked for.</summary>

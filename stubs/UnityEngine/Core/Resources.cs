@@ -43,12 +43,6 @@ namespace UnityEngine
 				string json = File.ReadAllText(JsonPath(path));
 				result = ScriptableObject.CreateInstance(type, so => JsonUtility.FromJsonOverwrite(json, so));
 			}
-			else if (type == typeof(TextAsset))
-			{
-				foreach (var ext in new[] { ".json", ".txt", ".bytes", "" })
-					if (File.Exists(Path.Combine(Application.dataPath, "Resources", path + ext)))
-						result = new TextAsset(File.ReadAllBytes(Path.Combine(Application.dataPath, "Resources", path + ext)));
-			}
 			else result = Placeholder(type);
 			if (result == null) return null;
 			result.name = Path.GetFileName(path);
@@ -65,17 +59,5 @@ namespace UnityEngine
 			try { return (Object)Activator.CreateInstance(type, true); }
 			catch (MissingMethodException) { return null; }
 		}
-
-		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-	}
-
-	public class TextAsset : Object
-	{
-		readonly byte[] data;
-		public TextAsset() : this(new byte[0]) { }
-		public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
-		internal TextAsset(byte[] data) { this.data = data; }
-		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
             Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time));
         }
 
-        public int length => keys.Length;
 
         // Before the first key and after the last the end values hold (Unity's default clamp).
         // Between two keys: cubic Hermite from the left key's outTangent and the right key's inTangent;
