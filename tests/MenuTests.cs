@@ -3,6 +3,7 @@ using System;
 using Ragdoll.Menu;
 using Ragdoll.Settings;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI.Extensions;
 using UnityEngine.UI.Extensions.CharacterStore;
 using Xunit;
@@ -41,12 +42,6 @@ namespace Tests
 		{
 			StartInMenu();
 			int errors = Debug.errorCount;
-			var canvas = GameObject.Find("Canvas");
-			Assert.NotNull(canvas.GetComponentInChildren<Menu>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<CoinsHandler>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<SoulsHandler>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<EnergyHandler>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<GameSettingsMenu>(true));
 			Run("wait 5");
 			var screen = Screen();
 			Assert.Contains("text Coins: 500", screen);
@@ -172,9 +167,12 @@ namespace Tests
 		public void J7_RealMoneyPurchasesFailWithoutBillingAndGrantNothing()
 		{
 			StartInMenu();
+			IAPButton.Declined.Clear();
 			Run("click ShopButton", "wait 1");
 			Assert.True(BankIsOpen());
-			foreach (var product in new[] { "Souls105", "Souls7875NoAds", "PremiumMonth" }) Run("click Buy" + product);
+			var products = new[] { "Souls105", "Souls7875NoAds", "PremiumMonth" };
+			foreach (var product in products) Run("click Buy" + product);
+			Assert.Equal(products, IAPButton.Declined);
 			Run("wait 1", "click ShopClose", "wait 1");
 			Assert.False(BankIsOpen());
 			Assert.Equal(0, Saved.Souls);

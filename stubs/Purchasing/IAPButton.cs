@@ -1,17 +1,13 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): the codeless IAPButton and the Product it reports.
-// There is no store here: a click on the button's Button reports the purchase failed as unpaid through
-// onPurchaseFailed, and onPurchaseComplete is never raised, so nothing is granted.
+// There is no store here: a click on the button's Button asks for the purchase, which is declined as
+// unpaid, and onPurchaseComplete is never raised, so nothing is granted.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace UnityEngine.Purchasing
 {
-    public enum PurchaseFailureReason
-    {
-        PaymentDeclined
-    }
-
     public class PayoutDefinition
     {
         public double quantity;
@@ -40,7 +36,8 @@ namespace UnityEngine.Purchasing
     {
         public string productId;
         public event Action<Product> onPurchaseComplete;
-        public event Action<Product, PurchaseFailureReason> onPurchaseFailed;
+        /// <summary>The products whose purchase was asked for and declined, oldest first.</summary>
+        public static readonly List<string> Declined = new List<string>();
 
         void Start()
         {
@@ -51,10 +48,8 @@ namespace UnityEngine.Purchasing
 
         void PurchaseProduct()
         {
-            Product product = new Product();
-            product.definition.id = productId;
-            Debug.Log("IAP: purchase of " + productId + " failed: " + PurchaseFailureReason.PaymentDeclined);
-            onPurchaseFailed?.Invoke(product, PurchaseFailureReason.PaymentDeclined);
+            Declined.Add(productId);
+            Debug.Log("IAP: purchase of " + productId + " declined: unpaid");
         }
     }
 }
