@@ -1,4 +1,4 @@
-// J3–J12: the menu, coins, souls, energy, shops, settings, the character store and starting a match.
+// J2–J12: the saves over a restart, the menu, coins, souls, energy, shops, settings, the character store and starting a match.
 using System;
 using Ragdoll.Menu;
 using Ragdoll.Settings;
@@ -47,6 +47,25 @@ namespace Tests
 			Assert.Contains("text Coins: 500", screen);
 			Assert.Contains("text Energy: 5", screen);
 			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
+		public void J2_TheSettingsAHeroAndTheBotsEncryptedSaveThatTheGameWroteSurviveARestart()
+		{
+			StartInMenu();
+			Run("click DailyBonus", "wait 2", "click DailyClaim", "wait 2", "click PlayBot", "wait 1");
+			Focus(HeroType.KungFuNinja);
+			Run("click BuyForVideo", "wait 1");
+			Focus(HeroType.Man);
+			Run("click Play", "wait 6");
+			Assert.Equal("Level 1", Scene());
+			string bots = System.IO.Path.Combine(SaveFolder, "AIEasy");
+			Assert.DoesNotContain("gameWithBotPlayed", System.IO.File.ReadAllText(bots));
+			Restart();
+			Run("wait 3");
+			Assert.Equal(1000, Saved.Points);
+			Assert.Equal(1, Hero(HeroType.KungFuNinja).GetData().adsShowed);
+			Assert.Equal(1, LoadManager.LoadBinary(ScriptableObject.CreateInstance<ArtificialIntelligence.Data.AIEasy>(), "AIEasy", SaveFolder + "/").gameWithBotPlayed);
 		}
 
 		[Fact]
