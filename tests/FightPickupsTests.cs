@@ -70,7 +70,8 @@ namespace Tests
 					Assert.True(Me.specials.rickTeleported);
 					Run("hit MachineGunBullet(Clone) " + Me.name, "wait 1");
 					Assert.Equal(20f, Me.health);
-					Assert.NotEqual(-6f, Me.transform.position.x);
+					var spots = (System.Collections.Generic.List<Vector2>)typeof(SpecialsCon).GetField("rickPositions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Me.specials);
+					Assert.Contains((Vector2)Me.transform.position, spots); // one of the free spots he sampled in the level
 					break;
 				case "PoisonIvy": // her punch poisons: 5 a second for 5 seconds
 					Run("aim 1 0", "wait 0.2", "hit LeftKnuckle Enemy(Clone)", "wait 0.05");
