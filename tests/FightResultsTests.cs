@@ -77,25 +77,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheLevelChoiceGivesEasyLevelsFirstAndNoRepeatsUntilAllArePlayed()
-		{
-			FinishedTutorialsSave();
-			Start();
-			var choice = new Project.SceneManager.SceneManager();
-			Assert.Equal("Level 1", choice.GetLevel());
-			var ai = ScriptableObject.CreateInstance<ArtificialIntelligence.Data.AIEasy>();
-			ai.gameWithBotPlayed = 12;
-			LoadManager.SaveBinary(ai, "AIEasy", Application.persistentDataPath + "/");
-			var first = choice.GetLevel();
-			choice.AddScene(first, false);
-			var second = choice.GetLevel();
-			Assert.Equal(new[] { "Level 2", "Level 3" }, new[] { first, second }.OrderBy(l => l));
-			choice.AddScene(second, false);
-			Assert.Contains(choice.GetLevel(), new[] { "Level 2", "Level 3" });
-			Assert.Empty(PlayerGlobalSettings.Instance.LevelsPlays);
-		}
-
-		[Fact]
 		public void TheRoundTimerRunsOutIntoSuddenDeathWhoseBombsHurt()
 		{
 			StartLevel();

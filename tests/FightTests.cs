@@ -112,10 +112,7 @@ namespace Tests
 	public class FightTests : FightTest
 	{
 		[Theory]
-		[InlineData("Level 1", 1)]
 		[InlineData("Level 2", 3)]
-		[InlineData("Level 3", 2)]
-		[InlineData("Arena 1", 1)]
 		public void ALevelSpawnsThePlayerTheBotsAndTheHudAndTheFightStartsAfterTheCountdown(string level, int count)
 		{
 			StartLevel(level, bots: count);

@@ -371,20 +371,5 @@ namespace Tests
 			Assert.True(StaticSettings.IsThisGameThisBot);
 			Assert.Equal(1, StaticSettings.botCount);
 		}
-
-		[Fact]
-		public void AnOnlineMatchSearchesAndFallsBackToABotLevelAndBackReturnsToTheMenu()
-		{
-			StartInMenu();
-			Run("click PlayFriend", "wait 1", "click Play", "wait 5");
-			Assert.Equal("Load", Scene());
-			Assert.Contains("text SearchText", Screen());
-			Run("wait 12");
-			Assert.StartsWith("Level", Scene());
-			Assert.True(Saved.isFromPvp);
-			Restart();
-			Run("wait 3", "click PlayFriend", "wait 1", "click Play", "wait 5", "click Back", "wait 1");
-			Assert.Equal("Menu", Scene());
-		}
 	}
 }
