@@ -1,6 +1,7 @@
-// J20–J21: finding an opponent in the "Load" scene and the online match. Photon here has one player, so no
-// opponent ever joins by itself; where a test needs one, the host's `peer` commands bring the other player's
-// messages over the network: it joins the room, sends its avatar, upgrades and RPCs, spawns its fighter, leaves.
+// J19–J21: the rank after an online win, finding an opponent in the "Load" scene and the online match. Photon
+// here has one player, so no opponent ever joins by itself; where a test needs one, the host's `peer` commands
+// bring the other player's messages over the network: it joins the room, sends its avatar, upgrades and RPCs,
+// spawns its fighter, leaves.
 using Photon.Pun;
 using Ragdoll.Settings;
 using UnityEngine;
@@ -123,6 +124,28 @@ namespace Tests
 			Run("wait 3", "click Back", "wait 0.5");
 			Assert.Equal("Menu", Scene());
 			Assert.False(PhotonNetwork.IsConnected);
+		}
+
+		[Fact]
+		public void J19_AnOnlineWinAddsARankStarShownAtTheClaimAndTheServerGivesTheStatisticsBackAtTheNextLogIn()
+		{
+			var opponent = ScriptableObject.CreateInstance<BotOjbect>();   // the bot match's bot is Man
+			opponent.currentBot = ScriptableObject.CreateInstance<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>();
+			LoadManager.Save(opponent, "Bot", UnityEngine.UI.Extensions.Managers.PathManager.GetBotPath());
+			PlayOnline();
+			Run("wait 15");
+			Assert.Equal("Level 1", Scene());
+			WinRound();
+			WinRound();
+			Assert.Equal(1, GlobalController.instance.achievements.rankStars);
+			Run("wait 4.5");
+			Assert.Equal(0, Active("StarAppear(Clone)"));
+			Run("click Claim", "wait 5");
+			Assert.Equal(1, Active("StarAppear(Clone)"));
+			Restart();
+			Run("wait 3");
+			Assert.Equal(1, GlobalController.instance.achievements.rankStars);
+			Assert.Equal(1, PlayFabStats.instance.GetStatistic(StatName.multiPlay));
 		}
 
 		[Fact]

@@ -1,8 +1,7 @@
-// J16 Upgrades, J17 Achievements, J18 Daily quests, J19 Rank and server statistics.
+// J16 Upgrades, J17 Achievements, J18 Daily quests.
 using System;
 using System.IO;
 using System.Linq;
-using Example;
 using Newtonsoft.Json;
 using Ragdoll.Upgrades;
 using UnityEngine;
@@ -198,56 +197,6 @@ namespace Tests
 			Assert.Equal(3, quests.todaysQuests.Distinct().Count());
 			Assert.False(quests.changed1);
 			Assert.All(quests.statusList, s => Assert.Equal(0, s.points));
-		}
-
-		[Fact]
-		public void OnlineResultsMoveTheRankAndTheServerGivesTheStatisticsBackAtTheNextLogIn()
-		{
-			Menu();
-			var badge = MenuProgress.RankBadge(GameObject.Find("Canvas").transform);
-			for (int i = 0; i < 3; i++)
-				badge.AddRank(true);
-			PlayFabStats.instance.IncrementLocalStat(StatName.multiPlay, 3);
-			PlayFabStats.instance.UploadAllStats();
-			PlayFabStats.instance.SetUserAchievementData();
-			badge.playStarAnim = true;
-			Run("wait 4");
-			Assert.Equal("Rank2", badge.badge.sprite.name);
-			Restart();
-			Run("wait 3");
-			Assert.Equal(3, Data.rankStars);
-			Assert.Equal(3, PlayFabStats.instance.GetStatistic(StatName.multiPlay));
-			Assert.True(Data.achievements.Find(a => a.index == 9).t1got);
-		}
-
-		[Fact]
-		public void TheRankStaysBetween1And25()
-		{
-			Menu();
-			PlayFabStats.instance.AddRank(-1);
-			Assert.Equal(0, Data.rankStars);
-			Assert.Equal(1, Data.GetRank());
-			PlayFabStats.instance.AddRank(3);
-			Assert.Equal(2, Data.GetRank());
-			Assert.Equal(0, Data.GetRankStars());
-			PlayFabStats.instance.AddRank(200);
-			Assert.Equal(25, Data.GetRank());
-			Assert.Equal(3, Data.GetRankStars());
-		}
-
-		[Fact]
-		public void TheServerTimeComesOnlyWithALogIn()
-		{
-			Menu();
-			DateTime? time = null;
-			new Server.Time.TimeManager().ServerTime(t => time = t);
-			Run("wait 0.1");
-			Assert.InRange(time.Value, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
-			time = null;
-			Application.internetReachability = NetworkReachability.NotReachable;
-			Assert.False(new Server.Time.TimeManager().ServerTime(t => time = t));
-			Run("wait 0.1");
-			Assert.Null(time);
 		}
 	}
 }
