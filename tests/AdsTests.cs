@@ -15,7 +15,6 @@ namespace Tests
 			Start();
 			Run("wait 2");
 			Assert.Equal("Menu", Scene());
-			GlobalController.instance.useAds = true; // as the editor set it on the boot scene's GlobalController
 			ILBridge.Requests.Clear();
 		}
 

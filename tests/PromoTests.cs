@@ -22,8 +22,7 @@ namespace Tests
 			Start();
 			Run("wait 2");
 			Assert.Equal("Menu", Scene());
-			// Until the menu builds it.
-			return UnityEngine.Object.FindObjectOfType<LavaNativeAdHolder>() ?? Promo.Build(GameObject.Find("Canvas").transform);
+			return UnityEngine.Object.FindObjectOfType<LavaNativeAdHolder>();
 		}
 
 		[Fact]

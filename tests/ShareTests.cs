@@ -3,7 +3,6 @@
 using System.IO;
 using System.Linq;
 using DevToDev.Analytics;
-using Example;
 using Facebook.Unity;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
@@ -17,8 +16,7 @@ namespace Tests
 		{
 			FinishedTutorialsSave();
 			Start();
-			var facebook = AnalyticsModuleManager.instance.facebook;
-			var share = facebook.share ? facebook.share : Promo.Share(facebook); // until the boot scene builds it
+			var share = AnalyticsModuleManager.instance.facebook.share;
 			Run("wait 0.1");
 			return share;
 		}
