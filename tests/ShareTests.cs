@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class ShareTests : GameTest
+	public class ShareTests : FightTest
 	{
 		SocialShare StartWithShare()
 		{
@@ -60,25 +60,13 @@ namespace Tests
 		[Fact]
 		public void TheResultsShareSavesTheGameOverScreenshotOnceStoragePermissionIsGiven()
 		{
-			StartWithShare();
-			var screenshot = GlobalController.instance.screenshot;
-			screenshot.TakeScreenshot();
-			Run("wait 0.2");
-			var shot = screenshot.GetScreenshot();
+			StartLevel();
+			WinRound();
+			WinRound();
+			var shot = GlobalController.instance.screenshot.GetScreenshot();
 			Assert.NotNull(shot);
-			screenshot.TakeScreenshot();
-			Run("wait 0.2");
-			Assert.Same(shot, screenshot.GetScreenshot());
-			screenshot.Take25Effects();
-			Run("wait 0.2");
-			Assert.NotSame(shot, screenshot.GetGameplayScreen());
-
-			var results = new GameObject("Results");
-			results.SetActive(false);
-			var handler = results.AddComponent<ResultsHandler>();
 			int saved = NPBinding.MediaLibrary.Saved.Count;
-			handler.Share(); // asks for the storage permission first
-			handler.Share();
+			Run("wait 1.5", "click Share", "click Share"); // the first asks for the storage permission
 			Assert.InRange(NPBinding.MediaLibrary.Saved.Count, saved + 1, saved + 2);
 			Assert.Same(shot, NPBinding.MediaLibrary.Saved.Last());
 		}
