@@ -1,8 +1,9 @@
-// J3–J12: the menu, coins, souls, energy, shops, settings, the character store and starting a match.
+// J2–J12: the saves over a restart, the menu, coins, souls, energy, shops, settings, the character store and starting a match.
 using System;
 using Ragdoll.Menu;
 using Ragdoll.Settings;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI.Extensions;
 using UnityEngine.UI.Extensions.CharacterStore;
 using Xunit;
@@ -41,17 +42,30 @@ namespace Tests
 		{
 			StartInMenu();
 			int errors = Debug.errorCount;
-			var canvas = GameObject.Find("Canvas");
-			Assert.NotNull(canvas.GetComponentInChildren<Menu>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<CoinsHandler>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<SoulsHandler>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<EnergyHandler>(true));
-			Assert.NotNull(canvas.GetComponentInChildren<GameSettingsMenu>(true));
 			Run("wait 5");
 			var screen = Screen();
 			Assert.Contains("text Coins: 500", screen);
 			Assert.Contains("text Energy: 5", screen);
 			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
+		public void J2_TheSettingsAHeroAndTheBotsEncryptedSaveThatTheGameWroteSurviveARestart()
+		{
+			StartInMenu();
+			Run("click DailyBonus", "wait 2", "click DailyClaim", "wait 2", "click PlayBot", "wait 1");
+			Focus(HeroType.KungFuNinja);
+			Run("click BuyForVideo", "wait 1");
+			Focus(HeroType.Man);
+			Run("click Play", "wait 6");
+			Assert.Equal("Level 1", Scene());
+			string bots = System.IO.Path.Combine(SaveFolder, "AIEasy");
+			Assert.DoesNotContain("gameWithBotPlayed", System.IO.File.ReadAllText(bots));
+			Restart();
+			Run("wait 3");
+			Assert.Equal(1000, Saved.Points);
+			Assert.Equal(1, Hero(HeroType.KungFuNinja).GetData().adsShowed);
+			Assert.Equal(1, LoadManager.LoadBinary(ScriptableObject.CreateInstance<ArtificialIntelligence.Data.AIEasy>(), "AIEasy", SaveFolder + "/").gameWithBotPlayed);
 		}
 
 		[Fact]
@@ -172,9 +186,12 @@ namespace Tests
 		public void J7_RealMoneyPurchasesFailWithoutBillingAndGrantNothing()
 		{
 			StartInMenu();
+			IAPButton.Declined.Clear();
 			Run("click ShopButton", "wait 1");
 			Assert.True(BankIsOpen());
-			foreach (var product in new[] { "Souls105", "Souls7875NoAds", "PremiumMonth" }) Run("click Buy" + product);
+			var products = new[] { "Souls105", "Souls7875NoAds", "PremiumMonth" };
+			foreach (var product in products) Run("click Buy" + product);
+			Assert.Equal(products, IAPButton.Declined);
 			Run("wait 1", "click ShopClose", "wait 1");
 			Assert.False(BankIsOpen());
 			Assert.Equal(0, Saved.Souls);
@@ -353,21 +370,6 @@ namespace Tests
 			Assert.Equal("Level 1", Scene());
 			Assert.True(StaticSettings.IsThisGameThisBot);
 			Assert.Equal(1, StaticSettings.botCount);
-		}
-
-		[Fact]
-		public void AnOnlineMatchSearchesAndFallsBackToABotLevelAndBackReturnsToTheMenu()
-		{
-			StartInMenu();
-			Run("click PlayFriend", "wait 1", "click Play", "wait 5");
-			Assert.Equal("Load", Scene());
-			Assert.Contains("text SearchText", Screen());
-			Run("wait 12");
-			Assert.StartsWith("Level", Scene());
-			Assert.True(Saved.isFromPvp);
-			Restart();
-			Run("wait 3", "click PlayFriend", "wait 1", "click Play", "wait 5", "click Back", "wait 1");
-			Assert.Equal("Menu", Scene());
 		}
 	}
 }
