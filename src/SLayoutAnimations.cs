@@ -1,4 +1,3 @@
-// SLayout (the UI layout-animation library): its animated values, as the game shipped them.
 /*
  * Animates single layout values and pools the animations for reuse. A typed animation, when
  * started, saves the property's current value as its end and resets the property to start. Each

@@ -1,5 +1,4 @@
 /*
- * Stands in for FancyScrollView (Unity UI Extensions), the library of the character store's carousel.
  * Base of a scroll view that shows a list of data items in a few pooled cells made from the
  * cellBase template under cellContainer. For a scroll position p, the item with data index i sits
  * at cellOffset + (i - p) * cellInterval along the view (0 to 1); items in that range get a cell,

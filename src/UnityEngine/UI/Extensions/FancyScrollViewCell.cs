@@ -1,4 +1,3 @@
-// FancyScrollView (Unity UI Extensions): the cell half, as the game shipped it, beside the stand-in's view.
 /*
  * Base types for FancyScrollView cells. A cell receives a shared context, its data index, its
  * content and its scroll position through virtual hooks. The NullContext variants are for views

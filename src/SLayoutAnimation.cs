@@ -1,5 +1,4 @@
 /*
- * Stands in for SLayout's (the UI layout-animation library's) SLayoutAnimation.
  * One running animation of an SLayout. While its definition delegate runs, each layout property
  * written registers with it and keeps its old value as the start; after the delegate, every
  * property is reset to its start and tweened each frame towards the value just written. Time is

@@ -1,5 +1,4 @@
 /*
- * Stands in for FancyScrollView's ScrollPositionController (Unity UI Extensions).
  * Holds the scroll position of a FancyScrollView, in data items. Setting it reports the new
  * position to the view (OnUpdatePosition) at once, so the cells are placed and filled, and the
  * index of the item now in focus to every listener (OnIndexChange) on the next Update, once the
@@ -14,6 +13,7 @@ namespace UnityEngine.UI.Extensions
 {
     public class ScrollPositionController : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
+        public float scrollSensitivity = 1f;
         public static event Action<int> OnIndexChange;
         public event Action<float> OnUpdatePosition;
 
@@ -48,7 +48,7 @@ namespace UnityEngine.UI.Extensions
 
         public void OnDrag(PointerEventData eventData)
         {
-            dragPosition = Mathf.Clamp(dragPosition - eventData.delta.x / ((RectTransform)transform).rect.width, 0, Mathf.Max(dataCount - 1, 0));
+            dragPosition = Mathf.Clamp(dragPosition - eventData.delta.x / ((RectTransform)transform).rect.width * scrollSensitivity, 0, Mathf.Max(dataCount - 1, 0));
             if (OnUpdatePosition != null)
             {
                 OnUpdatePosition(dragPosition);
