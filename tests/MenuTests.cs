@@ -180,6 +180,8 @@ namespace Tests
 			Assert.Equal(0, Saved.Souls);
 			Assert.False(Saved.NoAds);
 			Assert.False(Saved.Premium);
+			Run("network off", "click ShopButton", "wait 1");
+			Assert.False(BankIsOpen());
 		}
 
 		[Fact]

@@ -57,6 +57,7 @@ namespace Example
 			var packsButton = B.Button("LevelPacksButton", main.transform, packs.ShowPanel);
 			packs.selectButton = packsButton;
 			var shopButton = B.Button("ShopButton", main.transform, shop.OpenShop);
+			shopButton.onClick.AddListener(shop.CheckInternet);
 			B.Add<PlayFabLogin>("PlayFabLogin", canvas).mpButton = friend;
 			B.Add<PlayFabStats>("PlayFabStats", canvas);
 
