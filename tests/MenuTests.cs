@@ -348,13 +348,13 @@ namespace Tests
 		public void J12_PlayGoesThroughLoadToABotLevel()
 		{
 			StartInMenu();
-			Run("click PlayBot", "wait 1", "click Play", "wait 1");
+			Run("click PlayTwoBots", "wait 1", "click Play", "wait 1");
 			Assert.Equal("Load", Scene());
 			Assert.DoesNotContain("SearchText", Screen());
 			Run("wait 4");
 			Assert.Equal("Level 1", Scene());
 			Assert.True(StaticSettings.IsThisGameThisBot);
-			Assert.Equal(1, StaticSettings.botCount);
+			Assert.Equal(2, StaticSettings.botCount);
 		}
 
 		[Fact]
@@ -368,7 +368,7 @@ namespace Tests
 			Assert.StartsWith("Level", Scene());
 			Assert.True(Saved.isFromPvp);
 			Restart();
-			Run("wait 3", "click PlayFriend", "wait 1", "click Play", "wait 5", "click Back", "wait 1");
+			Run("wait 3", "click PlayOneBotOnline", "wait 1", "click Play", "wait 5", "click Back", "wait 1");
 			Assert.Equal("Menu", Scene());
 		}
 	}

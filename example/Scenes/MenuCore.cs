@@ -49,6 +49,8 @@ namespace Example
 			var bot = B.Button("PlayBot", main.transform, () => menu.CharStore(1));
 			var friend = B.Button("PlayFriend", main.transform, () => menu.CharStore(2));
 			var coop = B.Button("PlayCoop", main.transform, () => menu.CharStore(4));
+			var twoBots = B.Button("PlayTwoBots", main.transform, () => menu.CharStore(3));
+			var oneBot = B.Button("PlayOneBotOnline", main.transform, () => menu.CharStore(5));
 			B.Set(menu, "buttonBot", Pressed(bot));
 			B.Set(menu, "buttonFriend", Pressed(friend));
 			B.Set(menu, "buttonCooP", Pressed(coop));
@@ -85,14 +87,14 @@ namespace Example
 			var storeHandler = new StoreAnimationHandler();
 			B.Set(storeHandler, "holder", main.AddComponent<Animator>());
 			B.Set(storeHandler, "storeHolder", store.holder.AddComponent<Animator>());
-			B.Set(storeHandler, "buttons", new[] { bot, friend, coop, packsButton, shopButton });
+			B.Set(storeHandler, "buttons", new[] { bot, friend, coop, twoBots, oneBot, packsButton, shopButton });
 			B.Set(menu, "storeHandler", storeHandler);
 			B.Set(menu, "store", store.characters);
 			B.Set(menu, "scrollPositionController", store.scroll);
 
 			var tutorial = B.Add<CustomMenuManager>("CustomMenuManager", canvas);
 			B.Set(tutorial, "blocker", Off(B.Image("TutorialBlocker", canvas).gameObject));
-			B.Set(tutorial, "buttonsForRerwards", new List<Button> { bot, friend, coop, packsButton, shopButton,
+			B.Set(tutorial, "buttonsForRerwards", new List<Button> { bot, friend, coop, twoBots, oneBot, packsButton, shopButton,
 				settingsButton.GetComponent<Button>(), questsButton.GetComponent<Button>(), achButton.GetComponent<Button>() });
 			B.Set(tutorial, "buttonsForShop", new List<Button> { store.back.GetComponent<Button>(), store.characters.buttonsSouls });
 			B.Set(tutorial, "ShopBlocker", Off(B.Image("ShopTutorialBlocker", store.holder.transform).gameObject));
