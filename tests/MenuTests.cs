@@ -197,6 +197,7 @@ namespace Tests
 			screen = Screen();
 			Assert.True(Shows(screen, "button PlayFriend"));
 			Assert.DoesNotContain("text StoreTitle", screen);
+			Assert.False(Shows(screen, "button Play"));
 			Assert.False(Find<Menu>().IsStoreActive());
 		}
 

@@ -86,7 +86,9 @@ namespace Example
 			B.Set(menu, "characterStoreBackButton", Side(store.back));
 			var storeHandler = new StoreAnimationHandler();
 			B.Set(storeHandler, "holder", main.AddComponent<Animator>());
-			B.Set(storeHandler, "storeHolder", store.holder.AddComponent<Animator>());
+			var storeAnimator = store.holder.AddComponent<Animator>();
+			storeAnimator.runtimeAnimatorController = StoreAnimation();
+			B.Set(storeHandler, "storeHolder", storeAnimator);
 			B.Set(storeHandler, "buttons", new[] { bot, friend, coop, twoBots, oneBot, packsButton, shopButton });
 			B.Set(menu, "storeHandler", storeHandler);
 			B.Set(menu, "store", store.characters);

@@ -86,5 +86,17 @@ namespace Example
 			}
 			return parts;
 		}
+
+		/// <summary>The store's animations: closed (scaled to nothing) at first and on Deactivate, open on Activate.</summary>
+		static RuntimeAnimatorController StoreAnimation()
+		{
+			var closed = new AnimationClip { name = "StoreClosed", m_LocalScale = Vector3.zero };
+			var open = new AnimationClip { name = "StoreOpen", m_LocalScale = Vector3.one };
+			var controller = B.Blank<RuntimeAnimatorController>();
+			controller.m_Clips = new[] { closed, open };
+			controller.m_Transitions[Animator.StringToHash("Activate")] = open;
+			controller.m_Transitions[Animator.StringToHash("Deactivate")] = closed;
+			return controller;
+		}
 	}
 }

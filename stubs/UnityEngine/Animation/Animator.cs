@@ -2,8 +2,8 @@
 // AnimatorClipInfo (Unity is not available here): parameters are kept by name hash, and the current
 // state's normalized time runs with game time, the animator's speed and its clip's length; the clip's
 // animation events call the method of that name on the animator's object as their time is passed (on the
-// clip's first pass only). There is no state machine: triggers and bools are only stored, and the state
-// changes only by Play.
+// clip's first pass only). The state machine is the controller's transitions from any state on a trigger;
+// other triggers and bools are only stored. A clip that animates its object's scale holds it there.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,6 +14,8 @@ namespace UnityEngine
 		internal float m_Length = 1f;
 		/// <summary>Animation events: the time in the clip and the method the event calls.</summary>
 		internal readonly List<(float time, string function)> m_Events = new List<(float, string)>();
+		/// <summary>The local scale the clip holds its object at, if it animates the scale.</summary>
+		internal Vector3? m_LocalScale;
 		public float length { get { return m_Length; } }
 	}
 
@@ -21,6 +23,8 @@ namespace UnityEngine
 	{
 		/// <summary>The clips of the controller; the first one is its default state.</summary>
 		internal AnimationClip[] m_Clips = new AnimationClip[0];
+		/// <summary>Transitions from any state: a trigger's name hash and the clip whose state it goes to.</summary>
+		internal readonly Dictionary<int, AnimationClip> m_Transitions = new Dictionary<int, AnimationClip>();
 		protected RuntimeAnimatorController() { }
 		public AnimationClip[] animationClips { get { return (AnimationClip[])m_Clips.Clone(); } }
 	}
@@ -66,7 +70,11 @@ namespace UnityEngine
 		}
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-		public void SetTrigger(int id) { triggers.Add(id); }
+		public void SetTrigger(int id)
+		{
+			if (m_Controller != null && m_Controller.m_Transitions.TryGetValue(id, out var to)) Play(StringToHash(to.name), 0, 0f);
+			else triggers.Add(id);
+		}
 		public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
 
 		public void Play(int stateNameHash, int layer, float normalizedTime)
@@ -108,6 +116,7 @@ namespace UnityEngine
 		internal void Advance(float deltaTime)
 		{
 			var clip = CurrentClip();
+			if (clip != null && clip.m_LocalScale.HasValue) transform.localScale = clip.m_LocalScale.Value;
 			if (clip == null || clip.length <= 0f) return;
 			float from = normalizedTime * clip.length;
 			normalizedTime += deltaTime * m_Speed / clip.length;
