@@ -133,7 +133,7 @@ namespace Tests
 			Assert.True(PhotonNetwork.InRoom);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<AvatarManager>().avatarPlayer.sprite);
 			Assert.True(PlayerGlobalSettings.Instance.isFromPvp);
-			Assert.Contains("text SearchText: SEARCHING FOR ENEMY...", Screen());
+			Assert.Contains("text SearchText: 搜索对手...", Screen());
 			Run("wait 7");
 			Assert.Equal("Load", Scene());
 			Run("wait 5");

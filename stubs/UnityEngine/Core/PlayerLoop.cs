@@ -1,5 +1,7 @@
 // Stand-in for Unity's player loop and Time (Unity is not available here): one frame is 1/60 s of game time
-// scaled by Time.timeScale, with fixed steps, Start, Update, coroutines, Invoke, LateUpdate and destruction.
+// scaled by Time.timeScale, with fixed steps, Start, Update, coroutines, Invoke, LateUpdate and destruction; a
+// scene load asked for during a frame takes effect at the start of the next, once what was added in that frame
+// has started, and before the new scene's Start, Update and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -135,6 +137,8 @@ namespace UnityEngine
 			Time.time += Time.m_DeltaTime;
 
 			RunStarts();
+			SceneManagement.SceneManager.ApplyPending();
+			RunStarts();
 			fixedAccumulator += Time.m_DeltaTime;
 			while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
@@ -157,7 +161,6 @@ namespace UnityEngine
 			FrameUpdate.Run();
 			ResumeCoroutines(y => y is WaitForEndOfFrame);
 			RunDestroys();
-			SceneManagement.SceneManager.ApplyPending();
 			EndOfFrame?.Invoke();
 			behaviours.RemoveAll(b => b.destroyed);
 		}

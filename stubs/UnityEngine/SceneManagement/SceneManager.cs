@@ -78,7 +78,7 @@ namespace UnityEngine.SceneManagement
 		}
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(sceneBuildIndex); }
 
-		/// <summary>Loads a scene now (the host's first scene, and pending loads at the end of a frame).</summary>
+		/// <summary>Loads a scene now (the host's first scene, and a pending load at the start of the next frame).</summary>
 		public static void LoadNow(int index)
 		{
 			if (index < 0 || index >= scenes.Count) throw new ArgumentException("Scene with build index " + index + " couldn't be loaded");
