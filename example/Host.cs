@@ -41,7 +41,7 @@ namespace Example
 					default: output.WriteLine("unknown command: " + parts[0]); break;
 				}
 			}
-			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is ArgumentException || ex is InvalidCastException)
+			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is OverflowException || ex is ArgumentException || ex is InvalidCastException)
 			{
 				output.WriteLine("bad command: " + line.Trim());
 			}
@@ -85,7 +85,7 @@ namespace Example
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
 		}
 
-		/// <summary>The other player of an online match, over the network: joins this player's room, spawns its fighter PREFAB at the object named AT, sends an RPC from its copy of the object named NAME, leaves.</summary>
+		/// <summary>The other player of an online match, over the network: joins this player's room, spawns its fighter PREFAB at the object named AT, sends an RPC from its copy of the object named NAME, raises an event, leaves.</summary>
 		void Peer(string[] parts)
 		{
 			bool sent;
@@ -97,6 +97,7 @@ namespace Example
 					sent = at != null && PhotonNetwork.OtherInstantiates(parts[2], at.transform.position);
 					break;
 				case "leave": sent = PhotonNetwork.OtherLeaves(); break;
+				case "event": sent = PhotonNetwork.OtherRaisesEvent(byte.Parse(parts[2]), parts.Skip(3).Select(Content).ToArray()); break;
 				case "rpc":
 					var go = GameObject.Find(parts[2]);
 					var view = go != null ? PhotonView.Get(go) : null;
@@ -106,6 +107,9 @@ namespace Example
 			}
 			if (!sent) output.WriteLine("not sent: " + Rest(parts, 1));
 		}
+
+		/// <summary>An event's content as sent: whole numbers are ints, other texts strings.</summary>
+		static object Content(string text) { return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : (object)text; }
 
 		void Click(string name)
 		{

@@ -1,6 +1,6 @@
 // J20–J21: finding an opponent in the "Load" scene and the online match. Photon here has one player, so no
 // opponent ever joins by itself; where a test needs one, the host's `peer` commands bring the other player's
-// messages over the network: it joins the room, sends its avatar, upgrades and RPCs, spawns its fighter, leaves.
+// messages over the network: it joins the room, sends its avatar, upgrades, RPCs and events, spawns its fighter, leaves.
 using Photon.Pun;
 using Ragdoll.Settings;
 using UnityEngine;
@@ -91,19 +91,33 @@ namespace Tests
 			Assert.Equal("Menu", Scene());
 		}
 
-		[Fact]
-		public void AWonRoundIsARematchThroughMultiResetInTheSameArena()
+		/// <summary>The player shoots the opponent dead, and the opponent's side counts the round as lost.</summary>
+		void WinRound()
 		{
-			MatchStarted();
 			var opponent = GameObject.Find("Joker(Clone)").GetComponent<Person.Player>();
 			Run("touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2");
 			for (int i = 0; i < 40 && opponent.health > 0; i++) Run("hit MachineGunBullet(Clone) Joker(Clone)", "wait 0.1");
 			Assert.True(opponent.health <= 0);
 			Run("aim 0 0", "wait 3", "peer rpc GameManager AddWinCount 2 False", "wait 3");
+		}
+
+		[Fact]
+		public void AWonRoundIsARematchThroughMultiResetInTheSameArenaAndAfterTheMatchBothPlayersEventsStartTheNext()
+		{
+			MatchStarted();
+			WinRound();
 			Assert.Equal("Arena 1", Scene());
 			Assert.Equal(100, Me.health);
 			Assert.True(PhotonView.Get(Person.Player.LocalPlayerInstance).IsMine);
 			Assert.Equal(1, PlayerGlobalSettings.Instance.matchData[1]);
+			Run("wait 0.5", OpponentLoaded, OpponentReady, "wait 4");
+			WinRound();
+			Run("click Next", "wait 1");
+			Assert.Contains("text Status: Waiting for other player", Screen());
+			Run("peer event 0 2 -1", "wait 2", OpponentLoaded, OpponentReady, "wait 0.5");
+			var screen = Screen();
+			Assert.DoesNotContain("button Next", screen);
+			Assert.Contains("text Counter: 3", screen);
 		}
 
 		[Fact]

@@ -1,7 +1,7 @@
 // Stand-in for Photon PUN 2's PhotonNetwork (Photon is not available here). One player on this machine:
 // connecting, matchmaking and rooms answer through the callbacks on a later frame, as over a network; no
 // room of another player ever exists, and another player joins this player's room only when the host's
-// `peer` commands bring one (OtherJoins, OtherInstantiates, OtherLeaves, PhotonView.FromOther).
+// `peer` commands bring one (OtherJoins, OtherInstantiates, OtherRaisesEvent, OtherLeaves, PhotonView.FromOther).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -174,6 +174,15 @@ namespace Photon.Pun
 			if (other == null || Resources.Load<GameObject>(prefabName) == null) return false;
 			var p = other;
 			Later(() => { if (other == p) Spawn(prefabName, position, Quaternion.identity, p.ActorNumber); });
+			return true;
+		}
+
+		/// <summary>The host's `peer event`: the other player's RaiseEvent reaches this player's event callbacks.</summary>
+		internal static bool OtherRaisesEvent(byte eventCode, object eventContent)
+		{
+			if (other == null) return false;
+			var p = other;
+			Later(() => { if (other == p) Each<IOnEventCallback>(t => t.OnEvent(new EventData { Code = eventCode, CustomData = eventContent })); });
 			return true;
 		}
 
