@@ -1,11 +1,13 @@
 // The host's commands: screen, click, wait, key, aim, move, hit, touch, quit, and those that jobs need
-// beyond them: focus, swipe, network and peer.
+// beyond them: focus, swipe, press, network and peer.
 using System;
+using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Photon.Pun;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -36,6 +38,7 @@ namespace Example
 					case "touch": Deliver(parts, true); break;
 					case "focus": Focus(parts[1] == "on"); break;
 					case "swipe": Swipe(parts[1], F(parts[2])); break;
+					case "press": Press(parts[1], F(parts[2])); break;
 					case "network": Application.internetReachability = parts[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
 					case "peer": Peer(parts); break;
 					default: output.WriteLine("unknown command: " + parts[0]); break;
@@ -83,6 +86,22 @@ namespace Example
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
+		}
+
+		/// <summary>A finger presses the on-screen control named NAME (pointer down) and lifts it (pointer up) after SECONDS of real time.</summary>
+		void Press(string name, float seconds)
+		{
+			var target = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.GetComponent<IPointerDownHandler>() != null && Visible(g.transform));
+			if (target == null) { output.WriteLine("nothing to press: " + name); return; }
+			var data = new PointerEventData(EventSystem.current);
+			foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+			target.GetComponent<MonoBehaviour>().StartCoroutine(Lift(target, data, seconds));
+		}
+
+		static IEnumerator Lift(GameObject target, PointerEventData data, float seconds)
+		{
+			yield return new WaitForSecondsRealtime(seconds);
+			foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
 		}
 
 		/// <summary>The other player of an online match, over the network: joins this player's room, spawns its fighter PREFAB at the object named AT, sends an RPC from its copy of the object named NAME, raises an event, leaves.</summary>

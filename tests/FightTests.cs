@@ -143,7 +143,7 @@ namespace Tests
 			Assert.True(chest.velocity.x > 0f && !Me.flip);
 			Run("move -1 0", "wait 0.3");
 			Assert.True(chest.velocity.x < 0f && Me.flip);
-			Run("move 0 0", "key Space 0.1", "wait 0.1", "aim 0 1", "wait 0.1");
+			Run("move 0 0", "press JumpButton 0.1", "wait 0.1", "aim 0 1", "wait 0.1");
 			Assert.True(chest.velocity.y > 11f);
 			Assert.Equal(Vector2.up, Me.gunPos.joystick);
 
@@ -154,6 +154,10 @@ namespace Tests
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(Vector2.right, Me.gunPos.joystick);
 			Assert.Null(GameObject.Find("RightJoystick"));
+			Run("move 0 0", "click Pause", "wait 0.1", "click JoyAndButtons", "click CloseSettings", "touch MachineGun Man(Clone)", "wait 0.3");
+			Assert.Equal(0, Active("MachineGunBullet(Clone)"));
+			Run("press SideFire 0.5", "wait 0.5");
+			Assert.NotEqual(0, Active("MachineGunBullet(Clone)"));
 			Assert.Equal(errors, Debug.errorCount);
 		}
 

@@ -1,9 +1,10 @@
 // Stands in for the touch-joystick asset: the dual, left-only and right-only touch controllers, the two
 // joysticks and the dual controller's jump button. There is no touch screen here: a joystick's direction
-// and the jump button's state are set by the host's input through the stand-in extras SetInputDirection
-// and SetDown. SetJoystickVisible shows a joystick's images, or hides them while the joystick is not
-// always visible (it would appear under the finger).
+// is set by the host's input through the stand-in extra SetInputDirection; the jump button takes a
+// pointer's down and up (the host's press). SetJoystickVisible shows a joystick's images, or hides them
+// while the joystick is not always visible (it would appear under the finger).
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class DualJoystickTouchContoller : MonoBehaviour
@@ -96,7 +97,7 @@ public class RightJoystick : MonoBehaviour
     }
 }
 
-public class JoystickJumpButton : MonoBehaviour
+public class JoystickJumpButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     bool down;
     int downFrame = -1;
@@ -109,11 +110,15 @@ public class JoystickJumpButton : MonoBehaviour
         return down && downFrame == Time.frameCount;
     }
 
-    // Stand-in extra: the host's input presses (true) or releases (false) the button.
-    public void SetDown(bool isDown)
+    public void OnPointerDown(PointerEventData eventData)
     {
-        if (isDown && !down)
+        if (!down)
             downFrame = -1;
-        down = isDown;
+        down = true;
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        down = false;
     }
 }

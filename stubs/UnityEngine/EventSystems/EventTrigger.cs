@@ -8,7 +8,7 @@ namespace UnityEngine.EventSystems
 {
 	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 
-	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
 	{
 		[Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -28,6 +28,7 @@ namespace UnityEngine.EventSystems
 				if (entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
 		}
 		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
 		public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
 	}
 }
