@@ -1,11 +1,13 @@
 // The host's commands: screen, click, wait, key, aim, move, hit, touch, quit, and those that jobs need
-// beyond them: focus, swipe, network and peer.
+// beyond them: focus, swipe, press, network and peer.
 using System;
+using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Photon.Pun;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -36,12 +38,13 @@ namespace Example
 					case "touch": Deliver(parts, true); break;
 					case "focus": Focus(parts[1] == "on"); break;
 					case "swipe": Swipe(parts[1], F(parts[2])); break;
+					case "press": Press(parts[1], F(parts[2])); break;
 					case "network": Application.internetReachability = parts[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
 					case "peer": Peer(parts); break;
 					default: output.WriteLine("unknown command: " + parts[0]); break;
 				}
 			}
-			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is ArgumentException || ex is InvalidCastException)
+			catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is OverflowException || ex is ArgumentException || ex is InvalidCastException)
 			{
 				output.WriteLine("bad command: " + line.Trim());
 			}
@@ -85,7 +88,23 @@ namespace Example
 			foreach (var h in target.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
 		}
 
-		/// <summary>The other player of an online match, over the network: joins this player's room, spawns its fighter PREFAB at the object named AT, sends an RPC from its copy of the object named NAME, leaves.</summary>
+		/// <summary>A finger presses the on-screen control named NAME (pointer down) and lifts it (pointer up) after SECONDS of real time.</summary>
+		void Press(string name, float seconds)
+		{
+			var target = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.GetComponent<IPointerDownHandler>() != null && Visible(g.transform));
+			if (target == null) { output.WriteLine("nothing to press: " + name); return; }
+			var data = new PointerEventData(EventSystem.current);
+			foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+			target.GetComponent<MonoBehaviour>().StartCoroutine(Lift(target, data, seconds));
+		}
+
+		static IEnumerator Lift(GameObject target, PointerEventData data, float seconds)
+		{
+			yield return new WaitForSecondsRealtime(seconds);
+			foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+		}
+
+		/// <summary>The other player of an online match, over the network: joins this player's room, spawns its fighter PREFAB at the object named AT, sends an RPC from its copy of the object named NAME, raises an event, leaves.</summary>
 		void Peer(string[] parts)
 		{
 			bool sent;
@@ -97,6 +116,7 @@ namespace Example
 					sent = at != null && PhotonNetwork.OtherInstantiates(parts[2], at.transform.position);
 					break;
 				case "leave": sent = PhotonNetwork.OtherLeaves(); break;
+				case "event": sent = PhotonNetwork.OtherRaisesEvent(byte.Parse(parts[2]), parts.Skip(3).Select(Content).ToArray()); break;
 				case "rpc":
 					var go = GameObject.Find(parts[2]);
 					var view = go != null ? PhotonView.Get(go) : null;
@@ -106,6 +126,9 @@ namespace Example
 			}
 			if (!sent) output.WriteLine("not sent: " + Rest(parts, 1));
 		}
+
+		/// <summary>An event's content as sent: whole numbers are ints, other texts strings.</summary>
+		static object Content(string text) { return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : (object)text; }
 
 		void Click(string name)
 		{

@@ -197,6 +197,8 @@ namespace Tests
 			Assert.Equal(0, Saved.Souls);
 			Assert.False(Saved.NoAds);
 			Assert.False(Saved.Premium);
+			Run("network off", "click ShopButton", "wait 1");
+			Assert.False(BankIsOpen());
 		}
 
 		[Fact]
@@ -212,6 +214,7 @@ namespace Tests
 			screen = Screen();
 			Assert.True(Shows(screen, "button PlayFriend"));
 			Assert.DoesNotContain("text StoreTitle", screen);
+			Assert.False(Shows(screen, "button Play"));
 			Assert.False(Find<Menu>().IsStoreActive());
 		}
 
@@ -363,13 +366,13 @@ namespace Tests
 		public void J12_PlayGoesThroughLoadToABotLevel()
 		{
 			StartInMenu();
-			Run("click PlayBot", "wait 1", "click Play", "wait 1");
+			Run("click PlayTwoBots", "wait 1", "click Play", "wait 1");
 			Assert.Equal("Load", Scene());
 			Assert.DoesNotContain("SearchText", Screen());
 			Run("wait 4");
 			Assert.Equal("Level 1", Scene());
 			Assert.True(StaticSettings.IsThisGameThisBot);
-			Assert.Equal(1, StaticSettings.botCount);
+			Assert.Equal(2, StaticSettings.botCount);
 		}
 	}
 }

@@ -49,6 +49,8 @@ namespace Example
 			var bot = B.Button("PlayBot", main.transform, () => menu.CharStore(1));
 			var friend = B.Button("PlayFriend", main.transform, () => menu.CharStore(2));
 			var coop = B.Button("PlayCoop", main.transform, () => menu.CharStore(4));
+			var twoBots = B.Button("PlayTwoBots", main.transform, () => menu.CharStore(3));
+			var oneBot = B.Button("PlayOneBotOnline", main.transform, () => menu.CharStore(5));
 			B.Set(menu, "buttonBot", Pressed(bot));
 			B.Set(menu, "buttonFriend", Pressed(friend));
 			B.Set(menu, "buttonCooP", Pressed(coop));
@@ -57,6 +59,7 @@ namespace Example
 			var packsButton = B.Button("LevelPacksButton", main.transform, packs.ShowPanel);
 			packs.selectButton = packsButton;
 			var shopButton = B.Button("ShopButton", main.transform, shop.OpenShop);
+			shopButton.onClick.AddListener(shop.CheckInternet);
 			B.Add<PlayFabLogin>("PlayFabLogin", canvas).mpButton = friend;
 			B.Add<PlayFabStats>("PlayFabStats", canvas);
 
@@ -83,15 +86,17 @@ namespace Example
 			B.Set(menu, "characterStoreBackButton", Side(store.back));
 			var storeHandler = new StoreAnimationHandler();
 			B.Set(storeHandler, "holder", main.AddComponent<Animator>());
-			B.Set(storeHandler, "storeHolder", store.holder.AddComponent<Animator>());
-			B.Set(storeHandler, "buttons", new[] { bot, friend, coop, packsButton, shopButton });
+			var storeAnimator = store.holder.AddComponent<Animator>();
+			storeAnimator.runtimeAnimatorController = StoreAnimation();
+			B.Set(storeHandler, "storeHolder", storeAnimator);
+			B.Set(storeHandler, "buttons", new[] { bot, friend, coop, twoBots, oneBot, packsButton, shopButton });
 			B.Set(menu, "storeHandler", storeHandler);
 			B.Set(menu, "store", store.characters);
 			B.Set(menu, "scrollPositionController", store.scroll);
 
 			var tutorial = B.Add<CustomMenuManager>("CustomMenuManager", canvas);
 			B.Set(tutorial, "blocker", Off(B.Image("TutorialBlocker", canvas).gameObject));
-			B.Set(tutorial, "buttonsForRerwards", new List<Button> { bot, friend, coop, packsButton, shopButton,
+			B.Set(tutorial, "buttonsForRerwards", new List<Button> { bot, friend, coop, twoBots, oneBot, packsButton, shopButton,
 				settingsButton.GetComponent<Button>(), questsButton.GetComponent<Button>(), achButton.GetComponent<Button>() });
 			B.Set(tutorial, "buttonsForShop", new List<Button> { store.back.GetComponent<Button>(), store.characters.buttonsSouls });
 			B.Set(tutorial, "ShopBlocker", Off(B.Image("ShopTutorialBlocker", store.holder.transform).gameObject));

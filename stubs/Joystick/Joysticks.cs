@@ -1,9 +1,10 @@
 // Stands in for the touch-joystick asset: the dual, left-only and right-only touch controllers, the two
 // joysticks and the dual controller's jump button. There is no touch screen here: a joystick's direction
-// is set by the host's input (aim, move) through the stand-in extra SetInputDirection, and the jump button
-// is never pressed. SetJoystickVisible shows a joystick's images, or hides them while the joystick is not
-// always visible (it would appear under the finger).
+// is set by the host's input through the stand-in extra SetInputDirection; the jump button takes a
+// pointer's down and up (the host's press). SetJoystickVisible shows a joystick's images, or hides them
+// while the joystick is not always visible (it would appear under the finger).
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class DualJoystickTouchContoller : MonoBehaviour
@@ -96,10 +97,28 @@ public class RightJoystick : MonoBehaviour
     }
 }
 
-public class JoystickJumpButton : MonoBehaviour
+public class JoystickJumpButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
+    bool down;
+    int downFrame = -1;
+
+    // True through the first frame in which it is asked after the button went down.
     public bool GetButtonDown()
     {
-        return false;
+        if (down && downFrame < 0)
+            downFrame = Time.frameCount;
+        return down && downFrame == Time.frameCount;
+    }
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        if (!down)
+            downFrame = -1;
+        down = true;
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        down = false;
     }
 }
