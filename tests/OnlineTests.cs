@@ -95,7 +95,7 @@ namespace Tests
 		}
 
 		/// <summary>The player shoots the opponent dead, and the opponent's side counts the round as lost.</summary>
-		void WinRound()
+		void WinOnlineRound()
 		{
 			var opponent = GameObject.Find("Joker(Clone)").GetComponent<Person.Player>();
 			Run("touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2");
@@ -108,13 +108,13 @@ namespace Tests
 		public void AWonRoundIsARematchThroughMultiResetInTheSameArenaAndAfterTheMatchBothPlayersEventsStartTheNext()
 		{
 			MatchStarted();
-			WinRound();
+			WinOnlineRound();
 			Assert.Equal("Arena 1", Scene());
 			Assert.Equal(100, Me.health);
 			Assert.True(PhotonView.Get(Person.Player.LocalPlayerInstance).IsMine);
 			Assert.Equal(1, PlayerGlobalSettings.Instance.matchData[1]);
 			Run("wait 0.5", OpponentLoaded, OpponentReady, "wait 4");
-			WinRound();
+			WinOnlineRound();
 			Run("click Next", "wait 1");
 			Assert.Contains("text Status: Waiting for other player", Screen());
 			Run("peer event 0 2 -1", "wait 2", OpponentLoaded, OpponentReady, "wait 0.5");
