@@ -118,6 +118,5 @@ namespace PlayFab.ClientModels
     public class ExecuteCloudScriptResult : PlayFabResultCommon
     {
         public string FunctionName;
-        public object FunctionResult;
     }
 }

@@ -90,18 +90,10 @@ namespace UnityEngine
 			};
 		}
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
 		public static string ToJson(object obj, bool prettyPrint)
 		{
 			if (obj == null) return "";
 			return JsonConvert.SerializeObject(obj, obj.GetType(), Settings(obj.GetType(), prettyPrint));
-		}
-		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-		public static object FromJson(string json, Type type)
-		{
-			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-			return JsonConvert.DeserializeObject(json, type, Settings(type, false));
 		}
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{

@@ -53,18 +53,15 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static void LoadScene(string sceneName) { LoadScene(Find(sceneName), LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(Find(sceneName), mode); }
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { pending = (sceneBuildIndex, new AsyncOperation()); }
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(Find(sceneName)); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(Find(sceneName)); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
 		{
 			var op = new AsyncOperation();
 			pending = (sceneBuildIndex, op);
 			return op;
 		}
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(sceneBuildIndex); }
 
 		/// <summary>Loads a scene now (the host's first scene, and a pending load at the start of the next frame).</summary>
 		public static void LoadNow(int index)
