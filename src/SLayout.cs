@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the SLayout UI library's SLayout (not available here).
  * Lays out and animates a UI element. position is the RectTransform's anchored position, width and
  * height its size, scale its uniform local scale and color the Graphic's color (a plain value when
  * there is no Graphic). Writes made inside the delegate given to Animate are tweened from the old

@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the SLayout UI library's SLayoutAnimation (not available here).
  * One running animation of an SLayout. While its definition delegate runs, each layout property
  * written registers with it and keeps its old value as the start; after the delegate, every
  * property is reset to its start and tweened each frame towards the value just written. Time is

@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the FancyScrollView UI library's view (not available here).
  * Base of a scroll view that shows a list of data items in a few pooled cells made from the
  * cellBase template under cellContainer. For a scroll position p, the item with data index i sits
  * at cellOffset + (i - p) * cellInterval along the view (0 to 1); items in that range get a cell,

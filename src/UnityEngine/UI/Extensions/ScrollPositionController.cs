@@ -1,4 +1,5 @@
 /*
+ * Stand-in for the FancyScrollView UI library's ScrollPositionController (not available here).
  * Holds the scroll position of a FancyScrollView, in data items. Setting it reports the new
  * position to the view (OnUpdatePosition) at once, so the cells are placed and filled, and the
  * index of the item now in focus to every listener (OnIndexChange) on the next Update, once the
