@@ -64,6 +64,7 @@ namespace Example
 			{
 				go.tag = "mirrorShield";
 				go.AddComponent<CircleCollider2D>().radius = 1.5f;
+				go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic; // MirrorShield takes it while still in the pool
 			});
 			ShieldEffect<SpinesShield>("SpinesShieldEffect", go => go.AddComponent<CapsuleCollider2D>().isTrigger = true);
 		}

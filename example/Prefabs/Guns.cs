@@ -54,7 +54,7 @@ namespace Example
 			asset.bullet = bullet;
 			asset.bulletSpeed = speed;
 			asset.fireRate = fireRate;
-			asset.shootDelayTime = 0.05f;
+			asset.shootDelayTime = type == WeaponType.机枪 || type == WeaponType.激光枪 ? 0.05f : 0f; // a bot holds its stick one fixed step for the others (Bot.AimFireOffset)
 			asset.halfSpreadAngle = 2f;
 			asset.aimLength = 6f;
 			asset.shellPrefab = Get("Shell");

@@ -116,6 +116,7 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			RunDestroys(); // what the host destroyed between frames goes at the end of that frame, as a click's does in Unity
 			Time.frameCount++;
 			Time.unscaledDeltaTime = FrameTime;
 			Time.unscaledTime += FrameTime;
