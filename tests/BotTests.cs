@@ -57,13 +57,15 @@ namespace Tests
 			return false;
 		}
 
-		[Fact]
-		public void BotFetchesTheGunAcrossTheLevelThenShootsThePlayer()
+		[Theory]
+		[InlineData("MachineGun", "AcidGun", "MachineGunBullet")]
+		[InlineData("AcidGun", "MachineGun", "AcidBullet")] // held for one fixed step, as the bot fires all but the machine gun and the laser
+		public void BotFetchesTheGunAcrossTheLevelThenShootsThePlayer(string name, string other, string bullet)
 		{
 			var bot = StartBotLevel();
-			Find<GunController>("AcidGun").gameObject.SetActive(false); // one gun, on the player's side
-			Run("touch MachineGun Ground");
-			var gun = Find<GunController>("MachineGun");
+			Find<GunController>(other).gameObject.SetActive(false); // one gun, on the player's side
+			Run("touch " + name + " Ground");
+			var gun = Find<GunController>(name);
 			var player = Player.LocalPlayerInstance.GetComponent<Ragdoll.Targets.Target>();
 
 			Run("wait 4");
@@ -72,16 +74,16 @@ namespace Tests
 			Assert.True(bot.IsPathFollow());
 			Assert.True(bot.transform.position.x < 6f);
 
-			Assert.True(Reach(bot, "MachineGun", 5f));
+			Assert.True(Reach(bot, name, 5f));
 			float found = gun.transform.position.x; // the held gun goes along with the bot
 			Assert.True(bot.IsBotHasGun());
 			Assert.Same(gun, bot.botGun);
 
-			var bullets = Object.FindObjectsOfType<CollisionEffectsController>().Count(b => b.name.StartsWith("MachineGunBullet"));
+			var bullets = Object.FindObjectsOfType<CollisionEffectsController>().Count(b => b.name.StartsWith(bullet));
 			Run("wait 3");
 			Assert.Same(player, bot.commander.targetForCombat);
 			Assert.True(bot.transform.position.x < found + 1f);
-			Assert.True(Object.FindObjectsOfType<CollisionEffectsController>().Count(b => b.name.StartsWith("MachineGunBullet")) > bullets);
+			Assert.True(Object.FindObjectsOfType<CollisionEffectsController>().Count(b => b.name.StartsWith(bullet)) > bullets);
 			Assert.Equal(errors, Debug.errorCount);
 		}
 

@@ -30,6 +30,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheMirrorShieldTurnsABulletBackAsItsHoldersBullet()
+		{
+			StartLevel("Level 2");
+			Run(Countdown, "touch MirrorShield " + Enemy.name, "touch GrenadeLauncher Man(Clone)", "aim 1 0", "wait 0.1", "aim 0 0");
+			var grenade = Find<CollisionEffectsController>("Grenade(Clone)");
+			Run("hit Grenade(Clone) MirrorShieldEffect(Clone)");
+			Assert.Equal(GlobalController.instance.gameSettings.layerMask.enemyBulletLayer, grenade.gameObject.layer);
+			Assert.Same(Enemy.GetComponent<Ragdoll.Targets.Target>(), grenade.shootedUnit);
+			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
 		public void FirstAidHealsUpToFullHealthOnce()
 		{
 			StartLevel();

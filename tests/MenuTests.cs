@@ -369,7 +369,9 @@ namespace Tests
 			Run("click PlayTwoBots", "wait 1", "click Play", "wait 1");
 			Assert.Equal("Load", Scene());
 			Assert.DoesNotContain("SearchText", Screen());
-			Run("wait 4");
+			Run("click Back", "wait 2"); // Back cancels the load, and the menu comes back
+			Assert.Equal("Menu", Scene());
+			Run("click PlayTwoBots", "wait 1", "click Play", "wait 5");
 			Assert.Equal("Level 1", Scene());
 			Assert.True(StaticSettings.IsThisGameThisBot);
 			Assert.Equal(2, StaticSettings.botCount);
