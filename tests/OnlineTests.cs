@@ -94,6 +94,15 @@ namespace Tests
 			Assert.True(Scene().StartsWith("Level"), Scene());
 		}
 
+		[Fact]
+		public void WhenBothPlayersHoldTheSameGunTheMasterMakesBothDropIt()
+		{
+			MatchStarted();
+			Run("touch MachineGun Man(Clone)", "peer rpc Joker(Clone) GetGun 1", "wait 0.1"); // the other player took it at the same time
+			Assert.Null(Me.gunPos.gunRB);
+			Assert.Null(GameObject.Find("Joker(Clone)").GetComponent<GunPosition>().gunRB);
+		}
+
 		/// <summary>The player shoots the opponent dead, and the opponent's side counts the round as lost.</summary>
 		void WinOnlineRound()
 		{

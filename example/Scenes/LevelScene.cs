@@ -47,6 +47,7 @@ namespace Example
 
 			var game = Example.Build.Go("GameManager", null, typeof(PhotonView));
 			var mm = game.AddComponent<MultiplayerManager>();
+			if (name.StartsWith("Arena")) Example.Build.Add<TwoPlayerGunFix>("TwoPlayerGunFix"); // the online levels
 			mm.left = Point("PlayerSpawn", -6f);
 			mm.right = Point("EnemySpawn", 6f);
 			var bots = Example.Build.Add<BotCustomizer>("BotCustomizer");
