@@ -137,6 +137,16 @@ namespace Example
 			button.onClick.Invoke();
 		}
 
+		/// <summary>The two keep touching: the trigger's stay message at each fixed step for that much game time.</summary>
+		static IEnumerator Stay(Collider2D a, Collider2D b, float seconds)
+		{
+			for (float t = 0f; t < seconds; t += Time.fixedDeltaTime)
+			{
+				yield return new WaitForFixedUpdate();
+				Physics2D.SendTrigger(a, b, "OnTriggerStay2D");
+			}
+		}
+
 		void Deliver(string[] parts, bool trigger)
 		{
 			var a = Game.FindCollider(parts[1]);
@@ -146,6 +156,7 @@ namespace Example
 			if (trigger && !a.isTrigger && !b.isTrigger) a = a.GetComponents<Collider2D>().FirstOrDefault(c => c.isTrigger && c.enabled) ?? a;
 			if (trigger) Physics2D.SendTrigger(a, b);
 			else Physics2D.SendCollision(a, b, b.attachedRigidbody ? b.attachedRigidbody.velocity - (a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector2.zero) : Vector2.zero);
+			if (trigger && parts.Length > 3) (a.GetComponentInParent<MonoBehaviour>() ?? b.GetComponentInParent<MonoBehaviour>()).StartCoroutine(Stay(a, b, F(parts[3])));
 		}
 	}
 }

@@ -64,7 +64,12 @@ namespace Tests
 			TakeGunAndKill("Player");
 			Run("touch FloorButton Player", "wait 1");
 			Assert.True(GameObject.Find("Door").transform.position.y < 0f);
-			Run("hit Trampoline Player", "wait 1", "hit Thorns Player", "wait 5");
+			// The dead player's slow motion: the dummy's body lying in the skip box ends it and opens the win panel before
+			// the death's own two seconds are up.
+			Run("hit Trampoline Player", "wait 1", "hit Thorns Player", "touch SkipZone Enemy 1", "wait 1.5");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Contains("button Next", Screen());
+			Run("wait 5");
 			Assert.Contains("button Claim", Screen());
 			Run("click Claim", "wait 3");
 			Assert.Equal("Menu", Scene());
@@ -80,8 +85,10 @@ namespace Tests
 			Run("wait 3");
 			Assert.Contains("text DisarmPopupTitle: 如何解除武器", Screen());
 			Run("click CloseDisarmPopup", "wait 1");
+			var hint = GameObject.Find("DisarmText");
 			var player = Person.Player.LocalPlayerInstance.name;
 			TakeGunAndKill(player);
+			Assert.False(hint.activeSelf);
 			Run("wait 8");
 			Assert.Equal("Tutorial_3.2", Scene());
 

@@ -246,6 +246,12 @@ namespace Example
 			var death = player.gameObject.AddComponent<HealthTutor2>();
 			death.systems = new ParticleSystem[0];
 			death.cam = Cam("EndCamera");
+			// The box over the dummy's body, on once the player is dead: the body lying in it for a while of the slowed time
+			// ends the slow motion and opens the win panel (SkipTrigger).
+			var skip = Zone("SkipZone", 6f).AddComponent<SkipTrigger>();
+			B.Set(skip, "health", player);
+			skip.colToEnable = skip.GetComponent<BoxCollider2D>();
+			skip.fixedTimeToSkip = 0.3f;
 		}
 
 		/// <summary>How to disarm: the popup, the gun (a punch that knocks it out of a fighter's hands logs the disarm,
@@ -253,7 +259,9 @@ namespace Example
 		public static void Tutorial31()
 		{
 			var (rh, player, enemy) = Tutorial("Tutorial_3.2", false, false);
-			Popup(rh, "DisarmPopup", "How to disarm", "disarm");
+			var popup = Popup(rh, "DisarmPopup", "How to disarm", "disarm");
+			// The hint beside the popup, gone once the player holds a gun (DisarmText).
+			B.Text("DisarmText", popup.transform, "disarm").gameObject.AddComponent<DisarmText>();
 			var gun = Gun("MachineGun", 3f);
 			gun.AddComponent<AfterPunchDrop>();
 			Arrow("GunArrow", 3f, true);
