@@ -129,5 +129,24 @@ namespace Tests
 			Assert.Equal(100f, Me.health);
 			Assert.Equal(errors, Debug.errorCount);
 		}
+
+		[Fact]
+		public void AChainSwingsAShotLinkBreaksAndReleasesItsJointsAndThePlatformTurnsAtItsSpeed()
+		{
+			StartLevel();
+			Assert.Equal(new Vector2(5f, 0f), Find<Rigidbody2D>("ChainLink4").velocity); // its impulse
+			var link = Find<Ragdoll.Arena.ChainHealth>("ChainLink2");
+			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2");
+			for (int i = 0; i < 10 && link.health > 0; i++) Run("hit MachineGunBullet(Clone) ChainLink2", "wait 0.1");
+			Assert.Equal(0, Active("ChainLink2"));
+			Assert.False(link.upperJoint.enabled || link.lowerJoint.enabled);
+			Assert.True(Find<HingeJoint2D>("ChainLink1").enabled);
+
+			var board = Find<Rigidbody2D>("TorsionBoard");
+			float angle = board.rotation;
+			Run("wait 1");
+			Assert.InRange((angle - board.rotation + 360f) % 360f, 29.5f, 30.5f); // clockwise, its speed a second
+			Assert.Equal(errors, Debug.errorCount);
+		}
 	}
 }

@@ -1,7 +1,9 @@
 // The traps and obstacles of the levels: saw, thorns and bomb (NonBulletCon/ExplosionCon), the gun turret
-// with its floor button, the trampoline, the explosive barrel and the crate; and the sudden death's bomb rain.
+// with its floor button, the trampoline, the explosive barrel, the crate, the chain and the turning platform; and the
+// sudden death's bomb rain.
 using System.Linq;
 using Photon.Pun;
+using Ragdoll.Arena;
 using Ragdoll.Obstacle;
 using UnityEngine;
 
@@ -167,6 +169,35 @@ namespace Example
 				go.AddComponent<ObjectHealth>().health = 30f;
 				go.GetComponent<ObjectHealth>().deathEffect = Get("BarrelExplosion");
 				Validate(go);
+			});
+			Resources.AddPrefab("Chain", go =>
+			{
+				// Links hung one under another, the top one from the world, each by its hinge; the last one is pushed.
+				ChainHealth upper = null;
+				for (int i = 1; i <= 4; i++)
+				{
+					var link = Child("ChainLink" + i, go, new Vector2(0f, 9f - i), typeof(BoxCollider2D));
+					link.layer = LayerMask.NameToLayer("Obstacle");
+					link.tag = "obstacle";
+					var health = link.AddComponent<ChainHealth>();
+					health.health = 20f;
+					health.upperJoint = link.AddComponent<HingeJoint2D>();
+					health.upperJoint.connectedBody = upper?.GetComponent<Rigidbody2D>();
+					if (upper != null) upper.lowerJoint = health.upperJoint;
+					upper = health;
+				}
+				upper.gameObject.AddComponent<ChainImpulse>().force = new Vector2(5f, 0f);
+				Validate(go);
+			});
+			Resources.AddPrefab("TorsionPlatform", go =>
+			{
+				var board = Child("TorsionBoard", go, new Vector2(0f, 4f), typeof(BoxCollider2D));
+				board.layer = LayerMask.NameToLayer("Ground");
+				board.GetComponent<BoxCollider2D>().size = new Vector2(4f, 0.5f);
+				board.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+				var torsion = board.AddComponent<TorsionPlatform>();
+				Build.Set(torsion, "isTorsion", true);
+				Build.Set(torsion, "torsionSpeed", 30f);
 			});
 		}
 

@@ -19,7 +19,7 @@ namespace Example
 		/// <summary>Per level: the guns lying ready, the pickups and the traps, left to right.</summary>
 		static readonly string[][][] Layouts =
 		{
-			new[] { new[] { "MachineGun", "AcidGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns" } },
+			new[] { new[] { "MachineGun", "AcidGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns", "Chain", "TorsionPlatform" } },
 			new[] { new[] { "LaserGun", "GrenadeLauncher" }, new[] { "MirrorShield", "JetBoost", "AntiGravity" }, new[] { "Saw", "GunTurret", "Trampoline" } },
 			new[] { new[] { "CrabGun", "DragonGun" }, new[] { "LightningShield", "SpinesShield", "AmoebaBoost" }, new[] { "Barrel", "Crate", "Axe" } },
 			new[] { new[] { "MachineGun", "LaserGun" }, new[] { "BasicShield", "FirstAid" }, new[] { "Thorns", "LaserTurret", "MovingPlatform" } },
