@@ -136,6 +136,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheCratesNodesOfTheBotsGridAreFreedWhenItBreaks()
+		{
+			StartLevel("Level 3");
+			var crate = GameObject.Find("Crate").transform.position + Vector3.up * 0.75f; // the fighters' row of the grid
+			var (from, to) = (crate - new Vector3(0.5f, 0f), crate + new Vector3(3f, 0f)); // from the crate's left node
+			Run("touch Crate LeftNodeTrigger", "touch Crate RightNodeTrigger", Countdown); // the engine's contacts as the level starts
+			Assert.False(FindPath(from, to).ok);
+			Run("touch DragonGun Man(Clone)", "aim 1 0", "wait 0.6", "aim 0 0");
+			for (int i = 0; i < 3; i++) Run("hit DragonBullet(Clone) Crate", "wait 0.3");
+			Assert.Null(GameObject.Find("Crate"));
+			Assert.Single(FindPath(from, to).path); // straight through where it stood
+			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
 		public void UnarmedBotFetchesTheCloserGunThenABetterOneIsOnOffer()
 		{
 			var bot = StartBotLevel();

@@ -1,6 +1,6 @@
 // The traps and obstacles of the levels: saw, thorns and bomb (NonBulletCon/ExplosionCon), the gun turret
-// with its floor button, the trampoline, the explosive barrel, the crate, the chain and the turning platform; and the
-// sudden death's bomb rain.
+// with its floor button, the trampoline, the explosive barrel, the crate (and its nodes of the bots' grid), the
+// chain and the turning platform; and the sudden death's bomb rain.
 using System.Linq;
 using Photon.Pun;
 using Ragdoll.Arena;
@@ -155,6 +155,7 @@ namespace Example
 				var blast = Child("Blast", body, Vector2.zero).AddComponent<CircleCollider2D>();
 				blast.isTrigger = true;
 				blast.radius = 4f;
+				blast.enabled = false; // on only as it explodes (BarrelHealth), so it blocks none of the bots' grid
 				Build.Set(barrel, "explosionCol", blast);
 				Build.Set(barrel, "explosionTime", 0.3f);
 				Build.Set(barrel, "damage", 30f);
@@ -168,6 +169,15 @@ namespace Example
 				go.AddComponent<BoxCollider2D>();
 				go.AddComponent<ObjectHealth>().health = 30f;
 				go.GetComponent<ObjectHealth>().deathEffect = Get("BarrelExplosion");
+				Build.Set(go.GetComponent<ObjectHealth>(), "isCustom", true);
+				// The two nodes of the bots' grid that the crate blocks, walkable again once it breaks (NodeTrigger).
+				foreach (var side in new[] { "Left", "Right" })
+				{
+					var node = Child(side + "NodeTrigger", go, new Vector2(side == "Left" ? -0.5f : 0.5f, 0f), typeof(BoxCollider2D));
+					node.layer = LayerMask.NameToLayer("NodeTrigger");
+					node.GetComponent<BoxCollider2D>().isTrigger = true;
+					node.AddComponent<ArtificialIntelligence.Path.NodeTrigger>();
+				}
 				Validate(go);
 			});
 			Resources.AddPrefab("Chain", go =>
