@@ -143,7 +143,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AChainSwingsAShotLinkBreaksAndReleasesItsJointsAndThePlatformTurnsAtItsSpeed()
+		public void TheChainsLastLinkIsPushedAShotLinkBreaksAndReleasesItsJointsAndThePlatformTurnsAtItsSpeed()
 		{
 			StartLevel();
 			Assert.Equal(new Vector2(5f, 0f), Find<Rigidbody2D>("ChainLink4").velocity); // its impulse
