@@ -13,11 +13,11 @@ public class ThornsTutor : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D other)
     {
-        if (!collided && other.gameObject.layer == LayerMask.NameToLayer("body") ||
-            other.gameObject.layer == LayerMask.NameToLayer("enemyBody"))
+        if (!collided && (other.gameObject.layer == LayerMask.NameToLayer("body") ||
+            other.gameObject.layer == LayerMask.NameToLayer("enemyBody")))
         {
             collided = true;
-            other.transform.GetComponentInParent<Person.Player>().iBalance.chestRb.velocity = forceDir.normalized * velocity;
+            other.transform.GetComponentInParent<Itrampoline>().ChestRB().velocity = forceDir.normalized * velocity;
             GetEffect(blood, other, true);
         }
     }

@@ -15,8 +15,8 @@ public class TrampTutor : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D other)
     {
-        if (!collided && other.gameObject.layer == LayerMask.NameToLayer("body") ||
-            other.gameObject.layer == LayerMask.NameToLayer("enemyBody"))
+        if (!collided && (other.gameObject.layer == LayerMask.NameToLayer("body") ||
+            other.gameObject.layer == LayerMask.NameToLayer("enemyBody")))
         {
             if (toDisable != null && toDisable.activeInHierarchy)
                 toDisable.SetActive(false);
@@ -25,7 +25,7 @@ public class TrampTutor : MonoBehaviour
                 collided = true;
             }
 
-            other.gameObject.GetComponentInParent<Person.Player>().iBalance.chestRb.velocity = forceDir.normalized * velocity;
+            other.gameObject.GetComponentInParent<Itrampoline>().ChestRB().velocity = forceDir.normalized * velocity;
             StartCoroutine(ChangeTimeScale());
         }
     }

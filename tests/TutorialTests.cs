@@ -78,6 +78,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheTutorialTrampolineAndThornsThrowTheFirstBodyThatTouchesThemOnceTheDummysToo()
+		{
+			StartFresh();
+			Run("wait 3", "click Skip", "wait 1");
+			Assert.Equal("Tutorial 2", Scene());
+			var chest = GameObject.Find("Enemy").GetComponent<Rigidbody2D>();
+			Run("hit Trampoline Enemy");
+			Assert.Equal(new Vector2(1f, 2f).normalized * 20f, chest.velocity);
+			Run("wait 1");
+			Assert.Equal(0.3f, Time.timeScale); // the slow motion the trampoline starts
+			Run("hit Trampoline Enemy", "wait 0.1");
+			Assert.Equal(0.3f, Time.timeScale); // and starts only once
+			Run("hit Thorns Enemy");
+			Assert.Equal(Vector2.up * 5f, chest.velocity);
+			chest.velocity = Vector2.zero;
+			Run("hit Thorns Enemy");
+			Assert.Equal(Vector2.zero, chest.velocity);
+		}
+
+		[Fact]
 		public void TheStoreStepsTutorialsChooseTheControlsAndEndInTheMenuWithTheTutorialsFinished()
 		{
 			StartFresh();
