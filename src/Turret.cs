@@ -61,7 +61,7 @@ public class Turret : MonoBehaviour
             startFire = true;
         }
         keyframes = curve.keys;
-        completeCurveTime = keyframes[keyframes.Length - 1].value;
+        completeCurveTime = keyframes[keyframes.Length - 1].time;
 
         if (systemToRotate != null)
         {
