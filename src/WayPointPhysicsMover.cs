@@ -165,6 +165,9 @@ public class WayPointPhysicsMover : MonoBehaviour
                         else if (mode == MoveMode.thereAndTeleport)
                         {
                             _myWaypointIndex = 0;
+                            // Teleports; the MovePosition to the same spot replaces this step's move to the last waypoint.
+                            platform.position = myWaypoints[_myWaypointIndex].position;
+                            platform.MovePosition(platform.position);
                             _moving = false;
                         }
                         else if (mode == MoveMode.thereAndDisable)
