@@ -184,10 +184,10 @@ public class SpecialsCon : MonoBehaviour {
             levelBounds = GameObject.FindGameObjectWithTag("levelBounds").GetComponent<PolygonCollider2D>();
 
         // The level bounds come from the polygon's points after converting them to world space.
-        float minX = 0;
-        float minY = 0;
-        float maxX = 0;
-        float maxY = 0;
+        float minX = float.MaxValue;
+        float minY = float.MaxValue;
+        float maxX = float.MinValue;
+        float maxY = float.MinValue;
 
         foreach (var item in levelBounds.points) {
             var itemWorld = levelBounds.transform.TransformPoint(item);
