@@ -29,8 +29,8 @@ public class HandleAnimFollow : MonoBehaviour
 		if (!(!toFollow.gameObject.activeInHierarchy || !anim.gameObject.activeInHierarchy))
 		{
 			base.transform.position = new Vector3(toFollow.position.x, base.transform.position.y, base.transform.position.z);
-			// Reads the first clip on layer 0, so a clip must be playing there.
-			if (anim.GetCurrentAnimatorClipInfo(0)[0].clip.name == "FingerSwype")
+			// Reads the first clip on layer 0; a state without a clip counts as another clip.
+			if (anim.GetCurrentAnimatorClipInfo(0).Length > 0 && anim.GetCurrentAnimatorClipInfo(0)[0].clip.name == "FingerSwype")
 			{
 				thisImage.color = Color.white;
 			}
