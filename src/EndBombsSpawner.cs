@@ -55,14 +55,14 @@ public class EndBombsSpawner : MonoBehaviour
     {
         GameObject bomb = ObjectPooler.instance.GetPooledObject(bombPrefab, new Vector3(posX, posY, 0) + transform.position, Quaternion.Euler(0, 0, rotZ));
 
+        Invoke("Spawn", spawnDelay);
+
         if (bomb == null)
             return;
 
         bomb.SetActive(true);
 
         bomb.GetComponent<Rigidbody2D>().AddForce(new Vector2(force, 0), ForceMode2D.Impulse);
-
-        Invoke("Spawn", spawnDelay);
     }
 
     private void OnDrawGizmosSelected()
