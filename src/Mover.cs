@@ -57,7 +57,7 @@ public class Mover : MonoBehaviour
                     }
                
 
-                if (!isMovingBack && ((Speed > 0 && transform.position.y > stopPoint) || (Speed < 0 && transform.position.y < stopPoint)))
+                if (moveBack && !isMovingBack && ((Speed > 0 && transform.position.y > stopPoint) || (Speed < 0 && transform.position.y < stopPoint)))
                     isMovingBack = true;
 
                 else if (isMovingBack && ((Speed > 0 && transform.position.y < startPos.y) || (Speed < 0 && transform.position.y > startPos.y)))
@@ -87,7 +87,7 @@ public class Mover : MonoBehaviour
                 }
 
 
-                if (!isMovingBack && ((Speed > 0 && transform.position.x > stopPoint) || (Speed < 0 && transform.position.x < stopPoint)))
+                if (moveBack && !isMovingBack && ((Speed > 0 && transform.position.x > stopPoint) || (Speed < 0 && transform.position.x < stopPoint)))
                     isMovingBack = true;
 
                 else if (isMovingBack && ((Speed > 0 && transform.position.x < startPos.x) || (Speed < 0 && transform.position.x > startPos.x)))
