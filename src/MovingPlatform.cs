@@ -22,7 +22,7 @@ public class MovingPlatform : MonoBehaviour
             }
             else
             {
-                if (other.transform.parent != null && other.transform.parent.parent != transform)
+                if (other.transform.parent != null && other.transform.parent != transform && other.transform.parent.parent != transform)
                 {
                     other.transform.parent.parent = transform;
                 }
