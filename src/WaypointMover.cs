@@ -143,7 +143,7 @@ public class WaypointMover : MonoBehaviour
                 }
                 else
                 {
-                    rb.MovePosition(rb.position + ((Vector2)(myWaypoints[_myWaypointIndex].position - _transform.position).normalized * moveSpeed * Time.fixedDeltaTime));
+                    rb.MovePosition(Vector2.MoveTowards(rb.position, myWaypoints[_myWaypointIndex].position, moveSpeed * Time.fixedDeltaTime));
                 }
                 if (Vector3.Distance(myWaypoints[_myWaypointIndex].position, _transform.position) <= 0.1f)
                 {
