@@ -74,8 +74,11 @@ public class AimController : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
-        if (gun.gp == null)                           // if there is no gun player - return
+        if (gun.gp == null)                           // if there is no gun player - disable line and return
+        {
+            EnableLine(false);
             return;
+        }
 
         // Comparing the player's current gun rigidbody with this gun's rb means only the gun
         // actually held shows a line.

@@ -169,6 +169,8 @@ public class GunController : MonoBehaviour
             if (playerView.IsMine)
                 playerView.RPC("GetGun", RpcTarget.All, pView.ViewID);
         }
+        else
+            gp = null;
     }
 
     private void CollisionControl(Collider2D other)
@@ -196,6 +198,8 @@ public class GunController : MonoBehaviour
             else
                 EventManager.OnTargetGetGun(this, gp.player.current);
         }
+        else
+            gp = null;
     }
 
     private bool IsHarleyHammer(GunPosition gunpos)

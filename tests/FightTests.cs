@@ -196,7 +196,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AFighterAt0DiesOnceAndTheRoundIsWon()
+		public void AFighterAt0DiesOnceTakesNoGunAndTheRoundIsWon()
 		{
 			StartLevel();
 			var bot = Enemy;
@@ -205,6 +205,11 @@ namespace Tests
 			Assert.True(bot.health < 0f);
 			Assert.False(bot.Alive());
 			Assert.Contains("text Right1HP: 0", Screen());
+			var acid = Find<GunController>("AcidGun");
+			Run("touch AcidGun Enemy(Clone)", "wait 0.05"); // the dead body falls on a gun
+			Assert.False(acid.GetComponent<LineRenderer>().enabled);
+			Run("touch AcidGun Man(Clone)", "wait 0.05");
+			Assert.Same(acid.rb, Me.gunPos.gunRB);
 			Run("wait 0.2");
 			Assert.True(Time.timeScale < 1f); // slow motion
 			Assert.Contains(bot.GetComponentsInChildren<HingeJoint2D>(true), j => !j.enabled); // the knuckles are among the joints broken
