@@ -239,6 +239,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AKillByATrapSoonAfterAShotIsCreditedToTheShooterAndCountsForTheTrapQuest()
+		{
+			StartLevel();
+			DailyQuestData.Instance.statusList.Add(new DailyQuestStatus { questIndex = (int)DailyStatName.killWithTrap });
+			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2", "aim 0 0", "hit MachineGunBullet(Clone) Enemy(Clone)");
+			Enemy.health = 5f;
+			Run("hit Thorns Enemy(Clone)", "wait 0.1");
+			Assert.False(Enemy.Alive());
+			Assert.Equal(10f, Object.FindObjectOfType<HealthDamageManager>().damageAmount[Me.current].damageDealt);
+			Assert.Equal(1, DailyQuestData.Instance.statusList.Last().points);
+			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
 		public void AKillingHitIsHeldForOneMoreChanceOnceAFight()
 		{
 			StartLevel();

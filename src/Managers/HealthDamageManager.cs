@@ -533,9 +533,9 @@ namespace Managers
                     tmp.damageDealt += damage;
                     damageAmount[raealDamageDealer] = tmp;
 
-                    // Counts a trap kill only when this damage would take the taker's health below
-                    // zero.
-                    if (healthDict[taker].heathClass.health - damage < 0f)
+                    // Counts a trap kill only when this damage would take the taker's health to
+                    // zero or below.
+                    if (healthDict[taker].heathClass.health - damage <= 0f)
                     {
                         KillWithTrap(taker);
                     }
