@@ -253,6 +253,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FightersAwayFromTheMiddleStayUprightUnderAnUpwardForce()
+		{
+			StartLevel();
+			Run(Countdown);
+			Enemy.commander.StopAllCoroutines();
+			Me.iBalance.additionalUpwardForce = Enemy.iBalance.additionalUpwardForce = 10f; // the Player's own default
+			Run("wait 0.5");
+			Assert.Equal(0f, Me.ChestRB().angularVelocity, 1);
+			Assert.Equal(0f, Enemy.ChestRB().angularVelocity, 1);
+		}
+
+		[Fact]
 		public void AKillingHitIsHeldForOneMoreChanceOnceAFight()
 		{
 			StartLevel();

@@ -450,11 +450,11 @@ namespace ArtificialIntelligence
             if (iBalance.keepUpRight)
             {
                 iBalance.chestRb.AddForceAtPosition(new Vector3(0f, iBalance.uprightForce + iBalance.additionalUpwardForce, 0f),
-                                                    transform.position + transform.TransformPoint(new Vector3(0f, iBalance.uprightOffset, 0f)),
+                                                    transform.TransformPoint(new Vector3(0f, iBalance.uprightOffset, 0f)),
                                                     ForceMode2D.Force);
 
                 iBalance.chestRb.AddForceAtPosition(new Vector3(0f, -iBalance.uprightForce, 0f),
-                                                    transform.position + transform.TransformPoint(new Vector3(0f, -iBalance.uprightOffset, 0f)),
+                                                    transform.TransformPoint(new Vector3(0f, -iBalance.uprightOffset, 0f)),
                                                     ForceMode2D.Force);
             }
 

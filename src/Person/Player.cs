@@ -308,8 +308,8 @@ namespace Person
             {
                 if (iBalance.keepUpRight == true)
                 {
-                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, iBalance.uprightForce + iBalance.additionalUpwardForce), transform.position + transform.TransformPoint(new Vector3(0, iBalance.uprightOffset)), ForceMode2D.Force);
-                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, -iBalance.uprightForce), transform.position + transform.TransformPoint(new Vector3(0, -iBalance.uprightOffset)), ForceMode2D.Force);
+                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, iBalance.uprightForce + iBalance.additionalUpwardForce), transform.TransformPoint(new Vector3(0, iBalance.uprightOffset)), ForceMode2D.Force);
+                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, -iBalance.uprightForce), transform.TransformPoint(new Vector3(0, -iBalance.uprightOffset)), ForceMode2D.Force);
                 }
 
                 if (iBalance.dampenAngularForce > 0f)
