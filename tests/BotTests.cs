@@ -87,6 +87,22 @@ namespace Tests
 			Assert.Equal(errors, Debug.errorCount);
 		}
 
+		[Fact]
+		public void ABotWithOneOfTheCustomSetupsFetchesTheGunTooAndThenGoesForThePlayer()
+		{
+			var bot = StartBotLevel();
+			bot.commander.useCustomSetup = true; // the custom setup whose bot does not fire, without the second one
+			Find<GunController>("AcidGun").gameObject.SetActive(false);
+			Run("touch MachineGun Ground", "wait 4");
+			Assert.Equal(Command.WeaponSearch, bot.commander.commandType);
+			Assert.Same(Find<GunController>("MachineGun"), bot.commander.hashedGun);
+			Assert.True(bot.IsPathFollow());
+			Assert.True(Reach(bot, "MachineGun", 5f));
+			Run("wait 0.1");
+			Assert.Equal(Command.TargetSearch, bot.commander.commandType);
+			Assert.Equal(errors, Debug.errorCount);
+		}
+
 		/// <summary>A 5 x 3 grid of unit nodes around the origin, blocked by Ground colliders.</summary>
 		static PathGrid SmallGrid()
 		{

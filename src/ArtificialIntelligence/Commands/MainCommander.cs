@@ -83,7 +83,7 @@ namespace ArtificialIntelligence.Commands
 			{
 				StartCoroutine(UpdateCommand());
 			}
-			else if (useCustomSetup && useCustomSecondSetup)
+			else
 			{
 				StartCoroutine(UpdateCustomCommand());
 			}
