@@ -579,7 +579,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
                     {
                         photonView.RPC("SetMelee", RpcTarget.All );
                     }
-                    else
+                    else if (!PhotonNetwork.IsConnected)
                     {
                         SetMelee();
                     }
@@ -593,7 +593,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
                     {
                         photonView.RPC("SetMelee", RpcTarget.All );
                     }
-                    else
+                    else if (!PhotonNetwork.IsConnected)
                     {
                         SetMelee();
                     }
@@ -619,7 +619,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
                     {
                         photonView.RPC("StopMelee", RpcTarget.All );
                     }
-                    else
+                    else if (!PhotonNetwork.IsConnected)
                     {
                         meleeCon.StopMelee();
                     }
@@ -633,7 +633,7 @@ public class GunPosition : MonoBehaviour, IPunObservable
                     {
                         photonView.RPC("StopMelee", RpcTarget.All );
                     }
-                    else
+                    else if (!PhotonNetwork.IsConnected)
                     {
                         meleeCon.StopMelee();
                     }
