@@ -55,8 +55,11 @@ public class GunController : MonoBehaviour
         rb = GetComponent<Rigidbody2D>();
         pView = GetComponent<PhotonView>();
         impulse = GetComponent<CinemachineImpulseSource>();
-        disableGunEffect = notTakenEffect.gameObject.AddComponent<DisableGunEffect>();
-        disableGunEffect.gun = gameObject;
+        if (notTakenEffect != null)
+        {
+            disableGunEffect = notTakenEffect.gameObject.AddComponent<DisableGunEffect>();
+            disableGunEffect.gun = gameObject;
+        }
         aim = gameObject.AddComponent<AimController>();
         aim.gun = this;
         if (flashParticleToRotate != null)
@@ -92,7 +95,8 @@ public class GunController : MonoBehaviour
     {
         canShoot = true;
         rb.isKinematic = false;
-        disableGunEffect.onCallback = false;
+        if (disableGunEffect != null)
+            disableGunEffect.onCallback = false;
         rend.enabled = true;
         gp = null;
         SetAim(false);
@@ -591,14 +595,16 @@ public class GunController : MonoBehaviour
     {
         if (disableGun != null)
             StopCoroutine(disableGun);
-        disableGunEffect.onCallback = false;
+        if (disableGunEffect != null)
+            disableGunEffect.onCallback = false;
         for (int i = 0; i < renderers.Length; ++i)
             renderers[i].color = Color.white;
     }
 
     private IEnumerator DisableGun()
     {
-        disableGunEffect.onCallback = true;
+        if (disableGunEffect != null)
+            disableGunEffect.onCallback = true;
         yield return new WaitForSeconds(GlobalController.instance.gameSettings.disableGunTime);
         canBeTaken = false;
         rb.isKinematic = true;
