@@ -10,7 +10,7 @@ namespace Ragdoll.Arena
         // Start is called before the first frame update
         void Start()
         {
-            rb.centerOfMass = massPoint.position;
+            rb.centerOfMass = rb.transform.InverseTransformPoint(massPoint.position);
         }
     }
 }
