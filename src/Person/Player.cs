@@ -387,14 +387,14 @@ namespace Person
                             if (iBalance.chestRb.velocity.x > 0) // Stop when idle to the right
                             {
                                 if (iBalance.chestRb.velocity.x - iMove.stopVel < 0)
-                                    iBalance.chestRb.velocity = new Vector2(0, 0);
+                                    iBalance.chestRb.velocity = new Vector2(0, iBalance.chestRb.velocity.y);
                                 else
                                     iBalance.chestRb.velocity = iBalance.chestRb.velocity - new Vector2(iMove.stopVel, 0);
                             }
                             else // Stop when idle to the left
                             {
                                 if (iBalance.chestRb.velocity.x + iMove.stopVel > 0)
-                                    iBalance.chestRb.velocity = new Vector2(0, 0);
+                                    iBalance.chestRb.velocity = new Vector2(0, iBalance.chestRb.velocity.y);
                                 else
                                     iBalance.chestRb.velocity = iBalance.chestRb.velocity + new Vector2(iMove.stopVel, 0);
                             }
