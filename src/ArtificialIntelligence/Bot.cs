@@ -254,14 +254,14 @@ namespace ArtificialIntelligence
                 }
 
                 tr.localScale = scale;
+            }
 
-                if (iAnimation.springManager != null)
+            if (iAnimation.springManager != null)
+            {
+                foreach (var spring in iAnimation.springManager)
                 {
-                    foreach (var spring in iAnimation.springManager)
-                    {
-                        spring.stiffnessForce *= -1;
-                        spring.UpdateStiffnessForce();
-                    }
+                    spring.stiffnessForce *= -1;
+                    spring.UpdateStiffnessForce();
                 }
             }
         }

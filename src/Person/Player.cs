@@ -220,14 +220,14 @@ namespace Person
                 else
                     currentScale.x = 1;
                 item.localScale = currentScale;
+            }
 
-                if (iAnimation.springManager != null)
+            if (iAnimation.springManager != null)
+            {
+                foreach (var spMg in iAnimation.springManager)
                 {
-                    foreach (var spMg in iAnimation.springManager)
-                    {
-                        spMg.stiffnessForce *= -1;
-                        spMg.UpdateStiffnessForce();
-                    }
+                    spMg.stiffnessForce *= -1;
+                    spMg.UpdateStiffnessForce();
                 }
             }
         }

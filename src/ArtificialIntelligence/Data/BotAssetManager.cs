@@ -35,6 +35,8 @@ namespace ArtificialIntelligence.Data
 			int gameWithBotPlayed = asset.gameWithBotPlayed;
 			float aimRateInSeconds = asset.aimRateInSeconds;
 			float meleePunchRate = asset.meleePunchRate;
+			if (asset.hideFlags == HideFlags.HideAndDontSave)
+				Object.Destroy(asset);
 			asset = ScriptableObject.CreateInstance<AIEasy>();
 			asset.name = text;
 			asset.targetShootingOffset = targetShootingOffset;
