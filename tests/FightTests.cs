@@ -196,7 +196,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AFighterAt0DiesOnceAndTheRoundIsWon()
+		public void AFighterAt0DiesOnceTakesNoGunAndTheRoundIsWon()
 		{
 			StartLevel();
 			var bot = Enemy;
@@ -205,6 +205,11 @@ namespace Tests
 			Assert.True(bot.health < 0f);
 			Assert.False(bot.Alive());
 			Assert.Contains("text Right1HP: 0", Screen());
+			var acid = Find<GunController>("AcidGun");
+			Run("touch AcidGun Enemy(Clone)", "wait 0.05"); // the dead body falls on a gun
+			Assert.False(acid.GetComponent<LineRenderer>().enabled);
+			Run("touch AcidGun Man(Clone)", "wait 0.05");
+			Assert.Same(acid.rb, Me.gunPos.gunRB);
 			Run("wait 0.2");
 			Assert.True(Time.timeScale < 1f); // slow motion
 			Assert.Contains(bot.GetComponentsInChildren<HingeJoint2D>(true), j => !j.enabled); // the knuckles are among the joints broken
@@ -231,6 +236,32 @@ namespace Tests
 				Assert.Equal(expected, Me.health);
 			}
 			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
+		public void AKillByATrapSoonAfterAShotIsCreditedToTheShooterAndCountsForTheTrapQuest()
+		{
+			StartLevel();
+			DailyQuestData.Instance.statusList.Add(new DailyQuestStatus { questIndex = (int)DailyStatName.killWithTrap });
+			Run(Countdown, "touch MachineGun Man(Clone)", "aim 1 0", "wait 0.2", "aim 0 0", "hit MachineGunBullet(Clone) Enemy(Clone)");
+			Enemy.health = 5f;
+			Run("hit Thorns Enemy(Clone)", "wait 0.1");
+			Assert.False(Enemy.Alive());
+			Assert.Equal(10f, Object.FindObjectOfType<HealthDamageManager>().damageAmount[Me.current].damageDealt);
+			Assert.Equal(1, DailyQuestData.Instance.statusList.Last().points);
+			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
+		public void FightersAwayFromTheMiddleStayUprightUnderAnUpwardForce()
+		{
+			StartLevel();
+			Run(Countdown);
+			Enemy.commander.StopAllCoroutines();
+			Me.iBalance.additionalUpwardForce = Enemy.iBalance.additionalUpwardForce = 10f; // the Player's own default
+			Run("wait 0.5");
+			Assert.Equal(0f, Me.ChestRB().angularVelocity, 1);
+			Assert.Equal(0f, Enemy.ChestRB().angularVelocity, 1);
 		}
 
 		[Fact]

@@ -220,14 +220,14 @@ namespace Person
                 else
                     currentScale.x = 1;
                 item.localScale = currentScale;
+            }
 
-                if (iAnimation.springManager != null)
+            if (iAnimation.springManager != null)
+            {
+                foreach (var spMg in iAnimation.springManager)
                 {
-                    foreach (var spMg in iAnimation.springManager)
-                    {
-                        spMg.stiffnessForce *= -1;
-                        spMg.UpdateStiffnessForce();
-                    }
+                    spMg.stiffnessForce *= -1;
+                    spMg.UpdateStiffnessForce();
                 }
             }
         }
@@ -308,8 +308,8 @@ namespace Person
             {
                 if (iBalance.keepUpRight == true)
                 {
-                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, iBalance.uprightForce + iBalance.additionalUpwardForce), transform.position + transform.TransformPoint(new Vector3(0, iBalance.uprightOffset)), ForceMode2D.Force);
-                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, -iBalance.uprightForce), transform.position + transform.TransformPoint(new Vector3(0, -iBalance.uprightOffset)), ForceMode2D.Force);
+                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, iBalance.uprightForce + iBalance.additionalUpwardForce), transform.TransformPoint(new Vector3(0, iBalance.uprightOffset)), ForceMode2D.Force);
+                    iBalance.chestRb.AddForceAtPosition(new Vector3(0, -iBalance.uprightForce), transform.TransformPoint(new Vector3(0, -iBalance.uprightOffset)), ForceMode2D.Force);
                 }
 
                 if (iBalance.dampenAngularForce > 0f)
@@ -387,14 +387,14 @@ namespace Person
                             if (iBalance.chestRb.velocity.x > 0) // Stop when idle to the right
                             {
                                 if (iBalance.chestRb.velocity.x - iMove.stopVel < 0)
-                                    iBalance.chestRb.velocity = new Vector2(0, 0);
+                                    iBalance.chestRb.velocity = new Vector2(0, iBalance.chestRb.velocity.y);
                                 else
                                     iBalance.chestRb.velocity = iBalance.chestRb.velocity - new Vector2(iMove.stopVel, 0);
                             }
                             else // Stop when idle to the left
                             {
                                 if (iBalance.chestRb.velocity.x + iMove.stopVel > 0)
-                                    iBalance.chestRb.velocity = new Vector2(0, 0);
+                                    iBalance.chestRb.velocity = new Vector2(0, iBalance.chestRb.velocity.y);
                                 else
                                     iBalance.chestRb.velocity = iBalance.chestRb.velocity + new Vector2(iMove.stopVel, 0);
                             }
