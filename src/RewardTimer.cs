@@ -18,7 +18,9 @@ public class RewardTimer
     internal void StartTimer(MonoBehaviour behaviour, long serverTime, ulong lastGiftTime, float timeToNext,
         TimeType timeType, Text TextForTimer, Action OnEnd)
     {
-        behaviour.StartCoroutine(
+        if (timerRoutine != null)
+            behaviour.StopCoroutine(timerRoutine);
+        timerRoutine = behaviour.StartCoroutine(
             Timer(serverTime, lastGiftTime, timeToNext, timeType, TextForTimer, OnEnd));
     }
 

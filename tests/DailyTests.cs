@@ -128,6 +128,18 @@ namespace Tests
 			Assert.Equal(1, Daily.data.nextGiftID);
 		}
 
+		[Fact]
+		public void BackOnlineWithoutASessionTheGiftWaitsForTheLogInAndFinishesItsStart()
+		{
+			GiftSave(1, 1);
+			RouletteSave(2, 10);
+			Run("network off");
+			MenuStart();
+			// The spin asks the server's time, which logs in; the gift's start then asks the server too and ends.
+			Run("network on", "wait 1", "click RouletteButton", "wait 12", "click RouletteClaim", "wait 3");
+			Assert.False(Daily.isStartProcessRunning);
+		}
+
 		static CharacterObject Hero(HeroType hero)
 		{
 			var data = ScriptableObject.CreateInstance<CharacterObject>();

@@ -182,7 +182,6 @@ namespace DailyReward
             Debug.Log("dbg--TimeDailyManager--SetCurrentServerTime");
             if (transitions.isDailyReady(timeToSet.Ticks, transitions.ResetTimerAsset) == false)
             {
-                this.StopAllCoroutines();
                 transitions.SetCurrentTime(timeToSet);
                 rewardTimer.StartTimer(
                        this,
