@@ -120,7 +120,10 @@ namespace Tests
 		{
 			GiftSave(14, 25);
 			MenuStart();
-			Run("click DailyBonus", "wait 2", "click DailyClaim", "wait 2");
+			var screen = Run("click DailyBonus", "wait 2", "screen");
+			Assert.DoesNotContain("text Day1Label", screen);   // the days already taken are greyed, without their labels
+			Assert.DoesNotContain("text Day13Label", screen);
+			Run("click DailyClaim", "wait 2");
 			Assert.Equal(0, Daily.data.nextGiftID);
 			int coins = Player.Points;
 			Run("click DailyNext", "wait 2");

@@ -238,9 +238,9 @@ namespace DailyReward
                 int normalClaimedCounter = mainComponent.data.nextGiftID;
 
                 // Greys one tile fewer than nextGiftID, and only when it lies strictly between 1
-                // and gifts.Count - 1. With 8 gifts, nextGiftID 4 greys days 0 to 2, while 1, 7 or
-                // higher leave every tile as it was.
-                if (normalClaimedCounter > 1 && normalClaimedCounter < mainComponent.gifts.Count - 1)
+                // and gifts.Count. With 8 gifts, nextGiftID 4 greys days 0 to 2 and 7 greys days 0
+                // to 5, while 1 leaves every tile as it was.
+                if (normalClaimedCounter > 1 && normalClaimedCounter < mainComponent.gifts.Count)
                 {
                     normalClaimedCounter--;
                 }

@@ -34,7 +34,7 @@ namespace SOLID.Daily.Banner.Skin
 
             if (nextGiftIndex > 0)
             {
-                if (indexToSkin > 1 && indexToSkin < giftsCount - 1)
+                if (indexToSkin > 1 && indexToSkin < giftsCount)
                     indexToSkin -= 1;
                 else
                     return;
