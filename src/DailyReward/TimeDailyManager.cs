@@ -222,7 +222,7 @@ namespace DailyReward
 
         private float GetSecondsLeft(long _currentServerTime, ulong lastGiftTime)
         {
-            return ((((HoursToNextGift * 60f) * 60f) - (ulong)((_currentServerTime - (long)lastGiftTime) / 10000)) / 1000);
+            return (((HoursToNextGift * 60f) * 60f) - ((_currentServerTime - (long)lastGiftTime) / TimeSpan.TicksPerSecond));
         }
 
 
