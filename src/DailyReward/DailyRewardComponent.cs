@@ -349,7 +349,7 @@ namespace DailyReward
         internal void ActivateButton(int giftId)
         {
             if (!GGManager.isLoginSuccess) {
-                string tempTime = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+                string tempTime = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00");
                 if (!PlayerPrefs.HasKey(tempTime))
                 {
                     Debug.Log("riko保存的日期是：" + tempTime);
