@@ -372,7 +372,7 @@ namespace GiftsTransitions
                 }
                 PlayerPrefs.SetString("StartTime", DateTime.Now.ToString());
                 PlayerPrefs.Save();
-                SetCurrentTime(DateTime.Now);
+                SetCurrentTime(DateTime.UtcNow);
             }
 
             isRouletteActive = false;
