@@ -99,7 +99,11 @@ namespace Tests
 			SaveHero(HeroType.HarleyQueen, false, true);
 			MenuStart();
 			Table.AwakeTable(Roulette);
+			var rare = Find(GroupType.皮肤, 1, ItemType.rare);
+			rare.sprite = Example.Build.Blank<Sprite>();
+			Table.pickedItem = rare;
 			Run("wait 0.1");
+			Assert.Same(rare.sprite, GameObject.Find("Card7").GetComponent<UnityEngine.UI.Image>().sprite);   // the wheel stops on the special skin that is left
 
 			Table.pickedItem = Find(GroupType.皮肤, 1, ItemType.regular);
 			var item = Table.GetItem(5);

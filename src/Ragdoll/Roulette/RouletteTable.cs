@@ -120,7 +120,7 @@ namespace Ragdoll.Roulette
 			{
 				if (i == allCards.Count - 2)
 				{
-					if (pickedItem.groupType == GroupType.皮肤 && !IsHasClosedSkin())
+					if (pickedItem.groupType == GroupType.皮肤 && !(pickedItem.itemType == ItemType.rare ? IsHasClosedSpecialSkin() : IsHasClosedSkin()))
 					{
 						Group groupCoin = groups.Find(a => a.groupType == GroupType.金币);
 						int maxCoin = groupCoin.itemsInGroup.Max(a => a.count);
