@@ -40,9 +40,23 @@ namespace DailyReward
 
         /// <summary>
         /// The running highlight animation, or null when none runs; SelectedOnClaimed clears it
-        /// when it finishes.
+        /// when it finishes, and OnDisable when the window is disabled before then.
         /// </summary>
         private Coroutine coroutine;
+
+        private void OnDisable()
+        {
+            // Disabling the window stops a running highlight before it hides its animator and
+            // clears the field, so both are done here.
+            if (coroutine != null)
+            {
+                foreach (var day in days)
+                {
+                    day.ClaimedSelectedAnimator.gameObject.SetActive(false);
+                }
+                coroutine = null;
+            }
+        }
 
         internal void CustomizeNormalDay(int index, Sprite rewardIcon, int rewardAmount, DailyRewardType type)
         {
