@@ -30,12 +30,13 @@ namespace SOLID.Daily.Banner.Skin
         }
 
         /// <summary>
-        /// Neither the day label text nor the amount text is written here, so both keep what was
-        /// set on them earlier; only the amount colour changes.
+        /// The day label text is not written here, so it keeps what was set on it earlier; the
+        /// amount is written and greyed.
         /// </summary>
         void SetupWindowText(DailyReward.Day day, int amount)
         {
             day.dayNormal.gameObject.SetActive(true);
+            day.rewardAmountNormal.text = "x" + amount;
             day.rewardAmountNormal.color = Color.grey;
         }
 
