@@ -11,13 +11,13 @@ namespace SOLID.Daily.Banner.Skin
     internal class SkinningClaimedSelectedDay
     {
         /// <summary>
-        /// Unlike SkinTheSelectedDay, this never calls StartRoutine on the Day. It also never
-        /// rewrites the day or amount text, only their visibility and colour.
+        /// Unlike SkinTheSelectedDay, this never calls StartRoutine on the Day. It writes the day
+        /// and amount text as SkinTheSelectedDay does, and greys the amount.
         /// </summary>
         internal void SkinTheSelectedClaimedDay(DailyReward.Day day, BannerWindows windows, int dayIndex, Sprite icon, int amount, DailyReward.DailyRewardType type)
         {
             SetupWindow(day, windows, icon);
-            SetupWindowText(day, amount);
+            SetupWindowText(day, dayIndex, amount);
             CustomSkinner(day, type);
         }
 
@@ -32,9 +32,11 @@ namespace SOLID.Daily.Banner.Skin
             day.rewardSelectedIcon.color = Color.grey;
         }
 
-        void SetupWindowText(DailyReward.Day day, int amount)
+        void SetupWindowText(DailyReward.Day day, int dayIndex, int amount)
         {
             day.daySelected.gameObject.SetActive(true);
+            day.daySelected.text = (dayIndex + 1) + " 天";
+            day.rewardAmountSelected.text = "x" + amount;
             day.rewardAmountSelected.color = Color.grey;
         }
 
