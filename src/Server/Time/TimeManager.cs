@@ -38,7 +38,8 @@ namespace Server.Time
                     }
                 }, null);
 
-                return serverConnectionResult;
+                // The answer comes on a later frame; true says the request was sent.
+                return true;
             }
             else
             {
