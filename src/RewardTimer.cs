@@ -44,6 +44,11 @@ public class RewardTimer
 
         long tempServerTime = serverTime;
 
+        if (_time <= 0)
+        {
+            OnEnd?.Invoke();
+        }
+
         for (int i = 0; i <= _time - 1;)
         {
             tempServerTime += TimeSpan.TicksPerSecond;
