@@ -18,7 +18,9 @@ public class RewardTimer
     internal void StartTimer(MonoBehaviour behaviour, long serverTime, ulong lastGiftTime, float timeToNext,
         TimeType timeType, Text TextForTimer, Action OnEnd)
     {
-        behaviour.StartCoroutine(
+        if (timerRoutine != null)
+            behaviour.StopCoroutine(timerRoutine);
+        timerRoutine = behaviour.StartCoroutine(
             Timer(serverTime, lastGiftTime, timeToNext, timeType, TextForTimer, OnEnd));
     }
 
@@ -41,6 +43,11 @@ public class RewardTimer
         int _time = Mathf.RoundToInt(_timeLeft);
 
         long tempServerTime = serverTime;
+
+        if (_time <= 0)
+        {
+            OnEnd?.Invoke();
+        }
 
         for (int i = 0; i <= _time - 1;)
         {

@@ -120,12 +120,27 @@ namespace Tests
 		{
 			GiftSave(14, 25);
 			MenuStart();
-			Run("click DailyBonus", "wait 2", "click DailyClaim", "wait 2");
+			var screen = Run("click DailyBonus", "wait 2", "screen");
+			Assert.DoesNotContain("text Day1Label", screen);   // the days already taken are greyed, without their labels
+			Assert.DoesNotContain("text Day13Label", screen);
+			Run("click DailyClaim", "wait 2");
 			Assert.Equal(0, Daily.data.nextGiftID);
 			int coins = Player.Points;
 			Run("click DailyNext", "wait 2");
 			Assert.Equal(coins + 500, Player.Points);
 			Assert.Equal(1, Daily.data.nextGiftID);
+		}
+
+		[Fact]
+		public void BackOnlineWithoutASessionTheGiftWaitsForTheLogInAndFinishesItsStart()
+		{
+			GiftSave(1, 1);
+			RouletteSave(2, 10);
+			Run("network off");
+			MenuStart();
+			// The spin asks the server's time, which logs in; the gift's start then asks the server too and ends.
+			Run("network on", "wait 1", "click RouletteButton", "wait 12", "click RouletteClaim", "wait 3");
+			Assert.False(Daily.isStartProcessRunning);
 		}
 
 		static CharacterObject Hero(HeroType hero)

@@ -40,9 +40,23 @@ namespace DailyReward
 
         /// <summary>
         /// The running highlight animation, or null when none runs; SelectedOnClaimed clears it
-        /// when it finishes.
+        /// when it finishes, and OnDisable when the window is disabled before then.
         /// </summary>
         private Coroutine coroutine;
+
+        private void OnDisable()
+        {
+            // Disabling the window stops a running highlight before it hides its animator and
+            // clears the field, so both are done here.
+            if (coroutine != null)
+            {
+                foreach (var day in days)
+                {
+                    day.ClaimedSelectedAnimator.gameObject.SetActive(false);
+                }
+                coroutine = null;
+            }
+        }
 
         internal void CustomizeNormalDay(int index, Sprite rewardIcon, int rewardAmount, DailyRewardType type)
         {
@@ -238,9 +252,9 @@ namespace DailyReward
                 int normalClaimedCounter = mainComponent.data.nextGiftID;
 
                 // Greys one tile fewer than nextGiftID, and only when it lies strictly between 1
-                // and gifts.Count - 1. With 8 gifts, nextGiftID 4 greys days 0 to 2, while 1, 7 or
-                // higher leave every tile as it was.
-                if (normalClaimedCounter > 1 && normalClaimedCounter < mainComponent.gifts.Count - 1)
+                // and gifts.Count. With 8 gifts, nextGiftID 4 greys days 0 to 2 and 7 greys days 0
+                // to 5, while 1 leaves every tile as it was.
+                if (normalClaimedCounter > 1 && normalClaimedCounter < mainComponent.gifts.Count)
                 {
                     normalClaimedCounter--;
                 }
