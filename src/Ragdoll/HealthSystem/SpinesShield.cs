@@ -85,6 +85,7 @@ namespace Ragdoll.HealthSystem
         internal override void ActivateShield(BoostData data, ShieldUpgradeData upgradeData, Health health, float workTime)
         {
             damage = data.SpinesShield.damage + upgradeData.Damage;
+            capsule.size = new Vector2(capsule.size.x - distance, capsule.size.y - distance);
             distance = data.SpinesShield.distance + upgradeData.Distance;
             capsule.size = new Vector2(capsule.size.x + distance, capsule.size.y + distance);
             base.ActivateShield(data, upgradeData, health, workTime);
