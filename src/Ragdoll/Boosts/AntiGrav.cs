@@ -159,7 +159,7 @@ namespace Ragdoll.Boosts
             {
                 rb.velocity = Vector2.zero;
                 rb.bodyType = RigidbodyType2D.Kinematic;
-                yield return Time.fixedDeltaTime;
+                yield return new WaitForFixedUpdate();
             }
 
             rb.bodyType = RigidbodyType2D.Dynamic;
