@@ -24,6 +24,7 @@ namespace Ragdoll.Boosts
             if (current != null)
             {
                 StopCoroutine(current);
+                current = null;
                 if (objectToDeleteHashed != null)
                 {
                     Destroy(objectToDeleteHashed);
