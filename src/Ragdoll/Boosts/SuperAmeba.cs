@@ -327,7 +327,7 @@ namespace Ragdoll.Boosts
 
             Vector2 force = new Vector2(direction.x, direction.y);
 
-            rb.AddForceAtPosition(GetDirection(currentAim.transform.position) * speed, hit.normal);
+            rb.AddForceAtPosition(GetDirection(currentAim.transform.position) * speed, hit.point);
         }
 
         IEnumerator Hunting(Target target, float speed, float workTime)
