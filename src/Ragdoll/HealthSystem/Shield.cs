@@ -69,13 +69,13 @@ namespace Ragdoll.HealthSystem
 
             float localTimer = timer;
 
-            while (localTimer > 0)
+            while (true)
             {
                 yield return new WaitForFixedUpdate();
 
                 localTimer -= Time.fixedDeltaTime;
 
-                if (localTimer < 0)
+                if (localTimer <= 0)
                 {
                     health.shieldHealth = 0f;
                     if (endEffect.gameObject.activeInHierarchy)

@@ -59,11 +59,11 @@ namespace Ragdoll.Shields
         IEnumerator Work(float workTime, System.Action endCallback)
         {
             float i = workTime;
-            while (i > 0)
+            while (true)
             {
                 yield return new WaitForFixedUpdate();
                 i -= Time.fixedDeltaTime;
-                if (i < 0)
+                if (i <= 0)
                 {
                     PlayEnd();
                     endCallback();
