@@ -76,6 +76,7 @@ namespace Ragdoll.Shields
             hitEffect.gameObject.SetActive(false);
             mainEffect.gameObject.SetActive(false);
 
+            endEffect.gameObject.SetActive(true);
             endEffect.Play();
             yield return new WaitForSeconds(endEffect.main.duration);
             mainEffect.gameObject.SetActive(true);
