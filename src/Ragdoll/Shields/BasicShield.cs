@@ -49,6 +49,8 @@ namespace Ragdoll.Shields
         {
             StopAllCoroutines();
             end = null;
+            mainEffect.gameObject.SetActive(true);
+            hitEffect.gameObject.SetActive(true);
             callback();
         }
 

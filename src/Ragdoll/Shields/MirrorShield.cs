@@ -91,6 +91,7 @@ namespace Ragdoll.Shields
         {
             StopAllCoroutines();
             end = null;
+            mainShield.gameObject.SetActive(true);
             callback();
         }
 

@@ -113,6 +113,7 @@ namespace Ragdoll.Shields
         {
             StopAllCoroutines();
             end = null;
+            mainShield.gameObject.SetActive(true);
             callback();
         }
 
