@@ -24,7 +24,7 @@ namespace SOLID.HealthSystem
 
         public bool Alive()
         {
-            return alive;
+            return Health > 0;
         }
 
         public Rigidbody2D[] BodyRB()
