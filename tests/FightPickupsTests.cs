@@ -13,14 +13,17 @@ namespace Tests
 		{
 			StartLevel("Level 2");
 			UpgradesData.Instance.Upgrade(BonusType.喷气背包, out _);
-			Run(Countdown, "touch MirrorShield Man(Clone)", "touch JetBoost Man(Clone)", "wait 0.1");
+			Run(Countdown, "touch MirrorShield Man(Clone)", "touch JetBoost Man(Clone)", "hit AntiGravity Man(Clone)", "wait 0.1");
 			Assert.Equal(0, Active("MirrorShield") + Active("JetBoost"));
 			Assert.Equal(40f + UpgradesData.Instance.GetUpgradeData(ShieldType.反弹).Hp, Me.shieldHealth);
 			Assert.Equal(1, Active("MirrorShieldEffect(Clone)"));
 			Assert.True(Me.isDjetBoost);
 			float jetTime = 10f + UpgradesData.Instance.GetUpgradeData(BonusType.喷气背包).Time;
-			Run("wait 10");
+			Run("wait 9.5");
+			Assert.Equal(1, Active("AntiGravity")); // its field holds for its 10 seconds
+			Run("wait 0.5");
 			Assert.Equal(0f, Me.shieldHealth);
+			Assert.Equal(0, Active("AntiGravity"));
 			Run("wait " + (jetTime - 10.3f));
 			Assert.True(Me.isDjetBoost);
 			Run("wait 0.5");
@@ -38,6 +41,29 @@ namespace Tests
 			Run("hit Grenade(Clone) MirrorShieldEffect(Clone)");
 			Assert.Equal(GlobalController.instance.gameSettings.layerMask.enemyBulletLayer, grenade.gameObject.layer);
 			Assert.Same(Enemy.GetComponent<Ragdoll.Targets.Target>(), grenade.shootedUnit);
+			Assert.Equal(errors, Debug.errorCount);
+		}
+
+		[Fact]
+		public void ASecondSpinesShieldReachesAsFarAsTheFirstAndTheAmoebaDealsItsDamage()
+		{
+			StartLevel("Level 3");
+			var pickup = Find<global::Shield>("SpinesShield").gameObject;
+			Run(Countdown, "touch SpinesShield Man(Clone)", "wait 0.1");
+			var spines = Find<CapsuleCollider2D>("SpinesShieldEffect(Clone)");
+			var size = spines.size;
+			Run("wait 10.5");
+			Assert.Equal(0, Active("SpinesShieldEffect(Clone)"));
+			pickup.SetActive(true); // a second spines shield to take; the pool gives it the same effect
+			Run("touch SpinesShield Man(Clone)", "wait 0.1");
+			Assert.Same(spines, Find<CapsuleCollider2D>("SpinesShieldEffect(Clone)"));
+			Assert.Equal(size, spines.size);
+
+			Run("touch AmoebaBoost Man(Clone)", "wait 0.1");
+			var amoeba = Find<Ragdoll.Boosts.SuperAmeba>("SuperAmoeba(Clone)");
+			Enemy.transform.position = amoeba.transform.position + Vector3.right; // it reaches the bot
+			Run("touch SuperAmoeba(Clone) " + Enemy.name, "wait 0.1");
+			Assert.Equal(60f, Enemy.health); // BoostData's amebaDamage, 40
 			Assert.Equal(errors, Debug.errorCount);
 		}
 
