@@ -49,6 +49,8 @@ namespace Ragdoll.Shields
         {
             StopAllCoroutines();
             end = null;
+            mainEffect.gameObject.SetActive(true);
+            hitEffect.gameObject.SetActive(true);
             callback();
         }
 
@@ -59,11 +61,11 @@ namespace Ragdoll.Shields
         IEnumerator Work(float workTime, System.Action endCallback)
         {
             float i = workTime;
-            while (i > 0)
+            while (true)
             {
                 yield return new WaitForFixedUpdate();
                 i -= Time.fixedDeltaTime;
-                if (i < 0)
+                if (i <= 0)
                 {
                     PlayEnd();
                     endCallback();
@@ -76,6 +78,7 @@ namespace Ragdoll.Shields
             hitEffect.gameObject.SetActive(false);
             mainEffect.gameObject.SetActive(false);
 
+            endEffect.gameObject.SetActive(true);
             endEffect.Play();
             yield return new WaitForSeconds(endEffect.main.duration);
             mainEffect.gameObject.SetActive(true);
