@@ -288,7 +288,7 @@ public class Launcher : MonoBehaviourPunCallbacks
 
     void Update()
     {
-        if (PhotonNetwork.IsConnected && PhotonNetwork.CountOfPlayersInRooms < MaxPlayersPerRoom)
+        if (PhotonNetwork.IsConnected && PhotonNetwork.PlayerList.Length < MaxPlayersPerRoom)
         {
             timeToLoadSingle += Time.deltaTime;
         }

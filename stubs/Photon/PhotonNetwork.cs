@@ -55,7 +55,6 @@ namespace Photon.Pun
 		public static Player LocalPlayer { get; } = new Player();
 		public static Player MasterClient => room != null ? LocalPlayer : null;
 		public static Player[] PlayerList => room == null ? new Player[0] : other == null ? new[] { LocalPlayer } : new[] { LocalPlayer, other };
-		public static int CountOfPlayersInRooms => PlayerList.Length;
 		public static float LevelLoadingProgress => levelLoad == null ? 0f : levelLoad.isDone ? 1f : levelLoad.progress;
 
 		/// <summary>The round trip of a message here: it comes back on the next frame.</summary>
