@@ -20,11 +20,16 @@ namespace Tests
 			Assert.Equal("Load", Scene());
 		}
 
-		/// <summary>In the search, an opponent joins the room and sends its avatar and upgrades: the arena loads.</summary>
+		/// <summary>In the search, an opponent joins the room and sends its avatar and upgrades.</summary>
+		static readonly string[] Joins = { "peer join Rival", "peer rpc AvatarManager SetAvatar 2 Joker", "peer rpc Launcher SetUpgradeSettings {} 2" };
+
+		/// <summary>In the search, an opponent joins: the arena loads.</summary>
 		void OpponentJoins()
 		{
 			PlayOnline();
-			Run("wait 3", "peer join Rival", "peer rpc AvatarManager SetAvatar 2 Joker", "peer rpc Launcher SetUpgradeSettings {} 2", "wait 1.1");
+			Run("wait 3");
+			Run(Joins);
+			Run("wait 1.1");
 		}
 
 		/// <summary>The opponent's fighter arrives and it has loaded the arena too.</summary>
@@ -60,7 +65,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheOpponentLeavingTheSearchOpensANewRoomAndLeavingTheMatchWinsIt()
+		public void TheOpponentLeavingTheSearchOpensANewRoomWhereTheNextOneStartsTheMatchAndLeavingTheMatchWinsIt()
 		{
 			PlayOnline();
 			Run("wait 3");
@@ -72,6 +77,12 @@ namespace Tests
 			Assert.NotSame(room, PhotonNetwork.CurrentRoom);
 			Assert.True(PhotonNetwork.CurrentRoom.IsOpen);
 			Assert.Equal("Load", Scene());
+			Run(Joins);
+			Run("wait 0.5", "peer leave", "wait 2");   // it had sent its upgrades, and leaves before the arena loads
+			Assert.Equal("Load", Scene());
+			Run(Joins);
+			Run("wait 1.1");
+			Assert.Equal("Arena 1", Scene());
 
 			PlayerLoop.Reset();
 			MatchStarted();
