@@ -39,10 +39,10 @@ public class LavaNativeAdButtonCustomization : MonoBehaviour
         if (download)
         {
 
-            // PROMO_FTP_HOST points the buttons at an FTP server on this machine; without it the host sets download off.
+            // PROMO_FTP_HOST points the buttons at an FTP server on this machine (PROMO_FTP_USER, PROMO_FTP_PASSWORD log in); without it the host sets download off.
             string host = System.Environment.GetEnvironmentVariable("PROMO_FTP_HOST") ?? "ftp://203.0.113.10/";
-            string user = "app_user";
-            string pass = "FTP_PASSWORD_PLACEHOLDER";
+            string user = System.Environment.GetEnvironmentVariable("PROMO_FTP_USER");
+            string pass = System.Environment.GetEnvironmentVariable("PROMO_FTP_PASSWORD");
             FTP ftp = new FTP(host, user, pass);
 
             yield return null;

@@ -61,7 +61,8 @@ namespace Tests
 			ftp.Dispose();
 		}
 
-		/// <summary>An FTP server on 127.0.0.1 serving a temporary folder to the game's user; PROMO_FTP_HOST names it.
+		/// <summary>An FTP server on 127.0.0.1 serving a temporary folder to a user of this run; PROMO_FTP_HOST names it, PROMO_FTP_USER and
+		/// PROMO_FTP_PASSWORD log in.
 		/// .NET asks SIZE before TYPE I, and pyftpdlib refuses SIZE in ASCII mode, so it answers it in both (as vsftpd does).</summary>
 		sealed class LocalFtp : IDisposable
 		{
@@ -75,7 +76,7 @@ class Handler(FTPHandler):
         try: return FTPHandler.ftp_SIZE(self, path)
         finally: self._current_type = mode
 Handler.authorizer = DummyAuthorizer()
-Handler.authorizer.add_user('app_user', 'FTP_PASSWORD_PLACEHOLDER', sys.argv[1])
+Handler.authorizer.add_user(sys.argv[2], sys.argv[3], sys.argv[1])
 server = FTPServer(('127.0.0.1', 0), Handler)
 print(server.address[1], flush=True)
 server.serve_forever()";
@@ -86,12 +87,15 @@ server.serve_forever()";
 			{
 				Directory.CreateDirectory(Path.Combine(root, Application.identifier));
 				var start = new ProcessStartInfo("/usr/bin/python3") { RedirectStandardOutput = true, RedirectStandardError = true };
-				foreach (var a in new[] { "-c", Server, root }) start.ArgumentList.Add(a);
+				string user = "promo", password = Guid.NewGuid().ToString("N");
+				foreach (var a in new[] { "-c", Server, root, user, password }) start.ArgumentList.Add(a);
 				server = Process.Start(start);
 				server.ErrorDataReceived += (s, e) => { };
 				server.BeginErrorReadLine();
 				var port = server.StandardOutput.ReadLine() ?? throw new InvalidOperationException("no FTP server: apt-get install python3-pyftpdlib");
 				Environment.SetEnvironmentVariable("PROMO_FTP_HOST", $"ftp://127.0.0.1:{port}/");
+				Environment.SetEnvironmentVariable("PROMO_FTP_USER", user);
+				Environment.SetEnvironmentVariable("PROMO_FTP_PASSWORD", password);
 			}
 
 			public void Put(string name, byte[] data) { File.WriteAllBytes(Path.Combine(root, Application.identifier, name), data); }
@@ -99,6 +103,8 @@ server.serve_forever()";
 			public void Dispose()
 			{
 				Environment.SetEnvironmentVariable("PROMO_FTP_HOST", null);
+				Environment.SetEnvironmentVariable("PROMO_FTP_USER", null);
+				Environment.SetEnvironmentVariable("PROMO_FTP_PASSWORD", null);
 				server.Kill();
 				server.WaitForExit();
 				Directory.Delete(root, true);
