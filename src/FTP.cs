@@ -41,8 +41,10 @@ public class FTP
                     bytesRead = ftpStream.Read(byteBuffer, 0, bufferSize);
                 }
             }
-            catch (System.Exception ex) { Debug.Log(ex); }
+            catch (System.Exception ex) { Debug.Log(ex); bytesRead = -1; }
             localFileStream.Close();
+            if (bytesRead < 0)
+                System.IO.File.Delete(localFile);
             ftpStream.Close();
             ftpResponse.Close();
             ftpRequest = null;

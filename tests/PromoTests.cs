@@ -49,6 +49,8 @@ namespace Tests
 		public void AButtonWhoseDownloadFailsStaysHiddenAndSoDoesTheHolder()
 		{
 			ftp.Put("ImageAndroid_0.png", Png);
+			ftp.Put("ImageAndroid_1.png", Png);
+			ftp.Put("LinkAndroid_1.txt", System.Text.Encoding.UTF8.GetBytes("https://example.org/game1"), breaksOff: true);
 			var holder = MenuWithPromo();
 			Run("wait 6");
 			Assert.DoesNotContain("PromoButton", Screen());
@@ -63,14 +65,29 @@ namespace Tests
 
 		/// <summary>An FTP server on 127.0.0.1 serving a temporary folder to a user of this run; PROMO_FTP_HOST names it, PROMO_FTP_USER and
 		/// PROMO_FTP_PASSWORD log in.
-		/// .NET asks SIZE before TYPE I, and pyftpdlib refuses SIZE in ASCII mode, so it answers it in both (as vsftpd does).</summary>
+		/// .NET asks SIZE before TYPE I, and pyftpdlib refuses SIZE in ASCII mode, so it answers it in both (as vsftpd does).
+		/// A file put with breaksOff has its transfer broken off after its first bytes, as a failing network does.</summary>
 		sealed class LocalFtp : IDisposable
 		{
-			const string Server = @"import sys
+			const string Server = @"import os, sys
 from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.filesystems import AbstractedFS
 from pyftpdlib.handlers import FTPHandler
 from pyftpdlib.servers import FTPServer
+class BreaksOff:
+    def __init__(self, f): self.f, self.name, self.sent = f, f.name, False
+    closed = property(lambda self: self.f.closed)
+    def read(self, n):
+        if self.sent: raise OSError(5, 'Input/output error')
+        self.sent = True
+        return self.f.read(12)
+    def close(self): self.f.close()
+class FS(AbstractedFS):
+    def open(self, filename, mode):
+        f = AbstractedFS.open(self, filename, mode)
+        return BreaksOff(f) if os.path.exists(filename + '.breaksoff') else f
 class Handler(FTPHandler):
+    abstracted_fs, use_sendfile = FS, False
     def ftp_SIZE(self, path):
         mode, self._current_type = self._current_type, 'i'
         try: return FTPHandler.ftp_SIZE(self, path)
@@ -98,7 +115,11 @@ server.serve_forever()";
 				Environment.SetEnvironmentVariable("PROMO_FTP_PASSWORD", password);
 			}
 
-			public void Put(string name, byte[] data) { File.WriteAllBytes(Path.Combine(root, Application.identifier, name), data); }
+			public void Put(string name, byte[] data, bool breaksOff = false)
+			{
+				File.WriteAllBytes(Path.Combine(root, Application.identifier, name), data);
+				if (breaksOff) File.WriteAllText(Path.Combine(root, Application.identifier, name + ".breaksoff"), "");
+			}
 
 			public void Dispose()
 			{
