@@ -49,7 +49,7 @@ public class FTP
             ftpResponse.Close();
             ftpRequest = null;
         }
-        catch (System.Exception ex) { Debug.Log(ex); }
+        catch (System.Exception ex) { Debug.Log(ex); System.IO.File.Delete(localFile); }
         return;
     }
 

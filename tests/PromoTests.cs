@@ -49,6 +49,7 @@ namespace Tests
 		public void AButtonWhoseDownloadFailsStaysHiddenAndSoDoesTheHolder()
 		{
 			ftp.Put("ImageAndroid_0.png", Png);
+			File.WriteAllText(Path.Combine(SaveFolder, "Link_0.txt"), "https://example.org/game0");   // kept by a session that was killed
 			ftp.Put("ImageAndroid_1.png", Png);
 			ftp.Put("LinkAndroid_1.txt", System.Text.Encoding.UTF8.GetBytes("https://example.org/game1"), breaksOff: true);
 			var holder = MenuWithPromo();
