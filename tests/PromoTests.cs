@@ -49,6 +49,9 @@ namespace Tests
 		public void AButtonWhoseDownloadFailsStaysHiddenAndSoDoesTheHolder()
 		{
 			ftp.Put("ImageAndroid_0.png", Png);
+			File.WriteAllText(Path.Combine(SaveFolder, "Link_0.txt"), "https://example.org/game0");   // kept by a session that was killed
+			ftp.Put("ImageAndroid_1.png", Png);
+			ftp.Put("LinkAndroid_1.txt", System.Text.Encoding.UTF8.GetBytes("https://example.org/game1"), breaksOff: true);
 			var holder = MenuWithPromo();
 			Run("wait 6");
 			Assert.DoesNotContain("PromoButton", Screen());
@@ -61,21 +64,37 @@ namespace Tests
 			ftp.Dispose();
 		}
 
-		/// <summary>An FTP server on 127.0.0.1 serving a temporary folder to the game's user; PROMO_FTP_HOST names it.
-		/// .NET asks SIZE before TYPE I, and pyftpdlib refuses SIZE in ASCII mode, so it answers it in both (as vsftpd does).</summary>
+		/// <summary>An FTP server on 127.0.0.1 serving a temporary folder to a user of this run; PROMO_FTP_HOST names it, PROMO_FTP_USER and
+		/// PROMO_FTP_PASSWORD log in.
+		/// .NET asks SIZE before TYPE I, and pyftpdlib refuses SIZE in ASCII mode, so it answers it in both (as vsftpd does).
+		/// A file put with breaksOff has its transfer broken off after its first bytes, as a failing network does.</summary>
 		sealed class LocalFtp : IDisposable
 		{
-			const string Server = @"import sys
+			const string Server = @"import os, sys
 from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.filesystems import AbstractedFS
 from pyftpdlib.handlers import FTPHandler
 from pyftpdlib.servers import FTPServer
+class BreaksOff:
+    def __init__(self, f): self.f, self.name, self.sent = f, f.name, False
+    closed = property(lambda self: self.f.closed)
+    def read(self, n):
+        if self.sent: raise OSError(5, 'Input/output error')
+        self.sent = True
+        return self.f.read(12)
+    def close(self): self.f.close()
+class FS(AbstractedFS):
+    def open(self, filename, mode):
+        f = AbstractedFS.open(self, filename, mode)
+        return BreaksOff(f) if os.path.exists(filename + '.breaksoff') else f
 class Handler(FTPHandler):
+    abstracted_fs, use_sendfile = FS, False
     def ftp_SIZE(self, path):
         mode, self._current_type = self._current_type, 'i'
         try: return FTPHandler.ftp_SIZE(self, path)
         finally: self._current_type = mode
 Handler.authorizer = DummyAuthorizer()
-Handler.authorizer.add_user('app_user', 'FTP_PASSWORD_PLACEHOLDER', sys.argv[1])
+Handler.authorizer.add_user(sys.argv[2], sys.argv[3], sys.argv[1])
 server = FTPServer(('127.0.0.1', 0), Handler)
 print(server.address[1], flush=True)
 server.serve_forever()";
@@ -86,19 +105,28 @@ server.serve_forever()";
 			{
 				Directory.CreateDirectory(Path.Combine(root, Application.identifier));
 				var start = new ProcessStartInfo("/usr/bin/python3") { RedirectStandardOutput = true, RedirectStandardError = true };
-				foreach (var a in new[] { "-c", Server, root }) start.ArgumentList.Add(a);
+				string user = "promo", password = Guid.NewGuid().ToString("N");
+				foreach (var a in new[] { "-c", Server, root, user, password }) start.ArgumentList.Add(a);
 				server = Process.Start(start);
 				server.ErrorDataReceived += (s, e) => { };
 				server.BeginErrorReadLine();
 				var port = server.StandardOutput.ReadLine() ?? throw new InvalidOperationException("no FTP server: apt-get install python3-pyftpdlib");
 				Environment.SetEnvironmentVariable("PROMO_FTP_HOST", $"ftp://127.0.0.1:{port}/");
+				Environment.SetEnvironmentVariable("PROMO_FTP_USER", user);
+				Environment.SetEnvironmentVariable("PROMO_FTP_PASSWORD", password);
 			}
 
-			public void Put(string name, byte[] data) { File.WriteAllBytes(Path.Combine(root, Application.identifier, name), data); }
+			public void Put(string name, byte[] data, bool breaksOff = false)
+			{
+				File.WriteAllBytes(Path.Combine(root, Application.identifier, name), data);
+				if (breaksOff) File.WriteAllText(Path.Combine(root, Application.identifier, name + ".breaksoff"), "");
+			}
 
 			public void Dispose()
 			{
 				Environment.SetEnvironmentVariable("PROMO_FTP_HOST", null);
+				Environment.SetEnvironmentVariable("PROMO_FTP_USER", null);
+				Environment.SetEnvironmentVariable("PROMO_FTP_PASSWORD", null);
 				server.Kill();
 				server.WaitForExit();
 				Directory.Delete(root, true);
