@@ -107,8 +107,8 @@ public class AchievementList : MonoBehaviour
                 }
                 else
                 {
-                    MonoDebug.Log("no achievements loaded, loading again");
-                    GetPlayerCombinedInfo();
+                    MonoDebug.Log("no achievements loaded, loading the saved list");
+                    GetAchievementListInfo(Application.persistentDataPath + "/AchievementLists/AchievementInfoData.json");
                 }
             },
            error => MonoDebug.Log("Got error getting request: " + error.GenerateErrorReport()));

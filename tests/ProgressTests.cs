@@ -160,6 +160,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WhenTheTitleDataHasNoAchievementListTheBundledOneIsLoaded()
+		{
+			string file = Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json");
+			string titleData = File.ReadAllText(file);
+			try
+			{
+				var data = Newtonsoft.Json.Linq.JObject.Parse(titleData);
+				data.Remove("AchievementList");
+				File.WriteAllText(file, data.ToString());
+				Menu();
+				Assert.Equal(17, Data.achievements.Count);
+			}
+			finally { File.WriteAllText(file, titleData); }
+		}
+
+		[Fact]
 		public void TodaysQuestCountsPlayPaysOnceDoublesForAVideoAndIsReplacedForAVideo()
 		{
 			Menu(0, 0, 0, 3, 13);
