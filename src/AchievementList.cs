@@ -57,8 +57,6 @@ public class AchievementList : MonoBehaviour
 
     public void GetPlayerCombinedInfo()
     {
-        dataAsset.achievements.Clear();
-
         var profileConstraints = new PlayerProfileViewConstraints()
         {
             ShowLastLogin = true
@@ -78,6 +76,7 @@ public class AchievementList : MonoBehaviour
         {
             return;
         }
+        dataAsset.achievements.Clear();
         PlayFabClientAPI.GetPlayerCombinedInfo(request,
             result =>
             {
