@@ -91,24 +91,25 @@ public class PlayFabStats : MonoBehaviour
             {
                 foreach (AchievementInfo info in ach)
                 {
+                    int points = value;
                     if (!info.t1claimed && value > info.t1Pts)
                     {
-                        value = info.t1Pts;
+                        points = info.t1Pts;
                     }
                     else if (info.t1claimed && !info.t2claimed && value > info.t2Pts)
                     {
-                        value = info.t2Pts;
+                        points = info.t2Pts;
                     }
                     else if (info.t1claimed && info.t2claimed && !info.t3claimed && value > info.t3Pts)
                     {
-                        value = info.t3Pts;
+                        points = info.t3Pts;
                     }
                     else if (info.t3got)
                     {
                         return;
                     }
 
-                    info.currentPoints = value;
+                    info.currentPoints = points;
                 }
             }
         }
@@ -132,26 +133,27 @@ public class PlayFabStats : MonoBehaviour
             {
                 foreach (AchievementInfo info in ach)
                 {
+                    int add = increment;
                     if (!info.t1claimed && info.currentPoints + increment > info.t1Pts)
                     {
-                        increment = info.t1Pts - info.currentPoints;
+                        add = info.t1Pts - info.currentPoints;
                     }
                     else if (info.t1claimed && !info.t2claimed
                         && info.currentPoints + increment > info.t2Pts)
                     {
-                        increment = info.t2Pts - info.currentPoints;
+                        add = info.t2Pts - info.currentPoints;
                     }
                     else if (info.t1claimed && info.t2claimed && !info.t3claimed
                         && info.currentPoints + increment > info.t3Pts)
                     {
-                        increment = info.t3Pts - info.currentPoints;
+                        add = info.t3Pts - info.currentPoints;
                     }
                     else if (info.t3got)
                     {
                         return;
                     }
 
-                    info.currentPoints += increment;
+                    info.currentPoints += add;
                 }
             }
         }

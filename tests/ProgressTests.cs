@@ -136,8 +136,14 @@ namespace Tests
 		{
 			Menu(0, 0);
 			var kill = Data.achievements.Find(a => a.index == 7);
+			var killer = new AchievementInfo { index = 27, statisticName = StatName.kill, t1Pts = 50, t2Pts = 100, t3Pts = 200 };
+			Data.achievements.Add(killer);   // a second achievement of the same statistic, with its own caps
 			PlayFabStats.instance.IncrementLocalStat(StatName.kill, 30);
 			Assert.Equal(5, kill.currentPoints);
+			Assert.Equal(30, killer.currentPoints);
+			PlayFabStats.instance.UpdateLocalStat(StatName.kill, 40, false);
+			Assert.Equal(5, kill.currentPoints);
+			Assert.Equal(40, killer.currentPoints);
 			Run("click Achievements", "wait 1", "click Ach7T1Claim", "wait 1");
 			PlayFabStats.instance.IncrementLocalStat(StatName.kill, 30);
 			Assert.Equal(25, kill.currentPoints);
