@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The achievements with their progress, their images, and the rank: rankStars (the PlayFab
-/// statistic "level") gives the rank from 1 to 25 and the stars inside it through the RankData table.
+/// statistic "level") gives the rank (from 25 down to 1 as the stars add up) and the stars inside it through the RankData table.
 /// </summary>
 [CreateAssetMenu(fileName = "AchievementListData", menuName = "Achievements/List")]
 public class AchievementListData : ScriptableObject

@@ -54,9 +54,9 @@ public class RankBadge : MonoBehaviour {
 			}
 		} else {
 			if (newRank > rank) {
-				DailyQuestData.Instance?.AddStatistic(DailyStatName.getRankLevel, 1);
 				StartCoroutine (ChangeRank (false, newRank, newStars));
 			} else {
+				DailyQuestData.Instance?.AddStatistic(DailyStatName.getRankLevel, 1);
 				StartCoroutine (ChangeRank(true, newRank, newStars));
 			}
 		}

@@ -174,6 +174,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J19_AnOnlineLossThatDropsARankKeepsTheLowerRanksStarsAndCountsNoRankUp()
+		{
+			System.IO.File.WriteAllText(System.IO.Path.Combine(SaveFolder, "dailyQuests.json"),   // today's quests: rank up, and two more
+				"{\"day\": \"" + System.DateTime.Now.Date.ToString("s") + "\", \"todaysQuests\": [33, 0, 1], \"statusList\": [{\"questIndex\": 33}, {\"questIndex\": 0}, {\"questIndex\": 1}]}");
+			PlayOnline();
+			GlobalController.instance.achievements.rankStars = 3;   // the first star of the second rank
+			Run("wait 15");
+			LoseRound();
+			LoseRound();
+			Assert.Equal(2, GlobalController.instance.achievements.rankStars);
+			Run("wait 1.5", "click Claim", "wait 5");
+			var badge = Object.FindObjectOfType<RankBadge>();
+			Assert.True(badge.r25_21.holder.activeSelf);
+			Assert.Equal(new[] { true, true, false }, System.Array.ConvertAll(badge.r25_21.images, i => i.enabled));
+			Assert.Equal(0, DailyQuestData.Instance.statusList.Find(q => q.questIndex == 33).points);
+		}
+
+		[Fact]
 		public void J20_OnlinePlayCreatesARoomSwapsUpgradesAndWithNobodyInTimeFallsBackToABotMatchShownAsOnline()
 		{
 			PlayOnline();
