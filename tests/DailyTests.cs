@@ -104,7 +104,10 @@ namespace Tests
 		{
 			GiftSave(7, 25);
 			MenuStart();
-			Run("click DailyBonus", "wait 2", "click DailyClaim", "wait 2");
+			var screen = Run("click DailyBonus", "wait 2", "screen");
+			Assert.Contains("button DailyClaim", screen);
+			Assert.DoesNotContain("button DailyDouble", screen);   // a skin is not doubled
+			Run("click DailyClaim", "wait 2");
 			Assert.True(Hero(HeroType.Thanos).isUnlocked);
 
 			Restart();

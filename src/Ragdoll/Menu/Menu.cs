@@ -217,7 +217,8 @@ namespace Ragdoll.Menu
 				return;
 			}
 
-			transitions.rewardComponent.doubleButton.gameObject.SetActive(true);
+			transitions.rewardComponent.doubleButton.gameObject.SetActive(transitions.rewardComponent.gifts[transitions.rewardComponent.data.nextGiftID].GetDailyRewardType()
+				!= DailyReward.DailyRewardType.Skin);
 		}
 
 		private IEnumerator ActivateBonusButton()
