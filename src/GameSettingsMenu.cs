@@ -345,7 +345,7 @@ using Ragdoll.Menu;
                 }
                 if (sl.position == new Vector2(startButX, sl.position.y))
                 {
-                    return;
+                    continue;
                 }
                 sl.Animate(hideAnimTime, () =>
                 {
