@@ -89,7 +89,12 @@ namespace Ragdoll.Upgrades
 
         public static WeaponUpgradeData operator +(WeaponUpgradeData x, WeaponUpgradeData y)
         {
-            return new WeaponUpgradeData(x.damage + y.damage, x.distance + y.distance, x.rate + y.rate, x.spread + y.spread);
+            return new WeaponUpgradeData(x.damage + y.damage, x.distance + y.distance, x.rate + y.rate, x.spread + y.spread)
+            {
+                type = x.type, level = x.level, currentTier = x.currentTier,
+                extraShot = x.extraShot + y.extraShot, bulletLifeTime = x.bulletLifeTime + y.bulletLifeTime, cooldown = x.cooldown + y.cooldown,
+                extraBurst = x.extraBurst + y.extraBurst, crabSpeed = x.crabSpeed + y.crabSpeed
+            };
         }
 
         #endregion
