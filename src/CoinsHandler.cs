@@ -65,6 +65,7 @@ public class CoinsHandler : MonoBehaviour
         }
         else
         {
+            SetCoinsText();
             MiniBank miniBank = MiniBank.instance;
             if (miniBank != null)
             {
