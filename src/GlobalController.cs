@@ -41,6 +41,8 @@ public class GlobalController : MonoBehaviour
 		// Runs first so that a duplicate copy is destroyed and only the first instance becomes the
 		// shared one.
 		SingletoneInit();
+		if (instance != this)
+			return;
 
 		LoadAllData();
 		
