@@ -309,7 +309,7 @@ public class PlayerGlobalSettings : ScriptableObject
         get => gdpr;
         set
         {
-            gdpr = true;
+            gdpr = value;
         }
     }
 
