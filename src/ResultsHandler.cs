@@ -1199,9 +1199,9 @@ public class ResultsHandler : BaseViewPresenter, IOnEventCallback
 		{
 			if (SceneManager.GetActiveScene().name != "Tutorial_3.2" &&
 			    !fader.image.gameObject.activeSelf &&
-			    !offer.moreChanceProperty.banner.gameObject.activeSelf &&
+			    (offer == null || !offer.moreChanceProperty.banner.gameObject.activeSelf &&
 			    !offer.rateGameProperty.banner.gameObject.activeSelf &&
-			    !offer.characterRentProperty.banner.gameObject.activeSelf)
+			    !offer.characterRentProperty.banner.gameObject.activeSelf))
 			{
 				ExitGame();
 				return;
