@@ -33,7 +33,7 @@ public class UIElementsReseter : MonoBehaviour
 
     private Element GetSpriteForCurrent(UIElement element)
     {
-        if (GetAspect() >= 4f / 3f && GetAspect() < 16f / 9f)
+        if (GetAspect() < 16f / 9f)
         {
             return element.tab;
         }

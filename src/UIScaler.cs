@@ -23,7 +23,7 @@ public class UIScaler : MonoBehaviour
 
     private Sprite GetSpriteForCurrent(UI ui)
     {
-        if (GetAspect() >= 4f / 3f && GetAspect() < 16f / 9f)
+        if (GetAspect() < 16f / 9f)
         {
             return ui.sprites.tab;
         }
