@@ -238,7 +238,8 @@ namespace UnityEngine.UI.Extensions.CharacterStore
                     return;
                 }
 
-            data = LoadManager.LoadCharacterData(data);
+            if (data != null)
+                data = LoadManager.LoadCharacterData(data);
         }
 
         internal Sprite GetCorrectSprite()
