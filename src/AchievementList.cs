@@ -57,8 +57,6 @@ public class AchievementList : MonoBehaviour
 
     public void GetPlayerCombinedInfo()
     {
-        dataAsset.achievements.Clear();
-
         var profileConstraints = new PlayerProfileViewConstraints()
         {
             ShowLastLogin = true
@@ -78,6 +76,7 @@ public class AchievementList : MonoBehaviour
         {
             return;
         }
+        dataAsset.achievements.Clear();
         PlayFabClientAPI.GetPlayerCombinedInfo(request,
             result =>
             {
@@ -107,8 +106,8 @@ public class AchievementList : MonoBehaviour
                 }
                 else
                 {
-                    MonoDebug.Log("no achievements loaded, loading again");
-                    GetPlayerCombinedInfo();
+                    MonoDebug.Log("no achievements loaded, loading the saved list");
+                    GetAchievementListInfo(Application.persistentDataPath + "/AchievementLists/AchievementInfoData.json");
                 }
             },
            error => MonoDebug.Log("Got error getting request: " + error.GenerateErrorReport()));
