@@ -15,8 +15,6 @@ namespace Server.Time
     {
         internal bool ServerTime(Action<DateTime> callback)
         {
-            bool serverConnectionResult = false;
-
             if (IsLoginIn())
             {
                 PlayFabClientAPI.GetTime(new GetTimeRequest(), result =>
@@ -24,7 +22,6 @@ namespace Server.Time
                     if (result != null)
                     {
                         callback(result.Time);
-                        serverConnectionResult = true;
                         MonoDebug.LogBlue("Response from PlayFab Server was received successfully at: " + result.Time, ShowDebug: true);
 
                     }
@@ -33,7 +30,6 @@ namespace Server.Time
                         // A null result is handled like a lost session: it triggers a new login
                         // and the callback is not invoked.
                         PlayFabLogin.instance?.Login();
-                        serverConnectionResult = false;
                         MonoDebug.LogError("No PlayFabLogin, check connection or wait until PlayFabLogin finished!", ShowDebug: true);
                     }
                 }, null);
