@@ -53,8 +53,7 @@ namespace GiftsTransitions
             TimeSpan endTime = new TimeSpan(endTimer.Ticks);
             TimeSpan gapTime = endTime.Subtract(startTime);
             gapTime = gapTime.Duration();
-            int gapSeconds = (int)gapTime.TotalMinutes;
-            return gapSeconds;
+            return (int)gapTime.TotalMinutes;
         }
         void Awake()
         {
@@ -157,9 +156,8 @@ namespace GiftsTransitions
             {
                 isShown = false;
 
-                GameObject testObject = ConnectionAnimation;
-                if (testObject == null) { return; }
-                testObject.SetActive(false);
+                if (ConnectionAnimation == null) { return; }
+                ConnectionAnimation.SetActive(false);
             }
 
         }
@@ -263,8 +261,7 @@ namespace GiftsTransitions
             {
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {
-                    Action<DateTime> serverTimeCB = (time) => { TimeRegistration(time); };
-                    timeManager.ServerTime(serverTimeCB);
+                    timeManager.ServerTime(TimeRegistration);
                 }
             }
             else
@@ -396,11 +393,7 @@ namespace GiftsTransitions
                 PlayerGlobalSettings.Instance.SaveToDefaultPath();
                 gameSettingsMenu.SetButtons();
 
-                AnalyticsModuleManager instance = AnalyticsModuleManager.instance;
-                if (instance != null)
-                {
-                    instance.devToDev.LogTutorialStep(-2);
-                }
+                AnalyticsModuleManager.instance?.devToDev.LogTutorialStep(-2);
 
                 FindObjectOfType<Menu>().EnergyUIHandler();
                 FindObjectOfType<EnergyHandler>().PlayEffect();
