@@ -222,17 +222,17 @@ namespace GiftsTransitions
                         {
                             PlayerPrefs.SetString("StartTime", DateTime.Now.ToString());
                         }
-                        int DayTimer = PlayerPrefs.GetInt("RolleteTime");
+                        int spinCount = PlayerPrefs.GetInt("RolleteTime");
                         var lastuseTime = Convert.ToDateTime(PlayerPrefs.GetString("StartTime"));
                         var nowTime = DateTime.Now;
-                        int num = PlayerPrefs.GetInt("RolleteTime");
-                        if (num >= times.rouletteTimes.Count)
+                        int timeIndex = PlayerPrefs.GetInt("RolleteTime");
+                        if (timeIndex >= times.rouletteTimes.Count)
                         {
-                            num = times.rouletteTimes.Count - 1;
+                            timeIndex = times.rouletteTimes.Count - 1;
                         }
-                        var hourTime = times.rouletteTimes[num].timeInMinutes;
-                        Debug.Log("mira--GiftsUITransitions--isReadyRoulette:" + timeToCheck + "上次时间：" + lastuseTime + "分钟数：" + DayTimer + "领取奖励间隔是：" + hourTime + "间隔" + GetSubMinutes(lastuseTime, nowTime) + "是否可以：" + (GetSubMinutes(lastuseTime, nowTime) >= hourTime));
-                        return GetSubMinutes(lastuseTime, nowTime) >= hourTime;
+                        var cooldownMinutes = times.rouletteTimes[timeIndex].timeInMinutes;
+                        Debug.Log("mira--GiftsUITransitions--isReadyRoulette:" + timeToCheck + "上次时间：" + lastuseTime + "分钟数：" + spinCount + "领取奖励间隔是：" + cooldownMinutes + "间隔" + GetSubMinutes(lastuseTime, nowTime) + "是否可以：" + (GetSubMinutes(lastuseTime, nowTime) >= cooldownMinutes));
+                        return GetSubMinutes(lastuseTime, nowTime) >= cooldownMinutes;
                     }
                 }
             }
