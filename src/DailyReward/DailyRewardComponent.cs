@@ -204,11 +204,7 @@ namespace DailyReward
 
         void GetNextGiftForVidio()
         {
-            Action callback = () =>
-            {
-                CallbackNext();
-            };
-            AdsModel.Instance?.ShowVideoForReward(callback);
+            AdsModel.Instance?.ShowVideoForReward(CallbackNext);
         }
 
         void CallbackDouble()
@@ -224,12 +220,7 @@ namespace DailyReward
                 gameSettingsMenu.OpenNoInternet();
                 return;
             }
-            Action callback = () =>
-            {
-                CallbackDouble();
-            };
-
-            AdsModel.Instance?.ShowVideoForReward(callback);
+            AdsModel.Instance?.ShowVideoForReward(CallbackDouble);
         }
 
         void DoubleGift(int id)

@@ -105,11 +105,7 @@ namespace DailyReward
                         SetCurrentServerTime(DateTime.UtcNow);
                     }
                     yield return new WaitWhile(() => timeManager.IsLoginIn() == false);
-                    Action<DateTime> OnGotTime = time =>
-                    {
-                        SetCurrentServerTime(time);
-                    };
-                    timeManager.ServerTime(OnGotTime);
+                    timeManager.ServerTime(SetCurrentServerTime);
                 }
             }
             else if (PlayerGlobalSettings.Instance.CustomMenu < 1)
@@ -207,12 +203,7 @@ namespace DailyReward
 
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
-                Action<DateTime> OnGotTime = time =>
-                {
-                    SetClickTime(time, true);
-                    return;
-                };
-                timeManager.ServerTime(OnGotTime);
+                timeManager.ServerTime(time => SetClickTime(time, true));
             }
             else
             {
