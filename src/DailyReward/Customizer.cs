@@ -75,9 +75,9 @@ namespace DailyReward
             days[index].rewardAmountNormal.text = "x" + rewardAmount;
             days[index].rewardAmountNormal.color = Color.white;
             days[index].dayNormal.gameObject.SetActive(true);
-            int index1 = index + 1;
+            int dayNumber = index + 1;
             // Labels are 1-based: index 0 shows day 1.
-            days[index].dayNormal.text = index1 + " 天";
+            days[index].dayNormal.text = dayNumber + " 天";
 
             days[index].rewardNormalIcon.sprite = rewardIcon;
             days[index].rewardNormalIcon.color = Color.white;
@@ -116,8 +116,8 @@ namespace DailyReward
 
             days[index].rewardAmountSelected.text = "x" + rewardAmount;
             days[index].daySelected.gameObject.SetActive(true);
-            int index1 = index + 1;
-            days[index].daySelected.text = index1 + " 天";
+            int dayNumber = index + 1;
+            days[index].daySelected.text = dayNumber + " 天";
             days[index].rewardAmountSelected.color = Color.white;
 
             days[index].rewardSelectedIcon.sprite = rewardIcon;
@@ -125,7 +125,7 @@ namespace DailyReward
 
             // The active window copies the frame just chosen, so chest days get the chest frame
             // there too.
-            CustomizeActiveWindow(days[index].rewardSelected.sprite, rewardIcon, index1 + " 天", type, rewardAmount);
+            CustomizeActiveWindow(days[index].rewardSelected.sprite, rewardIcon, dayNumber + " 天", type, rewardAmount);
 
             if (type == DailyRewardType.Skin)
             {

@@ -128,10 +128,10 @@ namespace DailyReward
             {
                 DisableButton();
 
-                int reward = data.nextGiftID;
-                if (reward < gifts.Count - 1 && reward > 1)
+                int nextGiftId = data.nextGiftID;
+                if (nextGiftId < gifts.Count - 1 && nextGiftId > 1)
                 {
-                    customizer.CustomizeSelectedClaimedDay(data.nextGiftID - 1, gifts[reward - 1].icon, gifts[reward - 1].GetDailyRewardType());
+                    customizer.CustomizeSelectedClaimedDay(data.nextGiftID - 1, gifts[nextGiftId - 1].icon, gifts[nextGiftId - 1].GetDailyRewardType());
                 }
                 else
                 {
