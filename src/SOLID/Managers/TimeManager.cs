@@ -13,31 +13,31 @@ namespace SOLID.Managers
         [SerializeField] internal TimeVisualization timeVisualization;
 
         Coroutine routine;
-        internal void SetTimer(ulong lastGiftTime, float secondsForNext)
+        internal void SetTimer(ulong lastGiftTime, float minutesToNext)
         {
             if (routine != null)
             {
                 StopCoroutine(routine);
 
-                routine = StartCoroutine(TimerRoutine(lastGiftTime, secondsForNext));
+                routine = StartCoroutine(TimerRoutine(lastGiftTime, minutesToNext));
             }
             else
             {
-                routine = StartCoroutine(TimerRoutine(lastGiftTime, secondsForNext));
+                routine = StartCoroutine(TimerRoutine(lastGiftTime, minutesToNext));
             }
         }
         IEnumerator TimerRoutine(ulong lastGiftTime, float minutesToNext)
         {
             var currentTime = checker.GetCurrentTime();
 
-            ulong deltaTime = (ulong)(currentTime - (long)lastGiftTime) / 10000;
+            ulong deltaTime = (ulong)(currentTime - (long)lastGiftTime) / System.TimeSpan.TicksPerMillisecond;
 
             var secondsLeft = (checker.converter.ConvertMinutesToMilliseconds(minutesToNext) - deltaTime) / 1000;
             int seconds = Mathf.RoundToInt(secondsLeft);
 
             for (int i = 0; i <= seconds; i++)
             {
-                currentTime += 10000000;
+                currentTime += System.TimeSpan.TicksPerSecond;
 
                 secondsLeft--;
 

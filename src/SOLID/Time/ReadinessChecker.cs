@@ -9,7 +9,7 @@ namespace SOLID.Time
         {
             var currentTime = GetCurrentTime();
 
-            ulong deltaTime = (ulong)(currentTime - (long)lastGiftTime) / 10000;
+            ulong deltaTime = (ulong)(currentTime - (long)lastGiftTime) / System.TimeSpan.TicksPerMillisecond;
 
             var timeToNext = converter.ConvertMinutesToMilliseconds(minutes) - deltaTime;
 
