@@ -39,11 +39,11 @@ namespace SOLID.Daily
 
             data.name = FileName();
 
-            var temp = LoadManager.LoadBinary(data, FileName(), Folder());
+            data = LoadManager.LoadBinary(data, FileName(), Folder());
 
-            temp.hideFlags = HideFlags.HideAndDontSave;
+            data.hideFlags = HideFlags.HideAndDontSave;
 
-            return temp;
+            return data;
         }
     }
 }

@@ -6,9 +6,7 @@ namespace SOLID.Time
     {
         internal long GetCurrentTime()
         {
-            var currentTime = System.DateTime.Now.Ticks;
-
-            return currentTime;
+            return System.DateTime.Now.Ticks;
         }
     }
 }

@@ -57,23 +57,23 @@ namespace SOLID.Daily.Banner.Skin
 
             foreach (var gift in table.gifts)
             {
-                var temp = table.skins.skins.Find(x => x.dailyRewardType == gift.type);
+                var skin = table.skins.skins.Find(x => x.dailyRewardType == gift.type);
 
                 if (gift.type == DailyRewardType.Skin)
                 {
                     table.SetSkinReward(table.skins, gift);
                 }
-                else if (gift.amount >= 000 && gift.amount <= temp.slightlyMax)
+                else if (gift.amount >= 0 && gift.amount <= skin.slightlyMax)
                 {
-                    gift.icon = temp.slightly;
+                    gift.icon = skin.slightly;
                 }
-                else if (gift.amount >= temp.normallyMin && gift.amount <= temp.normallyMax)
+                else if (gift.amount >= skin.normallyMin && gift.amount <= skin.normallyMax)
                 {
-                    gift.icon = temp.normally;
+                    gift.icon = skin.normally;
                 }
-                else if (gift.amount >= temp.manyMin)
+                else if (gift.amount >= skin.manyMin)
                 {
-                    gift.icon = temp.many;
+                    gift.icon = skin.many;
                 }
 
                 yield return new WaitForEndOfFrame();
