@@ -128,10 +128,10 @@ namespace DailyReward
             {
                 DisableButton();
 
-                int reward = data.nextGiftID;
-                if (reward < gifts.Count - 1 && reward > 1)
+                int nextGiftId = data.nextGiftID;
+                if (nextGiftId < gifts.Count - 1 && nextGiftId > 1)
                 {
-                    customizer.CustomizeSelectedClaimedDay(data.nextGiftID - 1, gifts[reward - 1].icon, gifts[reward - 1].GetDailyRewardType());
+                    customizer.CustomizeSelectedClaimedDay(data.nextGiftID - 1, gifts[nextGiftId - 1].icon, gifts[nextGiftId - 1].GetDailyRewardType());
                 }
                 else
                 {
@@ -204,11 +204,7 @@ namespace DailyReward
 
         void GetNextGiftForVidio()
         {
-            Action callback = () =>
-            {
-                CallbackNext();
-            };
-            AdsModel.Instance?.ShowVideoForReward(callback);
+            AdsModel.Instance?.ShowVideoForReward(CallbackNext);
         }
 
         void CallbackDouble()
@@ -224,12 +220,7 @@ namespace DailyReward
                 gameSettingsMenu.OpenNoInternet();
                 return;
             }
-            Action callback = () =>
-            {
-                CallbackDouble();
-            };
-
-            AdsModel.Instance?.ShowVideoForReward(callback);
+            AdsModel.Instance?.ShowVideoForReward(CallbackDouble);
         }
 
         void DoubleGift(int id)

@@ -53,8 +53,7 @@ namespace GiftsTransitions
             TimeSpan endTime = new TimeSpan(endTimer.Ticks);
             TimeSpan gapTime = endTime.Subtract(startTime);
             gapTime = gapTime.Duration();
-            int gapSeconds = (int)gapTime.TotalMinutes;
-            return gapSeconds;
+            return (int)gapTime.TotalMinutes;
         }
         void Awake()
         {
@@ -157,9 +156,8 @@ namespace GiftsTransitions
             {
                 isShown = false;
 
-                GameObject testObject = ConnectionAnimation;
-                if (testObject == null) { return; }
-                testObject.SetActive(false);
+                if (ConnectionAnimation == null) { return; }
+                ConnectionAnimation.SetActive(false);
             }
 
         }
@@ -224,17 +222,17 @@ namespace GiftsTransitions
                         {
                             PlayerPrefs.SetString("StartTime", DateTime.Now.ToString());
                         }
-                        int DayTimer = PlayerPrefs.GetInt("RolleteTime");
+                        int spinCount = PlayerPrefs.GetInt("RolleteTime");
                         var lastuseTime = Convert.ToDateTime(PlayerPrefs.GetString("StartTime"));
                         var nowTime = DateTime.Now;
-                        int num = PlayerPrefs.GetInt("RolleteTime");
-                        if (num >= times.rouletteTimes.Count)
+                        int timeIndex = PlayerPrefs.GetInt("RolleteTime");
+                        if (timeIndex >= times.rouletteTimes.Count)
                         {
-                            num = times.rouletteTimes.Count - 1;
+                            timeIndex = times.rouletteTimes.Count - 1;
                         }
-                        var hourTime = times.rouletteTimes[num].timeInMinutes;
-                        Debug.Log("mira--GiftsUITransitions--isReadyRoulette:" + timeToCheck + "上次时间：" + lastuseTime + "分钟数：" + DayTimer + "领取奖励间隔是：" + hourTime + "间隔" + GetSubMinutes(lastuseTime, nowTime) + "是否可以：" + (GetSubMinutes(lastuseTime, nowTime) >= hourTime));
-                        return GetSubMinutes(lastuseTime, nowTime) >= hourTime;
+                        var cooldownMinutes = times.rouletteTimes[timeIndex].timeInMinutes;
+                        Debug.Log("mira--GiftsUITransitions--isReadyRoulette:" + timeToCheck + "上次时间：" + lastuseTime + "分钟数：" + spinCount + "领取奖励间隔是：" + cooldownMinutes + "间隔" + GetSubMinutes(lastuseTime, nowTime) + "是否可以：" + (GetSubMinutes(lastuseTime, nowTime) >= cooldownMinutes));
+                        return GetSubMinutes(lastuseTime, nowTime) >= cooldownMinutes;
                     }
                 }
             }
@@ -263,8 +261,7 @@ namespace GiftsTransitions
             {
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {
-                    Action<DateTime> serverTimeCB = (time) => { TimeRegistration(time); };
-                    timeManager.ServerTime(serverTimeCB);
+                    timeManager.ServerTime(TimeRegistration);
                 }
             }
             else
@@ -396,11 +393,7 @@ namespace GiftsTransitions
                 PlayerGlobalSettings.Instance.SaveToDefaultPath();
                 gameSettingsMenu.SetButtons();
 
-                AnalyticsModuleManager instance = AnalyticsModuleManager.instance;
-                if (instance != null)
-                {
-                    instance.devToDev.LogTutorialStep(-2);
-                }
+                AnalyticsModuleManager.instance?.devToDev.LogTutorialStep(-2);
 
                 FindObjectOfType<Menu>().EnergyUIHandler();
                 FindObjectOfType<EnergyHandler>().PlayEffect();
