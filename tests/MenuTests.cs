@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J2_TheSettingsAHeroAndTheBotsEncryptedSaveThatTheGameWroteSurviveARestart()
+		public void TheSettingsAHeroAndTheBotsEncryptedSaveThatTheGameWroteSurviveARestart()
 		{
 			StartInMenu();
 			Run("click DailyBonus", "wait 2", "click DailyClaim", "wait 2", "click PlayBot", "wait 1");
@@ -69,7 +69,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J3_CoinsSpentAreSavedAndSpendingMoreThanTheBalanceOpensTheBankAndChangesNothing()
+		public void CoinsSpentAreSavedAndSpendingMoreThanTheBalanceOpensTheBankAndChangesNothing()
 		{
 			StartInMenu(", \"energy\": 0");
 			Run("click EnergyButton", "wait 1", "click BuyEnergyCoins", "wait 1");
@@ -101,7 +101,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J4_SoulsPayForEnergyAndTooFewOpenTheBank()
+		public void SoulsPayForEnergyAndTooFewOpenTheBank()
 		{
 			StartInMenu(", \"energy\": 0");
 			Run("click EnergyButton", "wait 1", "click BuyEnergySouls", "wait 1");
@@ -136,7 +136,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J5_PlayWithNoEnergyOpensTheEnergyShopWhichFillsUpToFive()
+		public void PlayWithNoEnergyOpensTheEnergyShopWhichFillsUpToFive()
 		{
 			StartInMenu(", \"energy\": 0, \"souls\": 100");
 			Run("click PlayBot", "wait 1", "click Play", "wait 1");
@@ -168,7 +168,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J6_ALevelPackBoughtWithCoinsStaysOpenAndCanBeSelected()
+		public void ALevelPackBoughtWithCoinsStaysOpenAndCanBeSelected()
 		{
 			StartInMenu(", \"points\": 1200");
 			Run("click LevelPacksButton", "wait 1", "click AsiaBuyCoins", "click CityBuyCoins", "wait 1");
@@ -183,7 +183,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J7_RealMoneyPurchasesFailWithoutBillingAndGrantNothing()
+		public void RealMoneyPurchasesFailWithoutBillingAndGrantNothing()
 		{
 			StartInMenu();
 			IAPButton.Declined.Clear();
@@ -202,7 +202,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J8_TheStoreOpensFromThePlayButtonsAndClosesWithEscape()
+		public void TheStoreOpensFromThePlayButtonsAndClosesWithEscape()
 		{
 			StartInMenu();
 			Run("click PlayBot", "wait 1");
@@ -274,7 +274,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J9_SettingsTogglesAndTheControlLayoutAreSaved()
+		public void SettingsTogglesAndTheControlLayoutAreSaved()
 		{
 			StartInMenu();
 			Run("click Settings", "wait 1", "click MusicButton", "click VibroButton", "click ControlsFloat", "click SettingsClose", "wait 1");
@@ -289,7 +289,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J10_TheStoreShowsTheFocusedHerosNamePriceAndButtons()
+		public void TheStoreShowsTheFocusedHerosNamePriceAndButtons()
 		{
 			StartInMenu();
 			Run("click PlayBot", "wait 1");
@@ -312,7 +312,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_AHeroBoughtWithCoinsIsSelectedAndStaysUnlockedAfterARestart()
+		public void AHeroBoughtWithCoinsIsSelectedAndStaysUnlockedAfterARestart()
 		{
 			StartInMenu();
 			Run("click PlayBot", "wait 1");
@@ -363,7 +363,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J12_PlayGoesThroughLoadToABotLevel()
+		public void PlayGoesThroughLoadToABotLevel()
 		{
 			StartInMenu();
 			Run("click PlayTwoBots", "wait 1", "click Play", "wait 1");

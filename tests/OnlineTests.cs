@@ -36,7 +36,7 @@ namespace Tests
 		const string OpponentLoaded = "peer spawn Joker EnemySpawn", OpponentReady = "peer rpc GameManager Loaded 2";
 
 		[Fact]
-		public void J21_TheOnlineMatchSpawnsTheFighterThroughPhotonCountsDownAndStarts()
+		public void TheOnlineMatchSpawnsTheFighterThroughPhotonCountsDownAndStarts()
 		{
 			OpponentJoins();
 			Assert.Equal("Arena 1", Scene());
@@ -163,7 +163,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J19_AnOnlineWinAddsARankStarShownAtTheClaimAndTheServerGivesTheStatisticsBackAtTheNextLogIn()
+		public void AnOnlineWinAddsARankStarShownAtTheClaimAndTheServerGivesTheStatisticsBackAtTheNextLogIn()
 		{
 			var opponent = ScriptableObject.CreateInstance<BotOjbect>();   // the bot match's bot is Man
 			opponent.currentBot = ScriptableObject.CreateInstance<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>();
@@ -185,7 +185,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J19_AnOnlineLossThatDropsARankKeepsTheLowerRanksStarsAndCountsNoRankUp()
+		public void AnOnlineLossThatDropsARankKeepsTheLowerRanksStarsAndCountsNoRankUp()
 		{
 			System.IO.File.WriteAllText(System.IO.Path.Combine(SaveFolder, "dailyQuests.json"),   // today's quests: rank up, and two more
 				"{\"day\": \"" + System.DateTime.Now.Date.ToString("s") + "\", \"todaysQuests\": [33, 0, 1], \"statusList\": [{\"questIndex\": 33}, {\"questIndex\": 0}, {\"questIndex\": 1}]}");
@@ -203,7 +203,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J20_OnlinePlayCreatesARoomSwapsUpgradesAndWithNobodyInTimeFallsBackToABotMatchShownAsOnline()
+		public void OnlinePlayCreatesARoomSwapsUpgradesAndWithNobodyInTimeFallsBackToABotMatchShownAsOnline()
 		{
 			PlayOnline();
 			Run("wait 3");

@@ -46,7 +46,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J33_AFreshSaveGoesThroughTheFirstTwoTutorialsToTheMenu()
+		public void AFreshSaveGoesThroughTheFirstTwoTutorialsToTheMenu()
 		{
 			StartFresh();
 			Run("wait 1");
