@@ -1,4 +1,4 @@
-// J34 Ads: AdsModel and GGManager ask the Android bridge stand-in for a banner, an interstitial or a video; a
+// Ads: AdsModel and GGManager ask the Android bridge stand-in for a banner, an interstitial or a video; a
 // watched video comes back as videoSuccess on the GGManager object, which pays through the caller's callback.
 using System.IO;
 using Ragdoll.Roulette;

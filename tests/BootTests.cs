@@ -1,4 +1,4 @@
-// J1 Boot.
+// Boot.
 using Xunit;
 
 namespace Tests

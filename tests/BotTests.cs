@@ -1,4 +1,4 @@
-// J31, the bot AI: a bot in a fight level registers the guns that land, walks its path over the level's grid to
+// The bot AI: a bot in a fight level registers the guns that land, walks its path over the level's grid to
 // one and takes it, then goes for the player and fires; the path finding around and against walls; the choice
 // between the closest and a better gun; the easy settings of the first games giving way to the normal ones.
 using System.Linq;

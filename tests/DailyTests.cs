@@ -1,4 +1,4 @@
-// J13 Daily reward: TimeDailyManager + DailyRewardComponent in the Menu scene, server time from the PlayFab stand-in.
+// Daily reward: TimeDailyManager + DailyRewardComponent in the Menu scene, server time from the PlayFab stand-in.
 using System;
 using System.IO;
 using DailyReward;

@@ -1,4 +1,4 @@
-// J28 pickups, J29 specials, J30 traps and obstacles.
+// Pickups, specials, traps and obstacles.
 using System.Linq;
 using Ragdoll.Upgrades;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J32 results and J22 level choice: best of three, the chest and its coins, next, exit, energy, the round
+// Results and level choice: best of three, the chest and its coins, next, exit, energy, the round
 // timer and sudden death, the taunts.
 using System.Linq;
 using Managers;

@@ -1,4 +1,4 @@
-// J23 fight set-up, J24 controls, J25 guns, J26 melee, J27 damage and death; the rules of damage with
+// Fight set-up, controls, guns, melee, damage and death; the rules of damage with
 // shields and specials, one more chance, death once and pooling; and the base of the fight tests.
 using System.Linq;
 using ArtificialIntelligence;

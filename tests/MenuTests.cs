@@ -1,4 +1,4 @@
-// J2–J12: the saves over a restart, the menu, coins, souls, energy, shops, settings, the character store and starting a match.
+// The saves over a restart, the menu, coins, souls, energy, shops, settings, the character store and starting a match.
 using System;
 using Ragdoll.Menu;
 using Ragdoll.Settings;

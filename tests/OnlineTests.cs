@@ -1,4 +1,4 @@
-// J19–J21: the rank after an online win, finding an opponent in the "Load" scene and the online match. Photon
+// The rank after an online win, finding an opponent in the "Load" scene and the online match. Photon
 // here has one player, so no opponent ever joins by itself; where a test needs one, the host's `peer` commands
 // bring the other player's messages over the network: it joins the room, sends its avatar, upgrades, RPCs and
 // events, spawns its fighter, leaves.

@@ -1,4 +1,4 @@
-// J16 Upgrades, J17 Achievements, J18 Daily quests.
+// Upgrades, achievements and daily quests.
 using System;
 using System.IO;
 using System.Linq;

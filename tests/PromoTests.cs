@@ -1,4 +1,4 @@
-// J36 Cross-promotion buttons: each button fetches its image and link from an FTP server on this machine
+// Cross-promotion buttons: each button fetches its image and link from an FTP server on this machine
 // (Debian's python3-pyftpdlib, started here on a free port), keeps them in persistentDataPath and shows itself.
 using System;
 using System.Diagnostics;

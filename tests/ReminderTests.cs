@@ -1,4 +1,4 @@
-// J15 Reminders: NotificationWrapper keeps them in the settings and schedules them while the game is out of focus.
+// Reminders: NotificationWrapper keeps them in the settings and schedules them while the game is out of focus.
 using System;
 using System.Linq;
 using Unity.Notifications.Android;

@@ -1,4 +1,4 @@
-// J14 Roulette: GiftsUITransitions (button, cooldown), RouletteTable (weighted pick, exchanges), Roulette (spin, prize
+// Roulette: GiftsUITransitions (button, cooldown), RouletteTable (weighted pick, exchanges), Roulette (spin, prize
 // banner, claim), the groups' saved odds and RouletteModManager's bonuses.
 using System.Linq;
 using System.Text.RegularExpressions;

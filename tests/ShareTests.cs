@@ -1,4 +1,4 @@
-// J35 Analytics and sharing: the devtodev counters, SocialShare's Facebook post and share sheet with the promo
+// Analytics and sharing: the devtodev counters, SocialShare's Facebook post and share sheet with the promo
 // image copied once from the streaming assets, and the screenshot that the results screen saves to share.
 using System.IO;
 using System.Linq;

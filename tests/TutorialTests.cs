@@ -1,4 +1,4 @@
-// J33: the tutorials. A fresh save goes from the consent through "Tutorial 1" and "Tutorial 2" to the menu; the
+// The tutorials. A fresh save goes from the consent through "Tutorial 1" and "Tutorial 2" to the menu; the
 // menu tutorial's store step plays "Tutorial_3.1", which leads to "Tutorial_3.2" and the menu; SkipButton skips.
 using System;
 using System.IO;
