@@ -1,5 +1,5 @@
-// The host's commands: screen, click, wait, key, aim, move, hit, touch, quit, and those that jobs need
-// beyond them: focus, swipe, press, network and peer.
+// The host's commands: screen, click, wait, key, aim, move, hit, touch and quit, and beyond them focus,
+// swipe, press, network and peer.
 using System;
 using System.Collections;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// The Menu scene's core (J3–J12): the coins, souls and energy counters, the bank (MiniBank) and the
+// The Menu scene's core: the coins, souls and energy counters, the bank (MiniBank) and the
 // real-money shop, the energy shop, the level packs, the pack offers, the main menu (Menu) with its
 // play buttons and side buttons, the menu tutorial (CustomMenuManager), the settings (GameSettingsMenu,
 // GameSettings) with the empty achievements and quests banners that MenuProgress fills, the fader,
@@ -14,7 +14,7 @@ using B = Example.Build;
 
 namespace Example
 {
-	/// <summary>Currencies, shops, the menu's buttons and panels, settings, the character store (J3–J12).</summary>
+	/// <summary>Currencies, shops, the menu's buttons and panels, settings, the character store.</summary>
 	public static partial class MenuCore
 	{
 		public static void Build(Transform canvas)

@@ -1,4 +1,4 @@
-// The character store of the Menu scene (J10, J11): the carousel (ScrollView, ScrollPositionController,
+// The character store of the Menu scene: the carousel (ScrollView, ScrollPositionController,
 // CellMaker, one cell template), one Character a HeroType with its sale data and starting save from
 // Assets/Scenes/Menu/CharacterStore.json, the 3D models' holder, and the store's buttons and labels.
 using System.Collections.Generic;

@@ -15,7 +15,7 @@ using B = Example.Build;
 
 namespace Example
 {
-	/// <summary>Daily reward, roulette, reminders (J13–J15).</summary>
+	/// <summary>Daily reward, roulette, reminders.</summary>
 	public static partial class MenuDaily
 	{
 		public static void Build(Transform canvas)

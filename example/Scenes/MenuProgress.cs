@@ -1,4 +1,4 @@
-// The menu's progress parts (J16–J19): the upgrades menu (UpgradesMenu), the achievements and daily quests
+// The menu's progress parts: the upgrades menu (UpgradesMenu), the achievements and daily quests
 // panels of GameSettingsMenu with their row prefabs, the new-achievement popup (AchievementList); and the
 // results screen's rank badge (RankBadge). GameSettingsMenu and its panels belong to MenuCore: only their row
 // prefabs are added here.
