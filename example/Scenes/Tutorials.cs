@@ -48,7 +48,7 @@ namespace Example
 			grid.unwalkableMask = 768;
 			var hdm = B.Go("HealthDamageManager", null, typeof(PhotonView)).AddComponent<HealthDamageManager>();
 			hdm.tutorial = true;
-			B.Add<LevelSettingInfo>("LevelSettingInfo").levelSetting = (LevelSetting)0;
+			B.Add<LevelSettingInfo>("LevelSettingInfo").levelSetting = LevelSetting.asia;
 			var follow = B.Add<CinemachineVirtualCamera>("FollowCamera");
 			B.Add<CameraGroupSetup>("CameraGroupSetup").followCam = follow;
 
