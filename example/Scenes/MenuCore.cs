@@ -240,7 +240,7 @@ namespace Example
 			SettingButton Toggle(string name, SettingType type)
 			{
 				var button = B.Button(name, banner);
-				return (SettingButton)B.Blanks(new SettingButton { type = type, button = button, image = button.GetComponent<Image>() });
+				return B.Blanks(new SettingButton { type = type, button = button, image = button.GetComponent<Image>() });
 			}
 			settings.buttons = new[] { Toggle("MusicButton", SettingType.music), Toggle("SoundButton", SettingType.sound), Toggle("VibroButton", SettingType.vibro) };
 			settings.info = B.Button("InfoButton", banner);
