@@ -1,4 +1,4 @@
-// J19–J21: the rank after an online win, finding an opponent in the "Load" scene and the online match. Photon
+// The rank after an online win, finding an opponent in the "Load" scene and the online match. Photon
 // here has one player, so no opponent ever joins by itself; where a test needs one, the host's `peer` commands
 // bring the other player's messages over the network: it joins the room, sends its avatar, upgrades, RPCs and
 // events, spawns its fighter, leaves.
@@ -36,7 +36,7 @@ namespace Tests
 		const string OpponentLoaded = "peer spawn Joker EnemySpawn", OpponentReady = "peer rpc GameManager Loaded 2";
 
 		[Fact]
-		public void J21_TheOnlineMatchSpawnsTheFighterThroughPhotonCountsDownAndStarts()
+		public void TheOnlineMatchSpawnsTheFighterThroughPhotonCountsDownAndStarts()
 		{
 			OpponentJoins();
 			Assert.Equal("Arena 1", Scene());
@@ -163,7 +163,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J19_AnOnlineWinAddsARankStarShownAtTheClaimAndTheServerGivesTheStatisticsBackAtTheNextLogIn()
+		public void AnOnlineWinAddsARankStarShownAtTheClaimAndTheServerGivesTheStatisticsBackAtTheNextLogIn()
 		{
 			var opponent = ScriptableObject.CreateInstance<BotOjbect>();   // the bot match's bot is Man
 			opponent.currentBot = ScriptableObject.CreateInstance<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>();
@@ -185,7 +185,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J19_AnOnlineLossThatDropsARankKeepsTheLowerRanksStarsAndCountsNoRankUp()
+		public void AnOnlineLossThatDropsARankKeepsTheLowerRanksStarsAndCountsNoRankUp()
 		{
 			System.IO.File.WriteAllText(System.IO.Path.Combine(SaveFolder, "dailyQuests.json"),   // today's quests: rank up, and two more
 				"{\"day\": \"" + System.DateTime.Now.Date.ToString("s") + "\", \"todaysQuests\": [33, 0, 1], \"statusList\": [{\"questIndex\": 33}, {\"questIndex\": 0}, {\"questIndex\": 1}]}");
@@ -203,7 +203,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J20_OnlinePlayCreatesARoomSwapsUpgradesAndWithNobodyInTimeFallsBackToABotMatchShownAsOnline()
+		public void OnlinePlayCreatesARoomSwapsUpgradesAndWithNobodyInTimeFallsBackToABotMatchShownAsOnline()
 		{
 			PlayOnline();
 			Run("wait 3");
