@@ -37,7 +37,7 @@ namespace Managers
             {
                 return Vector2.zero;
             }
-            if (controlsType == InputType.floatJoysticks || controlsType == default(InputType))
+            if (controlsType == InputType.floatJoysticks || controlsType == InputType.fixedJoysticks)
             {
                 return DualJoystickTouchContoller.Instance.rightJoystick.GetInputDirection();
 
@@ -69,7 +69,7 @@ namespace Managers
                 return false;
             }
 
-            if (Input.GetKeyDown(KeyCode.Space) || (DualJoystickTouchContoller.Instance.jumpButton.GetButtonDown() && controlsType == default(InputType)))
+            if (Input.GetKeyDown(KeyCode.Space) || (DualJoystickTouchContoller.Instance.jumpButton.GetButtonDown() && controlsType == InputType.fixedJoysticks))
             {
                 return true;
             }
@@ -99,7 +99,7 @@ namespace Managers
             var controlsType = (InputType)PlayerGlobalSettings.Instance.ControlsType;
             rightPressed = false;
 
-            if (controlsType == InputType.floatJoysticks || controlsType == default(InputType))
+            if (controlsType == InputType.floatJoysticks || controlsType == InputType.fixedJoysticks)
             {
                 if (DualJoystickTouchContoller.Instance.leftJoystick != null)
                 {
@@ -129,7 +129,7 @@ namespace Managers
             var controlsType = (InputType)PlayerGlobalSettings.Instance.ControlsType;
             leftPressed = false;
 
-            if (controlsType == InputType.floatJoysticks || controlsType == default(InputType))
+            if (controlsType == InputType.floatJoysticks || controlsType == InputType.fixedJoysticks)
             {
                 if (DualJoystickTouchContoller.Instance.leftJoystick != null)
                 {
@@ -162,7 +162,7 @@ namespace Managers
             {
                 return 0;
             }
-            if (controlsType == InputType.floatJoysticks || controlsType == default(InputType))
+            if (controlsType == InputType.floatJoysticks || controlsType == InputType.fixedJoysticks)
             {
                 return DualJoystickTouchContoller.Instance.leftJoystick.GetInputDirection().x;
 
@@ -186,7 +186,7 @@ namespace Managers
             {
                 return Vector2.zero;
             }
-            if (controlsType == InputType.floatJoysticks || controlsType == default(InputType))
+            if (controlsType == InputType.floatJoysticks || controlsType == InputType.fixedJoysticks)
             {
                 return DualJoystickTouchContoller.Instance.leftJoystick.GetInputDirection();
 
