@@ -271,7 +271,7 @@ namespace Managers
 
                 if (healthDict[target].heathClass.health <= 0)
                 {
-                    MonoDebug.Log((object)target.type + " dead", true);
+                    MonoDebug.Log(target.type + " dead", true);
                     GGManager.Log("HealthDamageManager UpdateHealth");
 
                     if (target.type == TargetType.Player)
