@@ -700,8 +700,7 @@ namespace Managers
         /// </summary>
         internal Transform FindOtherTarget()
         {
-            var currPlayerTrg = healthDict.FirstOrDefault(x => x.Key != currentPlayerTarg).Key.transform;
-            return currPlayerTrg;
+            return healthDict.FirstOrDefault(x => x.Key != currentPlayerTarg).Key.transform;
         }
 
         private void OnEnable()
