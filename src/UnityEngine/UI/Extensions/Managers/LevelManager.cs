@@ -77,7 +77,7 @@ namespace UnityEngine.UI.Extensions.Managers
             lm.StartCoroutine(lm.InnerLoad(index));
             if (index == 2)
             {
-                lm.StartCoroutine(lm.ssss());
+                lm.StartCoroutine(lm.LocalizeSearchingLabel());
             }
         }
 
@@ -125,7 +125,7 @@ namespace UnityEngine.UI.Extensions.Managers
             Destroy(gameObject);
         }
 
-        private IEnumerator ssss()
+        private IEnumerator LocalizeSearchingLabel()
         {
             // Waits briefly in real time so the Load scene's objects exist before the scan.
             yield return new WaitForSecondsRealtime(0.01f);
