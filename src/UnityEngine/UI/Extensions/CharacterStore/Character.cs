@@ -343,12 +343,12 @@ namespace UnityEngine.UI.Extensions.CharacterStore
             }
             else
             {
-                var store = FindObjectOfType<GameSettingsMenu>();
-                if (store == null)
+                var settingsMenu = FindObjectOfType<GameSettingsMenu>();
+                if (settingsMenu == null)
                 {
                     return;
                 }
-                store.OpenNoInternet();
+                settingsMenu.OpenNoInternet();
             }
         }
 
