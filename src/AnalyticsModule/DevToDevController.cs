@@ -55,8 +55,7 @@ namespace AnalyticsModule {
         /// wins give three.
         /// </summary>
         void IncrementProfileStat(string value) {
-            var i = 1;
-            Analytics.ActiveUser.Increment(value,i);
+            Analytics.ActiveUser.Increment(value, 1);
         }
 
         /// <summary>
