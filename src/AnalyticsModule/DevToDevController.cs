@@ -54,8 +54,8 @@ namespace AnalyticsModule {
         /// The step is fixed at one, so a counter rises by exactly one per call; three calls for
         /// wins give three.
         /// </summary>
-        void IncrementProfileStat(string value) {
-            Analytics.ActiveUser.Increment(value, 1);
+        void IncrementProfileStat(string propertyName) {
+            Analytics.ActiveUser.Increment(propertyName, 1);
         }
 
         /// <summary>
