@@ -49,7 +49,7 @@ public class GlobalController : MonoBehaviour
 		QualitySettings.vSyncCount = 1;
 		Application.targetFrameRate = 60;
 		// A value of -1 keeps the screen from dimming during play.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	public void LoadAllData()
