@@ -392,7 +392,7 @@ public class GunController : MonoBehaviour
             }
             else
             {
-                var flashObj = ObjectPooler.instance.GetPooledObject(flash.gameObject, default(Vector3), default(Quaternion));
+                var flashObj = ObjectPooler.instance.GetPooledObject(flash.gameObject, Vector3.zero, default(Quaternion));
                 if (rotateFlash)
                     flashObj.transform.right = gp.gunRB.transform.right;
                 flashObj.transform.position = shootPoint.position;
@@ -511,7 +511,7 @@ public class GunController : MonoBehaviour
     {
         if (asset.shellPrefab != null && shellPosition != null)
         {
-            var shellObj = ObjectPooler.instance.GetPooledObject(asset.shellPrefab, default(Vector3), default(Quaternion));
+            var shellObj = ObjectPooler.instance.GetPooledObject(asset.shellPrefab, Vector3.zero, default(Quaternion));
             shellObj.transform.position = shellPosition.position;
             shellObj.SetActive(true);
         }
