@@ -129,9 +129,9 @@ public class GunController : MonoBehaviour
         if (rend != null && !rend.enabled)
             return;
 
-        bool group1 = GlobalController.instance.gameSettings.layerMask.walkableLayer.value == (GlobalController.instance.gameSettings.layerMask.walkableLayer | (1 << other.gameObject.layer));
-        bool group2 = gameObject.layer == other.gameObject.layer;
-        if (group1 || group2)
+        bool hitWalkable = GlobalController.instance.gameSettings.layerMask.walkableLayer.value == (GlobalController.instance.gameSettings.layerMask.walkableLayer | (1 << other.gameObject.layer));
+        bool hitSameLayer = gameObject.layer == other.gameObject.layer;
+        if (hitWalkable || hitSameLayer)
             EventManager.OnSpawnGun(this);
 
         if (GlobalController.instance.gameSettings.layerMask.bodyLayerMask.value == (GlobalController.instance.gameSettings.layerMask.bodyLayerMask | (1 << other.gameObject.layer)) && gp == null && canBeTaken)
