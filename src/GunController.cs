@@ -236,7 +236,7 @@ public class GunController : MonoBehaviour
 
             if (gp.type != CharacterType.Bot && gp.player.alive && time >= asset.fireRate + upgrades.Rate)
             {
-                if (PlayerGlobalSettings.Instance.ControlsType != 3 && gp.joystick != Vector2.zero || PlayerGlobalSettings.Instance.ControlsType == 3 && gp.inputManager.FirePressed() && gp.player.current.type == Ragdoll.Targets.TargetType.Player)
+                if ((InputType)PlayerGlobalSettings.Instance.ControlsType != InputType.joyAndButs && gp.joystick != Vector2.zero || (InputType)PlayerGlobalSettings.Instance.ControlsType == InputType.joyAndButs && gp.inputManager.FirePressed() && gp.player.current.type == Ragdoll.Targets.TargetType.Player)
                 {
                     if (canShoot)
                     {

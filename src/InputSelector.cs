@@ -292,7 +292,7 @@ public class InputSelector : MonoBehaviour
 		if (pl == null) return;
 		// When ControlsType is 3, the fire button image shows the fist or fire sprite; otherwise
 		// the right stick's knob shows fist or aim. A null gunRB counts as holding no gun.
-		if (PlayerGlobalSettings.Instance.ControlsType != 3)
+		if ((InputType)PlayerGlobalSettings.Instance.ControlsType != InputType.joyAndButs)
 		{
 			if (pl.gunPos.gunRB == null)
 			{
