@@ -15,13 +15,13 @@ public class HealingNumbers : MonoBehaviour
         if (num < 10)
         {
             left.gameObject.SetActive(false);
-            tamright.startFrame = (float)((num + 1) / 10f);
+            tamright.startFrame = (num + 1) / 10f;
         }
         else
         {
             left.gameObject.SetActive(true);
-            tamleft.startFrame = (float)((num / 10 + 1) / 10f);
-            tamright.startFrame = (float)((num % 10 + 1) / 10f);
+            tamleft.startFrame = (num / 10 + 1) / 10f;
+            tamright.startFrame = (num % 10 + 1) / 10f;
         }
     }
 
