@@ -39,8 +39,7 @@ public class HealthTutor2 : MonoBehaviour
 
 	private void DisableSystems()
 	{
-		ParticleSystem[] array = systems;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem particleSystem in systems)
 		{
 			particleSystem.Stop();
 		}
