@@ -52,9 +52,9 @@ public class HealthTutor2 : MonoBehaviour
 		Messenger<bool>.Broadcast("winPanel", false);
 	}
 
-	private void ChangeRb(Rigidbody2D[] array)
+	private void ChangeRb(Rigidbody2D[] bodies)
 	{
-		foreach (Rigidbody2D rigidbody2D in array)
+		foreach (Rigidbody2D rigidbody2D in bodies)
 		{
 			// Setting gravity 5, mass 2 and drag 2 while switching off the body's hinge makes each
 			// limb drop away on its own and settle quickly.
@@ -62,17 +62,17 @@ public class HealthTutor2 : MonoBehaviour
 			rigidbody2D.mass = 2f;
 			rigidbody2D.angularDrag = 2f;
 			rigidbody2D.drag = 2f;
-			HingeJoint2D component = rigidbody2D.GetComponent<HingeJoint2D>();
-			if (component != null)
+			HingeJoint2D hinge = rigidbody2D.GetComponent<HingeJoint2D>();
+			if (hinge != null)
 			{
-				component.enabled = false;
+				hinge.enabled = false;
 			}
 		}
 	}
 
-	private void ChangeSprings(SpringJoint2D[] array)
+	private void ChangeSprings(SpringJoint2D[] springs)
 	{
-		foreach (SpringJoint2D springJoint2D in array)
+		foreach (SpringJoint2D springJoint2D in springs)
 		{
 			// The null check skips entries that are gone by the time the loop reaches them.
 			if (springJoint2D != null)
