@@ -56,16 +56,16 @@ public class MultiplayerManager : MonoBehaviourPunCallbacks, IInRoomCallbacks
                 DailyQuestData.Instance.AddStatistic(DailyStatName.charPlayed, PlayerGlobalSettings.Instance.GetCurrentType().ToString());
                 if (PhotonNetwork.IsMasterClient)
                 {
-                    var pair = PhotonNetwork.Instantiate(PlayerGlobalSettings.Instance.GetCurrentType().ToString(), left.position, Quaternion.identity, 0);
-                    Person.Player.LocalPlayerInstance = pair;
-                    FindObjectOfType<InputSelector>().pl = pair.GetComponent<Person.Player>();
+                    var player = PhotonNetwork.Instantiate(PlayerGlobalSettings.Instance.GetCurrentType().ToString(), left.position, Quaternion.identity, 0);
+                    Person.Player.LocalPlayerInstance = player;
+                    FindObjectOfType<InputSelector>().pl = player.GetComponent<Person.Player>();
                 }
 
                 else
                 {
-                    var pair = PhotonNetwork.Instantiate(PlayerGlobalSettings.Instance.GetCurrentType().ToString(), right.position, Quaternion.identity, 0);
-                    Person.Player.LocalPlayerInstance = pair;
-                    FindObjectOfType<InputSelector>().pl = pair.GetComponent<Person.Player>();
+                    var player = PhotonNetwork.Instantiate(PlayerGlobalSettings.Instance.GetCurrentType().ToString(), right.position, Quaternion.identity, 0);
+                    Person.Player.LocalPlayerInstance = player;
+                    FindObjectOfType<InputSelector>().pl = player.GetComponent<Person.Player>();
                 }
                 OnPlayerInstantiated();
             }
