@@ -54,7 +54,7 @@ using Ragdoll.Menu;
 
         private void Start()
         {
-            var ggm = GGManager.GetInstance();
+            GGManager.GetInstance();
             menu = FindObjectOfType<Menu>();
             results = FindObjectOfType<ResultsHandler>();
 
