@@ -297,13 +297,13 @@ using Ragdoll.Menu;
             {
                 if (DailyQuestData.Instance.todaysQuests.Contains(GlobalController.instance.dailyQuest.questList[i].index))
                 {
-                    var go = Instantiate(questPanel, questPanelParent).GetComponent<QuestConstruct>();
-                    go.coinsHandler = coins;
-                    go.soulsHandler = souls;
-                    go.currentInfo = GlobalController.instance.dailyQuest.questList[i];
+                    var quest = Instantiate(questPanel, questPanelParent).GetComponent<QuestConstruct>();
+                    quest.coinsHandler = coins;
+                    quest.soulsHandler = souls;
+                    quest.currentInfo = GlobalController.instance.dailyQuest.questList[i];
 
-                    go.UpdateIndex();
-                    go.UpdatePanel();
+                    quest.UpdateIndex();
+                    quest.UpdatePanel();
                 }
             }
         }
