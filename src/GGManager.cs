@@ -21,14 +21,14 @@ public class GGManager : MonoBehaviour {
 
 
 	/// <summary>
-	/// Shows an interstitial by chance. Random.Range(0, 10) gives 0 to 9, so with num 1 the limit
-	/// of 5 passes on half the draws. Any other num keeps the limit at 10 and always shows.
+	/// Shows an interstitial by chance. Random.Range(0, 10) gives 0 to 9, so with placement 1 the limit
+	/// of 5 passes on half the draws. Any other placement keeps the limit at 10 and always shows.
 	/// </summary>
-	public static void showAD(int num) {
-        Log("showAD" + num);
+	public static void showAD(int placement) {
+        Log("showAD" + placement);
 
         int rateValue = 10;
-		if (num == 1) {
+		if (placement == 1) {
 			rateValue = 5;
 		}
 
