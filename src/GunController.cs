@@ -129,9 +129,9 @@ public class GunController : MonoBehaviour
         if (rend != null && !rend.enabled)
             return;
 
-        bool group1 = GlobalController.instance.gameSettings.layerMask.walkableLayer.value == (GlobalController.instance.gameSettings.layerMask.walkableLayer | (1 << other.gameObject.layer));
-        bool group2 = gameObject.layer == other.gameObject.layer;
-        if (group1 || group2)
+        bool hitWalkable = GlobalController.instance.gameSettings.layerMask.walkableLayer.value == (GlobalController.instance.gameSettings.layerMask.walkableLayer | (1 << other.gameObject.layer));
+        bool hitSameLayer = gameObject.layer == other.gameObject.layer;
+        if (hitWalkable || hitSameLayer)
             EventManager.OnSpawnGun(this);
 
         if (GlobalController.instance.gameSettings.layerMask.bodyLayerMask.value == (GlobalController.instance.gameSettings.layerMask.bodyLayerMask | (1 << other.gameObject.layer)) && gp == null && canBeTaken)
@@ -236,7 +236,7 @@ public class GunController : MonoBehaviour
 
             if (gp.type != CharacterType.Bot && gp.player.alive && time >= asset.fireRate + upgrades.Rate)
             {
-                if (PlayerGlobalSettings.Instance.ControlsType != 3 && gp.joystick != Vector2.zero || PlayerGlobalSettings.Instance.ControlsType == 3 && gp.inputManager.FirePressed() && gp.player.current.type == Ragdoll.Targets.TargetType.Player)
+                if ((InputType)PlayerGlobalSettings.Instance.ControlsType != InputType.joyAndButs && gp.joystick != Vector2.zero || (InputType)PlayerGlobalSettings.Instance.ControlsType == InputType.joyAndButs && gp.inputManager.FirePressed() && gp.player.current.type == Ragdoll.Targets.TargetType.Player)
                 {
                     if (canShoot)
                     {
@@ -392,7 +392,7 @@ public class GunController : MonoBehaviour
             }
             else
             {
-                var flashObj = ObjectPooler.instance.GetPooledObject(flash.gameObject, default(Vector3), default(Quaternion));
+                var flashObj = ObjectPooler.instance.GetPooledObject(flash.gameObject, Vector3.zero, default(Quaternion));
                 if (rotateFlash)
                     flashObj.transform.right = gp.gunRB.transform.right;
                 flashObj.transform.position = shootPoint.position;
@@ -511,7 +511,7 @@ public class GunController : MonoBehaviour
     {
         if (asset.shellPrefab != null && shellPosition != null)
         {
-            var shellObj = ObjectPooler.instance.GetPooledObject(asset.shellPrefab, default(Vector3), default(Quaternion));
+            var shellObj = ObjectPooler.instance.GetPooledObject(asset.shellPrefab, Vector3.zero, default(Quaternion));
             shellObj.transform.position = shellPosition.position;
             shellObj.SetActive(true);
         }
