@@ -61,8 +61,8 @@ namespace Ragdoll.Shields
                 {
                     var photonView = target.ThisPhotonView();
                     var bodyParts = target.BodyRB();
-                    var num = bodyParts.Length != 0 ? System.Array.IndexOf(bodyParts, other.GetComponent<Rigidbody2D>()) : -1;
-                    photonView.RPC("TakeDamageNetwork", RpcTarget.All, new object[] { damage, null, null, 0f, num });
+                    var bodyRBIndex = bodyParts.Length != 0 ? System.Array.IndexOf(bodyParts, other.GetComponent<Rigidbody2D>()) : -1;
+                    photonView.RPC("TakeDamageNetwork", RpcTarget.All, new object[] { damage, null, null, 0f, bodyRBIndex });
                 }
             }
         }
