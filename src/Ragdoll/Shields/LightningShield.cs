@@ -67,7 +67,7 @@ namespace Ragdoll.Shields
                     var photonView = target.ThisPhotonView();
                     var bodyParts = target.BodyRB();
                     var bodyRBIndex = bodyParts.Length != 0 ? System.Array.IndexOf(bodyParts, other.GetComponent<Rigidbody2D>()) : -1;
-                    photonView.RPC("TakeDamageNetwork", RpcTarget.All, new object[] { damage, null, null, force, bodyRBIndex });
+                    photonView.RPC("TakeDamageNetwork", RpcTarget.All, damage, null, null, force, bodyRBIndex);
                 }
             }
         }
