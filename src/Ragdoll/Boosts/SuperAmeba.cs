@@ -127,9 +127,9 @@ namespace Ragdoll.Boosts
 
             List<IDamageable> damageMethods = new List<IDamageable>();
 
-            Collider2D[] s = Physics2D.OverlapCircleAll(explosionCol.transform.position, explosionCol.radius, layerToExplode);
+            Collider2D[] colliders = Physics2D.OverlapCircleAll(explosionCol.transform.position, explosionCol.radius, layerToExplode);
 
-            foreach (Collider2D item in s)
+            foreach (Collider2D item in colliders)
             {
                 IDamageable damageScript = item.GetComponentInParent<IDamageable>();
 
@@ -363,8 +363,8 @@ namespace Ragdoll.Boosts
 
         Quaternion RotationToTarget(Vector3 target)
         {
-            Vector2 vector2 = target - transform.position;
-            float angle = Mathf.Atan2(vector2.y, vector2.x) * Mathf.Rad2Deg;
+            Vector2 vectorToTarget = target - transform.position;
+            float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg;
 
             return Quaternion.AngleAxis(angle, Vector3.forward);
         }
