@@ -375,7 +375,7 @@ namespace Ragdoll.Boosts
 
             float dis = dir.magnitude;
 
-            return (Vector2)(dir / dis);
+            return dir / dis;
         }
 
         private void OnDisable()
