@@ -92,7 +92,7 @@ namespace Ragdoll.Arena
 
             for (int i = 0; i < segments + 1; i++)
             {
-                positions[i] = new Vector3(segmentLength * (float)i, 0, 0);
+                positions[i] = new Vector3(segmentLength * i, 0, 0);
             }
 
             line.positionCount = segments + 1;
