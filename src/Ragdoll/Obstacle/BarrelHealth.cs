@@ -56,8 +56,8 @@ namespace Ragdoll.Obstacle
             List<IDamageable> hittedDamageableScripts = new List<IDamageable>();
             // Collect every damageable inside the explosion radius, each only once.
 
-            var layers = Physics2D.OverlapCircleAll(explosionCol.transform.position, explosionCol.radius);
-            foreach (Collider2D col in layers)
+            var colliders = Physics2D.OverlapCircleAll(explosionCol.transform.position, explosionCol.radius);
+            foreach (Collider2D col in colliders)
             {
                 IDamageable damageableScript = col.GetComponent<IDamageable>();
                 bool isBodyRBColider = GlobalController.instance.gameSettings.layerMask.bodyLayerMask == (GlobalController.instance.gameSettings.layerMask.bodyLayerMask | (1 << col.gameObject.layer));
