@@ -76,9 +76,7 @@ namespace Ragdoll.HealthSystem
 
         Quaternion RotationToTarget(Collider2D other)
         {
-            Quaternion qu = Quaternion.AngleAxis(Mathf.Atan2(Heading(other).y, Heading(other).x) * Mathf.Rad2Deg, Vector3.forward);
-
-            return qu;
+            return Quaternion.AngleAxis(Mathf.Atan2(Heading(other).y, Heading(other).x) * Mathf.Rad2Deg, Vector3.forward);
         }
 
         internal override void ActivateShield(BoostData data, ShieldUpgradeData upgradeData, Health health, float workTime)
