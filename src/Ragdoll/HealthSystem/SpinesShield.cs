@@ -29,8 +29,8 @@ namespace Ragdoll.HealthSystem
                         {
                             if (other.attachedRigidbody != null)
                             {
-                                var t = other.gameObject.GetComponentInParent<Health>();
-                                Attack(t, other);
+                                var health = other.gameObject.GetComponentInParent<Health>();
+                                Attack(health, other);
                             }
                         }
 
