@@ -176,8 +176,8 @@ namespace Ragdoll.Boosts
             if (type != BoostType.Ameba)
                 return;
 
-            GameObject obj = ObjectPooler.instance.GetPooledObject(propertyes.amoeba.gameObject);
-            hashedAmeba = obj.GetComponent<SuperAmeba>();
+            GameObject amoebaObject = ObjectPooler.instance.GetPooledObject(propertyes.amoeba.gameObject);
+            hashedAmeba = amoebaObject.GetComponent<SuperAmeba>();
             hashedAmeba.data = this.upgradableData;
             hashedAmeba.transform.position = transform.position;
             float percent = new WitcherBonusMultiplicator().HeraltBonus(p);
@@ -190,8 +190,8 @@ namespace Ragdoll.Boosts
             if (type != BoostType.Ameba)
                 return;
 
-            GameObject obj = ObjectPooler.instance.GetPooledObject(propertyes.amoeba.gameObject);
-            hashedAmeba = obj.GetComponent<SuperAmeba>();
+            GameObject amoebaObject = ObjectPooler.instance.GetPooledObject(propertyes.amoeba.gameObject);
+            hashedAmeba = amoebaObject.GetComponent<SuperAmeba>();
             hashedAmeba.data = this.upgradableData;
             hashedAmeba.transform.position = transform.position;
             float percent = new WitcherBonusMultiplicator().HeraltBonus(b);
