@@ -150,7 +150,7 @@ namespace Ragdoll.Boosts
             System.Action callBack = () => { p.DjetPack(); };
             float percent = new WitcherBonusMultiplicator().HeraltBonus(p);
             var upgrade = Ragdoll.Upgrades.UpgradesData.Instance.GetUpgradeData(Ragdoll.Upgrades.BonusType.喷气背包, true);
-            p.boostCounter.CountBoost(callBack, upgradableData.jetWorkTime * percent + upgrade.Time, new System.Action(p.DjetPackEnd), hashedRectTransform.gameObject);
+            p.boostCounter.CountBoost(callBack, upgradableData.jetWorkTime * percent + upgrade.Time, p.DjetPackEnd, hashedRectTransform.gameObject);
         }
 
         private void BotJetActivation(ArtificialIntelligence.Bot b)
@@ -168,7 +168,7 @@ namespace Ragdoll.Boosts
             System.Action callBack = () => { b.DjetPack(); };
             float percent = new WitcherBonusMultiplicator().HeraltBonus(b);
             var upgrade = Ragdoll.Upgrades.UpgradesData.Instance.GetUpgradeData(Ragdoll.Upgrades.BonusType.喷气背包, false);
-            b.boostCounter.CountBoost(callBack, upgradableData.jetWorkTime * percent + upgrade.Time, new System.Action(b.DjetPackEnd), hashedRectTransform.gameObject);
+            b.boostCounter.CountBoost(callBack, upgradableData.jetWorkTime * percent + upgrade.Time, b.DjetPackEnd, hashedRectTransform.gameObject);
         }
 
         private void PlayerAmeobaActivation(Player p)
