@@ -13,8 +13,8 @@ public class UpgradesScale : MonoBehaviour
 
 	private void Start()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
-		if (num >= 1.3333334f && num < 1.7777778f)
+		float screenRatio = (float)Screen.width / (float)Screen.height;
+		if (screenRatio >= 1.3333334f && screenRatio < 1.7777778f)
 		{
 			Vector2 cellSize = grid.cellSize;
 			cellSize.y = tabletHeight;
