@@ -14,12 +14,12 @@ public class ScreenFormatUI : MonoBehaviour
 	{
 		// Examples: 1024x768 is 1.33, so tablet. 1920x1080 is 1.78, so wide. 2560x1080 is about
 		// 2.37, so ultra-wide. Portrait ratios fall below 4:3 and end up ultra-wide.
-		float num = (float)Screen.width / (float)Screen.height;
-		if (num >= 1.3333334f && num < 1.7777778f)
+		float screenRatio = (float)Screen.width / (float)Screen.height;
+		if (screenRatio >= 1.3333334f && screenRatio < 1.7777778f)
 		{
 			SetTablet();
 		}
-		else if (num >= 1.7777778f && num < 2.3333333f)
+		else if (screenRatio >= 1.7777778f && screenRatio < 2.3333333f)
 		{
 			SetWide();
 		}
