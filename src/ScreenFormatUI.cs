@@ -31,8 +31,7 @@ public class ScreenFormatUI : MonoBehaviour
 
 	private void SetTablet()
 	{
-		ObjectsHolder[] array = objects;
-		foreach (ObjectsHolder objectsHolder in array)
+		foreach (ObjectsHolder objectsHolder in objects)
 		{
 			if (objectsHolder.tablet != null)
 			{
@@ -51,8 +50,7 @@ public class ScreenFormatUI : MonoBehaviour
 
 	private void SetWide()
 	{
-		ObjectsHolder[] array = objects;
-		foreach (ObjectsHolder objectsHolder in array)
+		foreach (ObjectsHolder objectsHolder in objects)
 		{
 			if (objectsHolder.tablet != null)
 			{
@@ -71,8 +69,7 @@ public class ScreenFormatUI : MonoBehaviour
 
 	private void SetUltraWide()
 	{
-		ObjectsHolder[] array = objects;
-		foreach (ObjectsHolder objectsHolder in array)
+		foreach (ObjectsHolder objectsHolder in objects)
 		{
 			if (objectsHolder.tablet != null)
 			{
