@@ -26,16 +26,16 @@ public class TwoPlayerGunFix : MonoBehaviour
 	{
 		// The order returned decides p1 and p2, and extra entries are ignored. If fewer than two
 		// are found, the missing field keeps its earlier value.
-		GunPosition[] array = Object.FindObjectsOfType<GunPosition>();
-		for (int i = 0; i < array.Length; i++)
+		GunPosition[] guns = Object.FindObjectsOfType<GunPosition>();
+		for (int i = 0; i < guns.Length; i++)
 		{
 			if (i == 0)
 			{
-				p1Gun = array[i];
+				p1Gun = guns[i];
 			}
 			else if (i == 1)
 			{
-				p2Gun = array[i];
+				p2Gun = guns[i];
 			}
 		}
 	}
