@@ -845,7 +845,7 @@ public class ResultsHandler : BaseViewPresenter, IOnEventCallback
 	{
 		GameObject parentGO = new GameObject("EndAnimationParent");
 
-		GameObject child = (GameObject) Instantiate(go, Vector3.zero, Quaternion.identity, parentGO.transform);
+		GameObject child = Instantiate(go, Vector3.zero, Quaternion.identity, parentGO.transform);
 		parentGO.transform.position = new Vector3(charPosition.position.x, charPosition.position.y + yOffset, 1);
 
 		anim = child.GetComponent<Animator>();
