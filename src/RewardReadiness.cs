@@ -27,7 +27,7 @@ internal class RewardReadiness
             timeLeft *= 60 * 1000;
         }
 
-        float _time = (timeLeft - (float)(giftTime)) / 1000f;
+        float _time = (timeLeft - giftTime) / 1000f;
 
         if (_time < 0)
         {
