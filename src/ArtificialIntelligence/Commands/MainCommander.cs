@@ -231,12 +231,12 @@ namespace ArtificialIntelligence.Commands
 
 		internal bool MoreThenTenGames()
 		{
-			bool flag = assetManager.asset.gameWithBotPlayed >= 20;
-			if (flag)
+			bool enoughGamesPlayed = assetManager.asset.gameWithBotPlayed >= 20;
+			if (enoughGamesPlayed)
 			{
 				assetManager.SetNormalSettings();
 			}
-			return flag;
+			return enoughGamesPlayed;
 		}
 
 		private bool IsWeaponExistAndNotHashed()
@@ -467,12 +467,12 @@ namespace ArtificialIntelligence.Commands
 
 		private void TargetSearchingForGun()
 		{
-			Vector3 a = bot.targeting.GetTargetForShoot().transform.position;
-			Vector3 vector = a - base.transform.position;
-			float magnitude = vector.magnitude;
-			Vector3 vector2 = vector / magnitude;
-			a = ((bot.botGun.asset.weaponType != WeaponType.AcidGun) ? (bot.transform.position + vector2.normalized * anyOtherGunDistance) : (bot.transform.position + vector2.normalized * DistanceForAcidGun));
-			bot.FindPathToPoint(a);
+			Vector3 position = bot.targeting.GetTargetForShoot().transform.position;
+			Vector3 toTarget = position - transform.position;
+			float magnitude = toTarget.magnitude;
+			Vector3 direction = toTarget / magnitude;
+			position = ((bot.botGun.asset.weaponType != WeaponType.AcidGun) ? (bot.transform.position + direction.normalized * anyOtherGunDistance) : (bot.transform.position + direction.normalized * DistanceForAcidGun));
+			bot.FindPathToPoint(position);
 		}
 
 		private void CustomTargetSearching()
@@ -485,12 +485,12 @@ namespace ArtificialIntelligence.Commands
 
 		private void CustomWalkFromPlayerOneTime()
 		{
-			Vector3 a = bot.targeting.GetTargetForShoot().transform.position;
-			Vector3 vector = a - base.transform.position;
-			float magnitude = vector.magnitude;
-			Vector3 vector2 = vector / magnitude;
-			a = bot.transform.position + vector2.normalized * DistanceForAcidGun;
-			bot.FindPathToPoint(a);
+			Vector3 position = bot.targeting.GetTargetForShoot().transform.position;
+			Vector3 toTarget = position - transform.position;
+			float magnitude = toTarget.magnitude;
+			Vector3 direction = toTarget / magnitude;
+			position = bot.transform.position + direction.normalized * DistanceForAcidGun;
+			bot.FindPathToPoint(position);
 		}
 
 		private void BoostSearchBehaviour()
