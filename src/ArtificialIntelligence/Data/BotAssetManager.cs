@@ -24,7 +24,7 @@ namespace ArtificialIntelligence.Data
 
 		private void Save()
 		{
-			string text = "AIEasy";
+			string fileName = "AIEasy";
 			string directory = Application.persistentDataPath + "/";
 			float targetShootingOffset = asset.targetShootingOffset;
 			bool checkForBetterGun = asset.checkForBetterGun;
@@ -38,7 +38,7 @@ namespace ArtificialIntelligence.Data
 			if (asset.hideFlags == HideFlags.HideAndDontSave)
 				Object.Destroy(asset);
 			asset = ScriptableObject.CreateInstance<AIEasy>();
-			asset.name = text;
+			asset.name = fileName;
 			asset.targetShootingOffset = targetShootingOffset;
 			asset.checkForBetterGun = checkForBetterGun;
 			asset.checkForShields = checkForShields;
@@ -48,7 +48,7 @@ namespace ArtificialIntelligence.Data
 			asset.gameWithBotPlayed = gameWithBotPlayed;
 			asset.aimRateInSeconds = aimRateInSeconds;
 			asset.meleePunchRate = meleePunchRate;
-			LoadManager.SaveBinary(asset, text, directory);
+			LoadManager.SaveBinary(asset, fileName, directory);
 			asset.hideFlags = HideFlags.HideAndDontSave;
 		}
 
