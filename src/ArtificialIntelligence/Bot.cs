@@ -415,7 +415,7 @@ namespace ArtificialIntelligence
             _groundHit = Physics2D.Raycast(transform.position,
                                            Vector2.down,
                                            iBalance.desiredHeight,
-                                           (int)GlobalController.instance.gameSettings.layerMask.walkableLayer);
+                                           GlobalController.instance.gameSettings.layerMask.walkableLayer);
 
             iBalance.isGroundHit = _groundHit ? true : false;
 

@@ -285,7 +285,7 @@ namespace Person
             }
             if (alive)
             {
-                groundHit = Physics2D.Raycast(transform.position, Vector2.down, iBalance.desiredHeight, (int)GlobalController.instance.gameSettings.layerMask.walkableLayer);
+                groundHit = Physics2D.Raycast(transform.position, Vector2.down, iBalance.desiredHeight, GlobalController.instance.gameSettings.layerMask.walkableLayer);
                 iBalance.isGroundHit = groundHit;
                 if (iBalance.maintainHeight)
                 {

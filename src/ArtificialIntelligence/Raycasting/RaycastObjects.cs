@@ -20,7 +20,7 @@ namespace ArtificialIntelligence.Raycasting
             Vector2 origin = transform.position + Vector3.up * originOffsetY;
             Vector2 direction = new Vector2(Mathf.Sign(dirX), 0);
 
-            blocked = Physics2D.Raycast(origin, direction, rayLength, (int)GlobalController.instance.gameSettings.layerMask.walkableLayer);
+            blocked = Physics2D.Raycast(origin, direction, rayLength, GlobalController.instance.gameSettings.layerMask.walkableLayer);
         }
     }
 }
