@@ -192,11 +192,11 @@ namespace ArtificialIntelligence
 
         #region Animation
 
-        public void ChangeJointLimit(HingeJoint2D[] array, float min, float max)
+        public void ChangeJointLimit(HingeJoint2D[] hingeJoints, float min, float max)
         {
             if (!alive) return;
 
-            foreach (var joint in array)
+            foreach (var joint in hingeJoints)
             {
                 joint.limits = new JointAngleLimits2D
                 { 

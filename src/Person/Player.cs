@@ -84,9 +84,9 @@ namespace Person
         #region Functions
 
         // Change limits to given for hinge joints
-        public void ChangeJointLimit(HingeJoint2D[] array, float min, float max)
+        public void ChangeJointLimit(HingeJoint2D[] hingeJoints, float min, float max)
         {
-            foreach (var joint in array)
+            foreach (var joint in hingeJoints)
             {
                 var limits = joint.limits;
                 limits.min = min;
