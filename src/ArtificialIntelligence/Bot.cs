@@ -660,8 +660,7 @@ namespace ArtificialIntelligence
                 var step = differences / suckSteps;
                 for (float i = 0; i < differences; i += step)
                 {
-                    var vector = new Vector3(iBalance.chestRb.position.x + step, iBalance.chestRb.position.y);
-                    iBalance.chestRb.MovePosition(vector);
+                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x + step, iBalance.chestRb.position.y));
                     yield return Time.fixedDeltaTime;
                 }
             }
@@ -671,8 +670,7 @@ namespace ArtificialIntelligence
                 var step = differences / suckSteps;
                 for (float i = 0; i < differences; i += step)
                 {
-                    var vector = new Vector3(iBalance.chestRb.position.x - step, iBalance.chestRb.position.y);
-                    iBalance.chestRb.MovePosition(vector);
+                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x - step, iBalance.chestRb.position.y));
                     yield return Time.fixedDeltaTime;
                 }
             }
