@@ -531,15 +531,15 @@ namespace Person
             }
             else
             {
-                step = iBalance.chestRb.position.x - teleportCollider.attachedRigidbody.position.x;
-                differences = step / suckSteps;
+                differences = iBalance.chestRb.position.x - teleportCollider.attachedRigidbody.position.x;
+                step = differences / suckSteps;
                 i = 0;
                 // move body into source point
-                while (i < step)
+                while (i < differences)
                 {
-                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x - differences, iBalance.chestRb.position.y));
+                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x - step, iBalance.chestRb.position.y));
                     yield return Time.fixedDeltaTime;
-                    i += differences;
+                    i += step;
                 }
             }
 
