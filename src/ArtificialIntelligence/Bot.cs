@@ -192,11 +192,11 @@ namespace ArtificialIntelligence
 
         #region Animation
 
-        public void ChangeJointLimit(HingeJoint2D[] array, float min, float max)
+        public void ChangeJointLimit(HingeJoint2D[] hingeJoints, float min, float max)
         {
             if (!alive) return;
 
-            foreach (var joint in array)
+            foreach (var joint in hingeJoints)
             {
                 joint.limits = new JointAngleLimits2D
                 { 
@@ -415,7 +415,7 @@ namespace ArtificialIntelligence
             _groundHit = Physics2D.Raycast(transform.position,
                                            Vector2.down,
                                            iBalance.desiredHeight,
-                                           (int)GlobalController.instance.gameSettings.layerMask.walkableLayer);
+                                           GlobalController.instance.gameSettings.layerMask.walkableLayer);
 
             iBalance.isGroundHit = _groundHit ? true : false;
 
@@ -660,8 +660,7 @@ namespace ArtificialIntelligence
                 var step = differences / suckSteps;
                 for (float i = 0; i < differences; i += step)
                 {
-                    var vector = new Vector3(iBalance.chestRb.position.x + step, iBalance.chestRb.position.y);
-                    iBalance.chestRb.MovePosition(vector);
+                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x + step, iBalance.chestRb.position.y));
                     yield return Time.fixedDeltaTime;
                 }
             }
@@ -671,8 +670,7 @@ namespace ArtificialIntelligence
                 var step = differences / suckSteps;
                 for (float i = 0; i < differences; i += step)
                 {
-                    var vector = new Vector3(iBalance.chestRb.position.x - step, iBalance.chestRb.position.y);
-                    iBalance.chestRb.MovePosition(vector);
+                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x - step, iBalance.chestRb.position.y));
                     yield return Time.fixedDeltaTime;
                 }
             }

@@ -84,9 +84,9 @@ namespace Person
         #region Functions
 
         // Change limits to given for hinge joints
-        public void ChangeJointLimit(HingeJoint2D[] array, float min, float max)
+        public void ChangeJointLimit(HingeJoint2D[] hingeJoints, float min, float max)
         {
-            foreach (var joint in array)
+            foreach (var joint in hingeJoints)
             {
                 var limits = joint.limits;
                 limits.min = min;
@@ -285,7 +285,7 @@ namespace Person
             }
             if (alive)
             {
-                groundHit = Physics2D.Raycast(transform.position, Vector2.down, iBalance.desiredHeight, (int)GlobalController.instance.gameSettings.layerMask.walkableLayer);
+                groundHit = Physics2D.Raycast(transform.position, Vector2.down, iBalance.desiredHeight, GlobalController.instance.gameSettings.layerMask.walkableLayer);
                 iBalance.isGroundHit = groundHit;
                 if (iBalance.maintainHeight)
                 {
@@ -531,15 +531,15 @@ namespace Person
             }
             else
             {
-                step = iBalance.chestRb.position.x - teleportCollider.attachedRigidbody.position.x;
-                differences = step / suckSteps;
+                differences = iBalance.chestRb.position.x - teleportCollider.attachedRigidbody.position.x;
+                step = differences / suckSteps;
                 i = 0;
                 // move body into source point
-                while (i < step)
+                while (i < differences)
                 {
-                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x - differences, iBalance.chestRb.position.y));
+                    iBalance.chestRb.MovePosition(new Vector3(iBalance.chestRb.position.x - step, iBalance.chestRb.position.y));
                     yield return Time.fixedDeltaTime;
-                    i += differences;
+                    i += step;
                 }
             }
 
