@@ -30,7 +30,7 @@ public class SocialShare : MonoBehaviour
 	{
 		// The share sheet attaches the image by file path, so the bundled image is copied to
 		// persistent storage on the first call only. Later calls reuse the existing file.
-		string text = Application.persistentDataPath + "/Promo/Promo.jpg";
+		string imagePath = Application.persistentDataPath + "/Promo/Promo.jpg";
 		if (!File.Exists(Application.persistentDataPath + "/Promo/Promo.jpg"))
 		{
 			Directory.CreateDirectory(Application.persistentDataPath + "/Promo");
@@ -39,7 +39,7 @@ public class SocialShare : MonoBehaviour
 		}
 		ShareSheet shareSheet = new ShareSheet();
 		shareSheet.Text = GlobalController.instance?.gameSettings.instagramText;
-		shareSheet.AttachImageAtPath(text);
+		shareSheet.AttachImageAtPath(imagePath);
 		NPBinding.UI.SetPopoverPointAtLastTouchPosition();
 		NPBinding.Sharing.ShowView(shareSheet, null);
 	}
