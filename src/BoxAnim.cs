@@ -42,8 +42,8 @@ public class BoxAnim : MonoBehaviour
 		// OR-ing the collider's layer bit into the mask leaves it unchanged only if that bit is
 		// already set. With mask 0b0100, layer 2 keeps it equal, while layer 3 makes 0b1100 and
 		// fails.
-		bool flag = GlobalController.instance.gameSettings.layerMask.bodyLayerMask.value == ((int)GlobalController.instance.gameSettings.layerMask.bodyLayerMask | (1 << other.gameObject.layer));
-		if (!showed && flag)
+		bool onBodyLayer = GlobalController.instance.gameSettings.layerMask.bodyLayerMask.value == (GlobalController.instance.gameSettings.layerMask.bodyLayerMask | (1 << other.gameObject.layer));
+		if (!showed && onBodyLayer)
 		{
 			// showed makes the trigger path open the popup at most once.
 			showed = true;
