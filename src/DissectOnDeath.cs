@@ -6,22 +6,21 @@ using UnityEngine;
 
 public class DissectOnDeath : MonoBehaviour
 {
-	private Person.Player health;
+	private Person.Player player;
 
 	private bool end;
 
 	private void Start()
 	{
-		health = GetComponent<Person.Player>();
+		player = GetComponent<Person.Player>();
 	}
 
 	private void Update()
 	{
-		if (health.health <= 0f && !end)
+		if (player.health <= 0f && !end)
 		{
 			end = true;
-			Joint2D[] componentsInChildren = GetComponentsInChildren<Joint2D>();
-			foreach (Joint2D joint2D in componentsInChildren)
+			foreach (Joint2D joint2D in GetComponentsInChildren<Joint2D>())
 			{
 				joint2D.enabled = false;
 			}
