@@ -110,13 +110,11 @@ public class DoodleJump : MonoBehaviour
     private Vector2 VectorDirection()
     {
         // Left gives (-1, 0) and Right gives (1, 0); any other value also falls back to Right.
-        var vector = enteringDirectionType switch
+        return enteringDirectionType switch
         {
             JumpDirection.Left => Vector2.left,
             JumpDirection.Right => Vector2.right,
             _ => Vector2.right
         }; 
-
-        return vector;
     }
 }
