@@ -190,7 +190,7 @@ public class Emotes : MonoBehaviour {
             Person.Player[] players = FindObjectsOfType<Person.Player>();
             foreach (Person.Player player in players)
             {
-                if ((object)PhotonView.Get(player).Owner == (object)PhotonNetwork.MasterClient)
+                if (PhotonView.Get(player).Owner == PhotonNetwork.MasterClient)
                 {
                     iconLeft.player = player.transform;
                 }
