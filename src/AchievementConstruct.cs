@@ -127,7 +127,7 @@ public class AchievementConstruct : MonoBehaviour
         }
 
         tier2.totalPts.text = (currentpt).ToString() + "/" + (totalpt).ToString();
-        tier2.progress.fillAmount = ((float)currentpt) / ((float)(totalpt));
+        tier2.progress.fillAmount = currentpt / totalpt;
 
         totalpt = currentInfo.t3Pts - currentInfo.t2Pts;
         currentpt = currentInfo.currentPoints - currentInfo.t2Pts;
@@ -150,7 +150,7 @@ public class AchievementConstruct : MonoBehaviour
         }
 
         tier3.totalPts.text = (currentpt).ToString() + "/" + (totalpt).ToString();
-        tier3.progress.fillAmount = ((float)currentpt) / ((float)(totalpt));
+        tier3.progress.fillAmount = currentpt / totalpt;
     }
 
     void SetTier1Buttons()
@@ -460,7 +460,7 @@ public class AchievementConstruct : MonoBehaviour
                     }
                 }
                 
-                SaveAchievementToJSON((Application.persistentDataPath + "/AchievementLists/" + "AchievementInfoData.json"), ((List<AchievementInfo>)GlobalController.instance.achievements.achievements));
+                SaveAchievementToJSON((Application.persistentDataPath + "/AchievementLists/" + "AchievementInfoData.json"), GlobalController.instance.achievements.achievements);
                 Debug.Log("lordetec--GameSettingsMenu--ApplicationFocus保存成就");
             }
         }
