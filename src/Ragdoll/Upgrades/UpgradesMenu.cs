@@ -764,7 +764,7 @@ namespace Ragdoll.Upgrades
             {
                 AudioManager.instance?.Click();
 
-                int spentpoints = PlayerGlobalSettings.Instance.Points - data.GetCoinPrice();
+                int coinsLeft = PlayerGlobalSettings.Instance.Points - data.GetCoinPrice();
                 coins.AddCoinsAnimation(-data.GetCoinPrice());
                 int field;
                 UpgradesData.Instance.Upgrade(data.type, out field);
@@ -778,7 +778,7 @@ namespace Ragdoll.Upgrades
                     close.GetComponent<Image>().enabled = true;
                 }
                 var currentTier = UpgradesData.Instance.GetUpgradeData(data.type).currentTier;
-                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), spentpoints, PlayerGlobalSettings.Instance.Souls, currentTier);
+                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), coinsLeft, PlayerGlobalSettings.Instance.Souls, currentTier);
                 AnalyticsModuleManager.instance?.devToDev.IncrementUpgrades();
                 return;
             }
@@ -791,14 +791,14 @@ namespace Ragdoll.Upgrades
             {
                 AudioManager.instance.Click();
 
-                int spentsouls = PlayerGlobalSettings.Instance.Souls - data.GetSoulsPrice();
+                int soulsLeft = PlayerGlobalSettings.Instance.Souls - data.GetSoulsPrice();
                 souls.AddSoulsAnimation(-data.GetSoulsPrice());
                 int field;
                 UpgradesData.Instance.Upgrade(data.type, out field);
                 SetRP(data);
                 ShowNewUpgrade((WeaponUpgradeField)field);
                 var currentTier = UpgradesData.Instance.GetUpgradeData(data.type).currentTier;
-                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), PlayerGlobalSettings.Instance.Points, spentsouls, currentTier);
+                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), PlayerGlobalSettings.Instance.Points, soulsLeft, currentTier);
                 AnalyticsModuleManager.instance?.devToDev.IncrementUpgrades();
             }
             else
@@ -814,7 +814,7 @@ namespace Ragdoll.Upgrades
             {
                 AudioManager.instance?.Click();
 
-                int spentpoints = PlayerGlobalSettings.Instance.Points - data.GetCoinPrice();
+                int coinsLeft = PlayerGlobalSettings.Instance.Points - data.GetCoinPrice();
 
                 coins.AddCoinsAnimation(-data.GetCoinPrice());
                 int field;
@@ -822,7 +822,7 @@ namespace Ragdoll.Upgrades
                 SetRP(data);
                 ShowNewUpgrade((BonusUpgradeField)field);
                 var currentTier = UpgradesData.Instance.GetUpgradeData(data.type).currentTier;
-                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), spentpoints, PlayerGlobalSettings.Instance.Souls, currentTier);
+                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), coinsLeft, PlayerGlobalSettings.Instance.Souls, currentTier);
                 AnalyticsModuleManager.instance?.devToDev.IncrementUpgrades();
                 return;
             }
@@ -835,14 +835,14 @@ namespace Ragdoll.Upgrades
             {
                 AudioManager.instance?.Click();
                 
-                int spentsouls = PlayerGlobalSettings.Instance.Souls - data.GetSoulsPrice();
+                int soulsLeft = PlayerGlobalSettings.Instance.Souls - data.GetSoulsPrice();
                 souls.AddSoulsAnimation(-data.GetSoulsPrice());
                 int field;
                 UpgradesData.Instance.Upgrade(data.type, out field);
                 SetRP(data);
                 ShowNewUpgrade((BonusUpgradeField)field);
                 var currentTier = UpgradesData.Instance.GetUpgradeData(data.type).currentTier;
-                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), PlayerGlobalSettings.Instance.Points, spentsouls, currentTier);
+                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), PlayerGlobalSettings.Instance.Points, soulsLeft, currentTier);
                 AnalyticsModuleManager.instance?.devToDev.IncrementUpgrades();
                 return;
             }
@@ -856,14 +856,14 @@ namespace Ragdoll.Upgrades
             {
                 AudioManager.instance?.Click();
 
-                int spentpoints = PlayerGlobalSettings.Instance.Points - data.GetCoinPrice();
+                int coinsLeft = PlayerGlobalSettings.Instance.Points - data.GetCoinPrice();
                 coins.AddCoinsAnimation(-data.GetCoinPrice());
                 int field;
                 UpgradesData.Instance.Upgrade(data.type, out field);
                 SetRP(data);
                 ShowNewUpgrade((ShieldUpgradeField)field);
                 var currentTier = UpgradesData.Instance.GetUpgradeData(data.type).currentTier;
-                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), spentpoints, PlayerGlobalSettings.Instance.Souls, currentTier);
+                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), coinsLeft, PlayerGlobalSettings.Instance.Souls, currentTier);
                 AnalyticsModuleManager.instance?.devToDev.IncrementUpgrades();
                 return;
             }
@@ -876,14 +876,14 @@ namespace Ragdoll.Upgrades
             {
                 AudioManager.instance?.Click();
                 
-                int spentsouls = PlayerGlobalSettings.Instance.Souls - data.GetSoulsPrice();
+                int soulsLeft = PlayerGlobalSettings.Instance.Souls - data.GetSoulsPrice();
                 souls.AddSoulsAnimation(-data.GetSoulsPrice());
                 int field;
                 UpgradesData.Instance.Upgrade(data.type, out field);
                 SetRP(data);
                 ShowNewUpgrade((ShieldUpgradeField)field);
                 var currentTier = UpgradesData.Instance.GetUpgradeData(data.type).currentTier;
-                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), PlayerGlobalSettings.Instance.Points, spentsouls, currentTier);
+                AnalyticsModuleManager.instance?.devToDev.LogUpgradePurchase(data.type.ToString(), PlayerGlobalSettings.Instance.Points, soulsLeft, currentTier);
                 AnalyticsModuleManager.instance?.devToDev.IncrementUpgrades();
                 return;
             }
