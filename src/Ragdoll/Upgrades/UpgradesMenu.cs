@@ -555,15 +555,15 @@ namespace Ragdoll.Upgrades
 
                 if(currentTier == 0)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier1.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier1.levelsToEndTier, currentTier);
                 }
                 else if(currentTier == 1)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier2.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier2.levelsToEndTier, currentTier);
                 }
                 else if(currentTier == 2)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier3.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier3.levelsToEndTier, currentTier);
                 }                
                 SetUpgradingImages(setting);
                 buyButton.onClick.RemoveAllListeners();
@@ -609,15 +609,15 @@ namespace Ragdoll.Upgrades
 
                 if(currentTier == 0)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier1.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier1.levelsToEndTier, currentTier);
                 }
                 else if(currentTier == 1)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier2.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier2.levelsToEndTier, currentTier);
                 }
                 else if(currentTier == 2)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier3.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier3.levelsToEndTier, currentTier);
                 }                
                 SetUpgradingImages(setting);
                 buyButton.onClick.RemoveAllListeners();
@@ -656,15 +656,15 @@ namespace Ragdoll.Upgrades
 
                 if(currentTier == 0)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier1.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier1.levelsToEndTier, currentTier);
                 }
                 else if(currentTier == 1)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier2.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier2.levelsToEndTier, currentTier);
                 }
                 else if(currentTier == 2)
                 {
-                    SetWeaponFill((float)currentLevel, setting.tier3.levelsToEndTier, currentTier);
+                    SetWeaponFill(currentLevel, setting.tier3.levelsToEndTier, currentTier);
                 }    
                 SetUpgradingImages(setting);
                 buyButton.onClick.RemoveAllListeners();
