@@ -100,9 +100,7 @@ namespace Ragdoll.Roulette
 
         internal float Chance()
         {
-            float result = (((max - data.goods) / ((float)length - data.tries))) * (float)System.Math.Pow(((float)max - data.goods), (float)k);
-
-            return result;
+            return (((max - data.goods) / (length - data.tries))) * (float)System.Math.Pow((max - data.goods), k);
         }
 
         #endregion
