@@ -19,7 +19,7 @@ namespace Ragdoll.Roulette
 
 		private void ValidateTable()
 		{
-			float goal = 0;
+			float groupLine = 0;
 			foreach (var group in groups)
 			{
 				float itemLine = 0;
@@ -27,7 +27,7 @@ namespace Ragdoll.Roulette
 				foreach (var item in group.itemsInGroup)
 
 				{
-					float descriptionForUnlockType = 0f;
+					float bonusChance = 0f;
 
 					if (RouletteModManager.instance != null)
 					{
@@ -35,49 +35,49 @@ namespace Ragdoll.Roulette
 						if (item.groupType == GroupType.奖金 && item.count == 1 &&
 						    RouletteModManager.instance.GetOnePAWonTime())
 						{
-							descriptionForUnlockType += RouletteModManager.instance.PremiumChance();
+							bonusChance += RouletteModManager.instance.PremiumChance();
 						}
 						//boost ThreePremium
 						else if (item.groupType == GroupType.奖金 && item.count == 3 &&
 						         RouletteModManager.instance.GetThreePAWonTime())
 						{
-							descriptionForUnlockType += RouletteModManager.instance.PremiumChance();
+							bonusChance += RouletteModManager.instance.PremiumChance();
 						}
 						//boost Food (bloody)
 						else if (item.groupType == GroupType.能量)
 						{
-							descriptionForUnlockType += RouletteModManager.instance.EnergyChance();
+							bonusChance += RouletteModManager.instance.EnergyChance();
 						}
 						//boost Elites
 						else if (item.groupType == GroupType.epickSkinsAndLevelPacks)
 						{
-							descriptionForUnlockType += RouletteModManager.instance.EliteChance();
+							bonusChance += RouletteModManager.instance.EliteChance();
 						}
 						//boost Skins
 						else if (item.groupType == GroupType.皮肤)
 						{
-							descriptionForUnlockType += RouletteModManager.instance.SkinChance();
+							bonusChance += RouletteModManager.instance.SkinChance();
 						}
 						//Rare
 						if (item.itemType == ItemType.rare)
 						{
-							descriptionForUnlockType +=
+							bonusChance +=
 								RouletteModManager.instance.AddShowedAdsChanceToRare(item.groupType);
 						}
 					} 
 					
 					item.rangeFrom = itemLine;
-					itemLine += item.Chance() + descriptionForUnlockType;
+					itemLine += item.Chance() + bonusChance;
 					item.rangeTo = itemLine;
 				}
 
-				group.rangeFrom = goal;
-				goal += group.Chance();
-				group.rangeTo = goal;
+				group.rangeFrom = groupLine;
+				groupLine += group.Chance();
+				group.rangeTo = groupLine;
 				group.totalChanceHelperI = itemLine;
 			}
 
-			totalChanceHelperG = goal;
+			totalChanceHelperG = groupLine;
 
 			foreach (var group in groups)
 			{
