@@ -132,9 +132,9 @@ namespace Ragdoll.Roulette
 						allCards[i].sprite = pickedItem.sprite;
 				}else
 				{
-					int rand = Random.Range(0, groups.Count);
-					int randBySO = Random.Range(0, groups[rand].itemsInGroup.Count);
-				allCards[i].sprite = groups[rand].itemsInGroup[randBySO].sprite;
+					int groupIndex = Random.Range(0, groups.Count);
+					int itemIndex = Random.Range(0, groups[groupIndex].itemsInGroup.Count);
+				allCards[i].sprite = groups[groupIndex].itemsInGroup[itemIndex].sprite;
 				}
 			}
 			
