@@ -373,9 +373,7 @@ namespace Ragdoll.Roulette
 
 			//&& !a.isSpecial = "!isSpecial" makes us to don`t consider the(-s) skin(-s) as a skin (-s), 
 			//but this skin(-s) as (a) special skin (-s)!
-			var tempToReward = dataSet.Find(a => !a.isUnlocked && !a.isSpecial);
-
-			return tempToReward;
+			return dataSet.Find(a => !a.isUnlocked && !a.isSpecial);
 		}
 
 		private CharacterObject GetSpecialLockedHeroType()
@@ -390,9 +388,7 @@ namespace Ragdoll.Roulette
 				return specialSkin;
 			}
 
-			var tempToReward = dataSet.Find(a => !a.isUnlocked && a.isSpecial);
-
-			return tempToReward;
+			return dataSet.Find(a => !a.isUnlocked && a.isSpecial);
 		}
 
 		[Serializable]
