@@ -39,7 +39,7 @@ namespace Ragdoll.Menu
 		#endregion
 
 		private bool isDaylyBannerActive;
-		private bool CheckBool;
+		private bool mpButtonsOff;
 
 		private void FirstPlayCallback(System.DateTime dateTime)
 		{
@@ -112,15 +112,15 @@ namespace Ragdoll.Menu
 		{
 			if (PlayerGlobalSettings.Instance.CustomMenu >= 5)
 			{
-				if (Application.internetReachability == NetworkReachability.NotReachable && !CheckBool)
+				if (Application.internetReachability == NetworkReachability.NotReachable && !mpButtonsOff)
 				{
-					CheckBool = true;
+					mpButtonsOff = true;
 					PlayFabLogin.instance?.SetMpButton(false);
 					friend.interactable = false;
 				}
-				else if (Application.internetReachability != NetworkReachability.NotReachable && CheckBool)
+				else if (Application.internetReachability != NetworkReachability.NotReachable && mpButtonsOff)
 				{
-					CheckBool = false;
+					mpButtonsOff = false;
 					PlayFabLogin.instance?.SetMpButton(true);
 					friend.interactable = true;
 				}
