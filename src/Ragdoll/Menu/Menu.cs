@@ -232,11 +232,11 @@ namespace Ragdoll.Menu
 
 			if (timeManager.IsLoginIn() && PlayerGlobalSettings.Instance.CustomMenu >= 5)
 			{
-				System.Action<System.DateTime> serverCallbackClass = (time) => 
+				System.Action<System.DateTime> serverCallback = (time) => 
 				{
 					ServerCallback(time); 
 				};
-				timeManager.ServerTime(serverCallbackClass);
+				timeManager.ServerTime(serverCallback);
 			}
 		}
 
@@ -314,11 +314,11 @@ namespace Ragdoll.Menu
 			if (store != null && store.maker != null && store.maker.all != null
 					&& store.maker.all.Count > 0)
 			{
-				Character findNew = store.maker.all.Find(a => a.GetData().isSelected);
+				Character selected = store.maker.all.Find(a => a.GetData().isSelected);
 
-				if (findNew != null)
+				if (selected != null)
 				{
-					int index = store.maker.all.IndexOf(findNew);
+					int index = store.maker.all.IndexOf(selected);
 					scrollPositionController.SetScrollPosition(index);
 				}
 				else scrollPositionController.SetScrollPosition(0);
