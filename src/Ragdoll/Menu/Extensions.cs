@@ -54,9 +54,9 @@ namespace Ragdoll.Menu
 
         internal static bool IsAnimationPlaying(this Animator animator, int layerIndex = 0, float ComparisonValue = 1)
         {
-            var animatorNinfo = animator.GetCurrentAnimatorStateInfo(layerIndex);
+            var stateInfo = animator.GetCurrentAnimatorStateInfo(layerIndex);
 
-            return animatorNinfo.normalizedTime < ComparisonValue;
+            return stateInfo.normalizedTime < ComparisonValue;
         }
     }
 }
