@@ -27,10 +27,10 @@ namespace Ragdoll.Menu
 
         internal static void Hider(this GameObject go, Vector3 scaleParametr, float wait)
         {
-            Action<Vector3> someAction = (vector) => { go.Activation(scaleParametr); };
+            Action<Vector3> setScale = (vector) => { go.Activation(scaleParametr); };
 
-            if (someAction != null)
-                go.AddComponent<NullComponent>().StartCoroutine(SomeAction(someAction, scaleParametr, wait));
+            if (setScale != null)
+                go.AddComponent<NullComponent>().StartCoroutine(InvokeAfter(setScale, scaleParametr, wait));
         }
 
         internal static void Activation(this GameObject go, Vector3 scaleParametr)
@@ -38,14 +38,14 @@ namespace Ragdoll.Menu
             go.transform.localScale = scaleParametr;
         }
 
-        internal static IEnumerator SomeAction(Action<Vector3> currentAction, Vector3 vector, float time)
+        internal static IEnumerator InvokeAfter(Action<Vector3> currentAction, Vector3 vector, float time)
         {
             yield return new WaitForSeconds(time);
             currentAction(vector);
             yield return null;
         }
 
-        internal static IEnumerator SomeAction(Action currentAction, float time)
+        internal static IEnumerator InvokeAfter(Action currentAction, float time)
         {
             yield return new WaitForSeconds(time);
             currentAction();
