@@ -204,9 +204,9 @@ namespace Ragdoll.Menus
             SetAllButtons();
         }
         
-        void BuyEnergyByVideo(int energy)
+        void BuyEnergyByVideo(int energyToAdd)
         {
-            Action videoAds = () => { _BuyEnergyByVideo(energy); };
+            Action videoAds = () => { _BuyEnergyByVideo(energyToAdd); };
             AdsModel.Instance.ShowVideoForReward(videoAds);
         }
         void _BuyEnergyByVideo(int energyToAdd)
