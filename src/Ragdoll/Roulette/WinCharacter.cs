@@ -38,14 +38,14 @@ namespace Ragdoll.Roulette
 
         private void SetCharacterGO(UnityEngine.UI.Extensions.CharacterStore.HeroType typeToViz, GameObject go)
         {
-            var temp = Instantiate(go, Vector3.zero, Quaternion.identity, parent.transform);
+            var avatar = Instantiate(go, Vector3.zero, Quaternion.identity, parent.transform);
 
-            temp.transform.localScale = new Vector3(95f, 95f, 95f);
+            avatar.transform.localScale = new Vector3(95f, 95f, 95f);
             parent.transform.localScale = Vector3.one * 9;
-            temp.transform.localPosition = Vector3.zero;
-            temp.transform.localPosition = Vector3.up * 15;
+            avatar.transform.localPosition = Vector3.zero;
+            avatar.transform.localPosition = Vector3.up * 15;
 
-            anim = temp.GetComponent<Animator>();
+            anim = avatar.GetComponent<Animator>();
 
             if (PlayerGlobalSettings.Instance != null)
             {
@@ -62,7 +62,7 @@ namespace Ragdoll.Roulette
             {
                 anim.runtimeAnimatorController = manAnimCon;
             }
-            foreach (var item in temp.GetComponentsInChildren<SpriteMeshInstance>())
+            foreach (var item in avatar.GetComponentsInChildren<SpriteMeshInstance>())
             {
                 item.sortingLayerName = "GameOverCharacter";
             }
