@@ -131,7 +131,7 @@ namespace DailyReward
                 int nextGiftId = data.nextGiftID;
                 if (nextGiftId < gifts.Count - 1 && nextGiftId > 1)
                 {
-                    customizer.CustomizeSelectedClaimedDay(data.nextGiftID - 1, gifts[nextGiftId - 1].icon, gifts[nextGiftId - 1].GetDailyRewardType());
+                    customizer.CustomizeSelectedClaimedDay(nextGiftId - 1, gifts[nextGiftId - 1].icon, gifts[nextGiftId - 1].GetDailyRewardType());
                 }
                 else
                 {
